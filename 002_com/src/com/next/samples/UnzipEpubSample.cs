@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace com.next.samples
+{
+    public class UnzipEpubSample: MonoBehaviour 
+    {
+    }
+}

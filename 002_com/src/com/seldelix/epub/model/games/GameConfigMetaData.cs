@@ -1,0 +1,9 @@
+namespace com.seldelix.epub.model.games
+{
+	public class GameConfigMetaData
+	{
+		public GameConfigMetaData()
+		{
+		}
+	}
+}
