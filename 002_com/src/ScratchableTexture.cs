@@ -1,7 +1,6 @@
 using com.next.utils;
 using System;
 using UnityEngine;
-using _TBLog;
 using com.seldelix.reader.utils.file;
 
 /// <summary>

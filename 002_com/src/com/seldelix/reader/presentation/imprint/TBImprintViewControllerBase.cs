@@ -7,7 +7,6 @@ namespace com.seldelix.reader.presentation.imprint {
     using System.Text;
     using UnityEngine;
     using utils;
-    using _TBLog;
     using com.next.utils;
     using com.next.nguiextensions;
     using com.seldelix.reader.webview;

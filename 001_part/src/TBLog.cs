@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Reflection;
 using Debug = UnityEngine.Debug;
 
-public static class CytaLix {
+public static class TBLog {
     
     public enum LogLevel {
         Verbose,

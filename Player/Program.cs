@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Player
+{
+	/// <summary>
+	/// The start: builds what the app's Unity scene held, then runs the frame loop and takes typed
+	/// commands on standard input, one a line, standing in for a person at the device.
+	/// </summary>
+	public static class Program
+	{
+		/// <summary>Game time each command lets pass, so that what it set off shows.</summary>
+		public const float SecondsPerCommand = 0.2f;
+
+		public static int Main(string[] args)
+		{
+			Scene.Build();
+			FrameLoop.Run(SecondsPerCommand);
+			string line;
+			while (!FrameLoop.QuitRequested && (line = Console.ReadLine()) != null) {
+				Execute(line);
+			}
+			return 0;
+		}
+
+		/// <summary>Runs one typed command; answers false for one it doesn't know.</summary>
+		public static bool Execute(string line)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0) {
+				return true;
+			}
+			string rest = string.Join(" ", words.Skip(1));
+			Console.WriteLine("> " + line.Trim());
+			switch (words[0]) {
+			case "wait":
+				FrameLoop.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+				return true;
+			case "quit":
+				Application.Quit();
+				return true;
+			case "add":
+				Type type = FindType(rest);
+				if (type == null) {
+					Console.WriteLine("no component type " + rest);
+					return false;
+				}
+				new GameObject(type.Name).AddComponent(type);
+				break;
+			case "gui":
+				int n = 1;
+				if (words.Length > 2 && int.TryParse(words[words.Length - 1], out n)) {
+					rest = string.Join(" ", words.Skip(1).Take(words.Length - 2));
+				} else {
+					n = 1;
+				}
+				GUI.Click(rest, n);
+				break;
+			case "key":
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+				break;
+			case "show":
+				Show(rest);
+				return true;
+			default:
+				Console.WriteLine("unknown command " + words[0]);
+				return false;
+			}
+			FrameLoop.Run(SecondsPerCommand);
+			return true;
+		}
+
+		public static Type FindType(string name)
+		{
+			foreach (System.Reflection.Assembly assembly in new[] { typeof(TBLog).Assembly, typeof(GameObject).Assembly }) {
+				Type type = assembly.GetTypes().FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t));
+				if (type != null) {
+					return type;
+				}
+			}
+			return null;
+		}
+
+		/// <summary>The active root objects, or the object at a path of names ("A/B/C").</summary>
+		public static GameObject Find(string path)
+		{
+			string[] names = path.Split('/');
+			foreach (GameObject root in Roots()) {
+				Transform found = root.name == names[0] ? root.transform : null;
+				for (int i = 1; found != null && i < names.Length; i++) {
+					found = found.FindChild(names[i]);
+				}
+				if (found != null) {
+					return found.gameObject;
+				}
+			}
+			// A single name may stand anywhere in the tree.
+			return names.Length == 1 ? GameObject.Find(path) : null;
+		}
+
+		static IEnumerable<GameObject> Roots()
+		{
+			return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+				.Where(t => t.parent == null && t.gameObject.activeInHierarchy).Select(t => t.gameObject);
+		}
+
+		/// <summary>The stand-in's screen: the active objects with what they show.</summary>
+		static void Show(string path)
+		{
+			if (path.Length > 0) {
+				GameObject go = Find(path);
+				if (go == null) {
+					Console.WriteLine("no object " + path);
+				} else {
+					Show(go.transform, "");
+				}
+			} else {
+				foreach (GameObject root in Roots()) {
+					Show(root.transform, "");
+				}
+			}
+			foreach (string label in GUI.LastFrameLabels) {
+				Console.WriteLine("[gui] " + label);
+			}
+		}
+
+		static void Show(Transform t, string indent)
+		{
+			if (!t.gameObject.activeSelf) {
+				return;
+			}
+			Console.WriteLine(indent + t.name);
+			for (int i = 0; i < t.childCount; i++) {
+				Show(t.GetChild(i), indent + "  ");
+			}
+		}
+	}
+}

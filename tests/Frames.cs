@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+	/// <summary>
+	/// Each test starts on an empty scene with its own persistent data folder, and runs frames until
+	/// what it waits for has happened.
+	/// </summary>
+	public abstract class Frames : IDisposable
+	{
+		protected readonly string Temp;
+
+		protected Frames()
+		{
+			FrameLoop.Reset();
+			Temp = Path.Combine(Path.GetTempPath(), "reader-tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Temp);
+			Application.persistentDataPath = Temp;
+		}
+
+		/// <summary>Steps frames until the condition holds, for at most the given wall time.</summary>
+		protected static bool RunUntil(Func<bool> condition, double seconds = 5)
+		{
+			DateTime end = DateTime.Now.AddSeconds(seconds);
+			while (!condition()) {
+				if (DateTime.Now > end) {
+					return false;
+				}
+				FrameLoop.Step();
+				System.Threading.Thread.Sleep(5);
+			}
+			return true;
+		}
+
+		public void Dispose()
+		{
+			FrameLoop.Reset();
+			try {
+				Directory.Delete(Temp, true);
+			} catch (IOException) {
+			}
+		}
+	}
+}
