@@ -37,7 +37,7 @@ namespace Player
 			Console.WriteLine("> " + line.Trim());
 			switch (words[0]) {
 			case "wait":
-				FrameLoop.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+				FrameLoop.Run(Number(words, 1));
 				return true;
 			case "quit":
 				Application.Quit();
@@ -59,6 +59,25 @@ namespace Player
 				}
 				GUI.Click(rest, n);
 				break;
+			case "tap":
+			case "hold":
+			case "drag":
+				string path = words.Length > 1 ? words[1] : "";
+				GameObject target = Find(path);
+				if (target == null) {
+					Console.WriteLine("no object " + path);
+					return false;
+				}
+				if (words[0] == "tap") {
+					UICamera.Tap(target);
+				} else if (words[0] == "hold") {
+					UICamera.Hold(target, true);
+					FrameLoop.Run(Number(words, 2));
+					UICamera.Hold(target, false);
+				} else {
+					UICamera.Drag(target, new Vector2(Number(words, 2), Number(words, 3)));
+				}
+				break;
 			case "key":
 				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
 				break;
@@ -73,9 +92,14 @@ namespace Player
 			return true;
 		}
 
+		static float Number(string[] words, int index)
+		{
+			return words.Length > index ? float.Parse(words[index], System.Globalization.CultureInfo.InvariantCulture) : 0f;
+		}
+
 		public static Type FindType(string name)
 		{
-			foreach (System.Reflection.Assembly assembly in new[] { typeof(TBLog).Assembly, typeof(GameObject).Assembly }) {
+			foreach (System.Reflection.Assembly assembly in new[] { typeof(TBLog).Assembly, typeof(UICamera).Assembly, typeof(GameObject).Assembly }) {
 				Type type = assembly.GetTypes().FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t));
 				if (type != null) {
 					return type;
@@ -132,7 +156,20 @@ namespace Player
 			if (!t.gameObject.activeSelf) {
 				return;
 			}
-			Console.WriteLine(indent + t.name);
+			string shows = "";
+			foreach (Component c in t.GetComponents<Component>()) {
+				UILabel label = c as UILabel;
+				UISprite sprite = c as UISprite;
+				UITexture texture = c as UITexture;
+				if (label != null && label.enabled) {
+					shows += " label \"" + label.text + "\"";
+				} else if (sprite != null && sprite.enabled) {
+					shows += " sprite " + sprite.spriteName;
+				} else if (texture != null && texture.enabled && texture.mainTexture != null) {
+					shows += " texture " + texture.mainTexture.name;
+				}
+			}
+			Console.WriteLine(indent + t.name + shows);
 			for (int i = 0; i < t.childCount; i++) {
 				Show(t.GetChild(i), indent + "  ");
 			}

@@ -7,7 +7,7 @@ public static class UnityExtensions
     /// Runs as a coroutine on master and stops if master is destroyed or its GameObject is
     /// deactivated.
     /// </summary>
-    public static Coroutine DoDelayed(MonoBehaviour master, float delayInSeconds, System.Action action)
+    public static Coroutine DoDelayed(this MonoBehaviour master, float delayInSeconds, System.Action action)
     {
         return master.StartCoroutine(Co_DoDelayed(delayInSeconds, action));
     }
@@ -18,7 +18,7 @@ public static class UnityExtensions
         action();
     }
 
-    public static Coroutine DoDelayed(MonoBehaviour master, int delayByFrames, System.Action action)
+    public static Coroutine DoDelayed(this MonoBehaviour master, int delayByFrames, System.Action action)
     {
         return master.StartCoroutine(Co_DoDelayed(delayByFrames, action));
     }

@@ -31,7 +31,7 @@ namespace com.next.nguiextensions
 		/// <summary>
 		/// Returns (-1, -1) when no UIRoot is found; callers must check for that marker.
 		/// </summary>
-		public static Vector2 GetScreenSizeInNGUIPoints(GameObject go){
+		public static Vector2 GetScreenSizeInNGUIPoints(this GameObject go){
 			Vector2 sizeInPoints = new Vector2(INVALID_MEASUREMENT, INVALID_MEASUREMENT);
 			
 			// start the search at the parent of go

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using com.next.utils;
-using GameDataEditor;
 
 /// <summary>
 /// A utility class for animating textures on screen. It starts an animation and let the client code of this class

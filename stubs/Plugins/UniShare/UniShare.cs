@@ -1,0 +1,68 @@
+// Stand-in for the UniShare asset's shared types: platforms, results and the base of its share services.
+using System;
+using UnityEngine;
+
+namespace UniShare
+{
+	public enum PlatformType { PLATFORM_FACEBOOK, PLATFORM_TWITTER, PLATFORM_GOOGLEPLUS }
+
+	public enum ReturnType { RETURNTYPE_SUCCESS, RETURNTYPE_USERCANCEL, RETURNTYPE_FAIL }
+
+	public class ResponseResult
+	{
+		public ReturnType returnType;
+		public string description;
+
+		public ResponseResult(ReturnType returnType, string description)
+		{
+			this.returnType = returnType;
+			this.description = description;
+		}
+	}
+
+	/// <summary>
+	/// One share service per platform, reached through the static instance (the one in the scene, else a
+	/// new GameObject). No account can be bound here: IsBinded is false, Authorize answers OnOauthCallBack
+	/// with false and Share answers OnCallBack with RETURNTYPE_FAIL, both at once.
+	/// </summary>
+	public abstract class ShareService<T> : MonoBehaviour where T : ShareService<T>
+	{
+		static T current;
+
+		public event Action<ResponseResult> OnCallBack;
+		public event Action<PlatformType, bool> OnOauthCallBack;
+
+		protected abstract PlatformType Platform { get; }
+
+		public static T instance
+		{
+			get
+			{
+				if (current == null)
+					current = FindObjectOfType(typeof(T)) as T;
+				if (current == null)
+					current = new GameObject(typeof(T).Name).AddComponent<T>();
+				return current;
+			}
+		}
+
+		public bool IsBinded
+		{
+			get { return false; }
+		}
+
+		public void Authorize()
+		{
+			Debug.Log("UniShare: " + Platform + " sign-in is not available here");
+			if (OnOauthCallBack != null)
+				OnOauthCallBack(Platform, false);
+		}
+
+		public void Share(string text)
+		{
+			Debug.Log("UniShare: " + Platform + " share not sent (not logged in): " + text);
+			if (OnCallBack != null)
+				OnCallBack(new ResponseResult(ReturnType.RETURNTYPE_FAIL, "not logged in"));
+		}
+	}
+}
