@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using com.seldelix.reader.api;
 using com.seldelix.reader.core;
-using com.seldelix.customprompts;
 using com.seldelix.games.shared;
 using Finn;
 using com.next.utils;

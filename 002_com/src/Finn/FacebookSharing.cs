@@ -44,7 +44,7 @@ namespace Finn
 				RegisterForSharingCallbacks();
 			}
 
-			if (Reachability.Instance.Status != NetworkStatus.NotReachable)
+			if (Reachability.Instance.Status != Reachability.ReachabilityStatus.NotReachable)
 			{
 				// For Chinese only a log entry is made; no share is started.
 				if (Localization.language.Equals("cn"))

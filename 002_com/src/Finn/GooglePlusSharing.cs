@@ -23,7 +23,7 @@ namespace Finn
 				
 		protected override void HandleSharingButtonTap()
 		{
-			if (Reachability.Instance.Status != NetworkStatus.NotReachable)
+			if (Reachability.Instance.Status != Reachability.ReachabilityStatus.NotReachable)
 			{
 				// No Google+ sharing for Chinese; only a log entry is made.
 				if (Localization.language.Equals("cn"))

@@ -53,7 +53,7 @@ public static class NGUITools
 		if (takeLayer) go.layer = parent.layer;
 	}
 
-	public static T AddMissingComponent<T>(GameObject go) where T : Component
+	public static T AddMissingComponent<T>(this GameObject go) where T : Component
 	{
 		T comp = go.GetComponent<T>();
 		if (comp == null) comp = go.AddComponent<T>();

@@ -1,13 +1,9 @@
 using System;
-using com.nextframework.logging;
-using com.seldelix.epub.exceptions;
 using com.seldelix.epub.model.wrapper;
-using com.seldelix.reader.core;
 using com.next.utils;
 using com.next.errors;
 using com.seldelix.epub.model.xml;
 using com.seldelix.reader.presentation.localization;
-using com.seldelix.epub.parse.parsers;
 using com.seldelix.epub.model.inner;
 
 

@@ -1,6 +1,5 @@
 namespace com.seldelix.epub.parsing {
 	using com.seldelix.epub.model.inner;
-	using com.seldelix.epub.model.epubopf;
 	using System;
 	using com.next.threading;
 	

@@ -6,12 +6,12 @@ namespace com.seldelix.games.shared
 	/// </summary>
 	public enum GAME_TYPE
 	{
-		GAME_TYPE_NONE,
-		GAME_TYPE_COLORING,
-		GAME_TYPE_MEMORY,
-		GAME_TYPE_MATCH,
-		GAME_TYPE_JIGSAWPUZZLE,
-		GAME_TYPE_QUIZ,
+		NONE,
+		DOODLE,
+		MEMORY,
+		MATCH,
+		PUZZLE,
+		QUIZ,
 		
 	}
 	

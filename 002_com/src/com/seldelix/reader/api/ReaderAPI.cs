@@ -1,7 +1,6 @@
 using System;
 using com.seldelix.epub.model;
 using com.seldelix.reader.core;
-using com.seldelix.reader.presentation;
 
 namespace com.seldelix.reader.api
 {

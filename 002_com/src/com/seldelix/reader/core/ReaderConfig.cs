@@ -1,5 +1,4 @@
 using System;
-using com.nextframework.logging;
 using com.next.utils;
 using UnityEngine;
 using com.next.errors;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using com.next.imageutils;
 using com.next.errors;
 using com.next.threading;
 using com.next.utils;

@@ -5,7 +5,6 @@ using com.next.fileoperations.zip;
 using com.next.threading;
 using com.next.errors;
 using com.seldelix.reader.core;
-using com.seldelix.reader.presentation.arearendering;
 using com.seldelix.reader.api;
 
 namespace com.seldelix.reader.samples

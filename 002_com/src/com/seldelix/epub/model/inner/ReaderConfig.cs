@@ -1,13 +1,10 @@
 using System;
 
 using System.Collections.Generic;
-using com.next.collections;
 using com.next.errors;
 using com.seldelix.epub.model.wrapper;
 using com.seldelix.epub.model.xml;
 using com.seldelix.epub.model.games;
-using com.seldelix.epub.model.internalConfig;
-using com.seldelix.framework;
 using UnityEngine;
 using com.seldelix.reader.presentation.localization;
 using com.seldelix.epub.model; 

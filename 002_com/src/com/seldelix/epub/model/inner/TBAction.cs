@@ -1,12 +1,9 @@
 using System;
 using UnityEngine;
-using com.nextframework.logging;
 using com.next.utils;
-using com.seldelix.epub.parse.parsers;
 using com.next.errors;
 using com.seldelix.reader.presentation.localization;
 using com.seldelix.epub.model.wrapper;
-using com.next.math;
 using com.seldelix.epub.model.xml;
 
 namespace com.seldelix.epub.model.inner {

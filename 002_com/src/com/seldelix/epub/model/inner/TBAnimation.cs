@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Xml;
-using com.nextframework.logging;
 using com.next.utils;
-using com.seldelix.epub.parse.parsers;
 using com.next.errors;
 using com.seldelix.reader.presentation.localization;
 using com.seldelix.epub.model.wrapper;
-using com.next.math;
 using com.seldelix.epub.model.xml;
 
 namespace com.seldelix.epub.model.inner {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using UnityEngine;
 
-using com.next.unity.utils;
 using com.next.utils;
 using com.seldelix.epub.model.xml;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using com.seldelix.epub.model.inner;
 using com.seldelix.epub.model.wrapper;
 using com.seldelix.epub.model.xml;
-using com.next.unity.utils;
 using com.next.utils;
 
 namespace com.seldelix.epub.model.inner {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using com.seldelix.epub.model.inner;
 using com.seldelix.epub.model.xml;
-using com.next.unity.utils;
 using com.next.utils;
 using com.seldelix.epub.model.wrapper;
 

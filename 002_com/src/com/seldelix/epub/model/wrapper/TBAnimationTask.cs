@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
-using com.next.io;
-using com.next.io.file;
 using UnityEngine;
 using Environment = System.Environment;
 using com.seldelix.epub.model.xml;
 using com.seldelix.epub.model.wrapper;
-using com.next.utils.parser;
-using com.seldelix.epub.parser.xml;
 using com.seldelix.epub.model.inner;
 using com.seldelix.reader.presentation.layout;
 

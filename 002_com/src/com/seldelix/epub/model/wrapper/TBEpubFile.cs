@@ -1,7 +1,4 @@
 using System;
-using com.next.io.zip;
-using com.next.utils.parser;
-using com.seldelix.epub.parser.xml;
 
 namespace com.seldelix.epub.model.wrapper
 {

@@ -1,4 +1,3 @@
-using Epyllion;
 using UnityEngine;
 using com.seldelix.epub.model.inner;
 using com.seldelix.reader.presentation.layout;

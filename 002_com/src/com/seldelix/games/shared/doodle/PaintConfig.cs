@@ -1,11 +1,8 @@
 using System.IO;
 using com.seldelix.games.shared;
-using com.norvibex.games.LocalPrefsManager;
 using com.norvibex.games.paint;
 using UnityEngine;
-using com.next.projecttiger.gallery.Model;
 using com.norvibex.games;
-using com.next.projecttiger.shared;
 
 namespace com.seldelix.games.shared.doodle {
 	public class PaintConfig : GameConfig {

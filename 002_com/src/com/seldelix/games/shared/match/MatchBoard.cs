@@ -502,7 +502,7 @@ public class MatchBoard : MonoBehaviour
 	{
 	
 		TBLog.LogInfo ("Trying to load: " + url);
-		WWW www = new WWW (url.prepareFilePath ());
+		WWW www = new WWW (TBUtils.prepareFilePath (url));
         yield return www;
         
         if(www.textureNonReadable == null)

@@ -1,7 +1,6 @@
 using UnityEngine;
 using com.seldelix.epub.model.inner;
 using com.seldelix.epub.model.wrapper;
-using com.seldelix.epub.view.inner;
 using com.seldelix.reader.presentation.layout;
 
 namespace com.seldelix.reader.presentation.animation

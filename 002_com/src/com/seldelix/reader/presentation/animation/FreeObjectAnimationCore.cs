@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.seldelix.reader.presentation.layout;
 using com.next.utils;
 using com.seldelix.reader.utils;
-using com.seldelix.epub.view.inner;
 
 namespace com.seldelix.reader.presentation.animation
 {

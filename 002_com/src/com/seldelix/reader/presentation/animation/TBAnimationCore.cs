@@ -3,8 +3,6 @@ using UnityEngine;
 using System;
 using com.seldelix.epub.model.inner;
 using com.seldelix.epub.model.wrapper;
-using com.seldelix.epub.view.inner;
-using com.seldelix.reader.book;
 using com.next.utils;
 using com.seldelix.reader.presentation.animation;
 

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
-using com.seldelix.epub.model.inner.configuration;
 using com.seldelix.reader.core;
 using com.seldelix.reader.presentation.layout;
-using com.seldelix.reader.presentation.sound;
 using com.seldelix.reader.presentation.popup;
 using com.next.audio;
 using com.next.notifications;

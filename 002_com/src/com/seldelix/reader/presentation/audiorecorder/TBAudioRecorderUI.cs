@@ -48,6 +48,8 @@ namespace com.seldelix.reader.presentation.audiorecorder
 			UIEventListener.Get(RecordStopButton.gameObject).onClick += (go) => { onRecordStopButtonClicked(); };
 			UIEventListener.Get(PlayStopButton.gameObject).onClick += (go) => { onPlayStopButtonClicked(); };
 			UIEventListener.Get(DeleteButton.gameObject).onClick += (go) => { onDeleteButtonClicked(); };
+			// The popup's reject button (READER_AUDIO_RECORDER_CLOSE) is this window's close button.
+			UIEventListener.Get(NGUITools.FindInParents<TBMultiPopupViewController>(gameObject).RejectContainer).onClick += (go) => { onCloseButtonClicked(); };
 		}
 
 		private void requestRecordPermission()

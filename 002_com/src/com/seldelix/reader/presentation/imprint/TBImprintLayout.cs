@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using com.seldelix.reader.presentation.layout;
-using com.seldelix.reader.request.models;
-using TBEventManager;
 using System.Collections.Generic;
 
 namespace com.seldelix.reader.presentation.imprint

@@ -6,7 +6,7 @@ namespace com.seldelix.reader.presentation.imprint {
     using System.Globalization;
     using System.Text;
     using UnityEngine;
-    using utils;
+    using com.seldelix.reader.utils;
     using com.next.utils;
     using com.next.nguiextensions;
     using com.seldelix.reader.webview;
@@ -79,6 +79,7 @@ namespace com.seldelix.reader.presentation.imprint {
             Title.gameObject.SetActive(!hideImprintTitle);
 
             EnableSharingOptions(sharingOptionsEnabled);
+            addEventListeners();
             // Web view setup is deferred by three frames; Init itself returns before the imprint
             // is rendered.
             StartCoroutine(Co_DelayedInit());
@@ -149,8 +150,7 @@ namespace com.seldelix.reader.presentation.imprint {
         }
 
         /// <summary>
-        /// Nothing in these files calls this, so button clicks reach the public events only if it
-        /// is invoked.
+        /// Init calls this once, so a tap on a button raises its public event.
         /// </summary>
         private void addEventListeners() {
             UIEventListener.Get(StoreButton.gameObject).onClick += (go) => {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.next.unity.utils;
 using com.seldelix.reader.webview;
 using UnityEngine;
 using com.next.nguiextensions;

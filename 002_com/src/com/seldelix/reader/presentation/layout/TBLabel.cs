@@ -1,11 +1,9 @@
 using System;
-using com.seldelix.reader.request.models;
 using UnityEngine;
 using com.seldelix.epub.model.wrapper;
 using Object = UnityEngine.Object;
 using System.IO;
 using com.seldelix.reader.utils;
-using TBEventManager;
 
 namespace com.seldelix.reader.presentation.layout
 {

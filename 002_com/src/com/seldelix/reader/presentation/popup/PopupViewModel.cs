@@ -1,4 +1,3 @@
-using com.next.unity.input;
 using com.seldelix.reader.utils;
 using System;
 using UnityEngine;

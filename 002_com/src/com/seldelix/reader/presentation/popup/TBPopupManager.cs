@@ -65,7 +65,7 @@ namespace com.seldelix.reader.presentation.popup {
         /// <summary>
         /// Returns the handle either way. The popup may be showing already or may only be queued.
         /// </summary>
-        public PopupHandle QueuePopup(PopupViewModel viewmodel, GameObject parent, int priority, PopupQueue queue, bool stackable) {
+        public PopupHandle QueuePopup(PopupViewModel viewmodel, GameObject parent, int priority = 0, PopupQueue queue = PopupQueue.Direct, bool stackable = false) {
             PopupHandle Handle = new PopupHandle(viewmodel, parent, priority, stackable, queue, HandlePopupDone);
             QueuePopup(Handle);
             return Handle;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using com.next.utils;
 using com.seldelix.epub.model;
 using com.seldelix.epub.model.inner;
-using com.seldelix.epub.utils;
 using com.seldelix.reader.presentation.animation;
 using com.seldelix.reader.presentation.layout;
 using com.seldelix.reader.presentation.utils;
@@ -171,7 +170,7 @@ namespace com.seldelix.reader.presentation.speaker {
 
 				foreach(TBSpeakerSoundItem soundItem in soundItemsOfCurrentLanguage)
 				{
-					if(soundItem.Type == TBSpeakerSoundItem.SoundItemType.Audio)
+					if(soundItem.Type == TBSpeakerSoundItem.SoundItemType.Clip)
 					{
 						clips.Enqueue(soundItem);
 					}
