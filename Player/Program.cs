@@ -18,7 +18,7 @@ namespace Player
 		public static int Main(string[] args)
 		{
 			Scene.Build();
-			FrameLoop.Run(SecondsPerCommand);
+			Run(SecondsPerCommand);
 			string line;
 			while (!FrameLoop.QuitRequested && (line = Console.ReadLine()) != null) {
 				Execute(line);
@@ -37,7 +37,7 @@ namespace Player
 			Console.WriteLine("> " + line.Trim());
 			switch (words[0]) {
 			case "wait":
-				FrameLoop.Run(Number(words, 1));
+				Run(Number(words, 1));
 				return true;
 			case "quit":
 				Application.Quit();
@@ -48,7 +48,16 @@ namespace Player
 					Console.WriteLine("no component type " + rest);
 					return false;
 				}
-				new GameObject(type.Name).AddComponent(type);
+				// A prepared object, as the editor drops one with its inspector references set, where
+				// the component needs them; else a new object with the component.
+				GameObject prepared = Resources.Load("Prefabs/Add/" + type.Name, typeof(GameObject)) as GameObject;
+				if (prepared == null) {
+					new GameObject(type.Name).AddComponent(type);
+				} else if (UIRoot.list.Count > 0) {
+					NGUITools.AddChild(UIRoot.list[0].gameObject, prepared);
+				} else {
+					UnityEngine.Object.Instantiate(prepared);
+				}
 				break;
 			case "gui":
 				int n = 1;
@@ -72,7 +81,7 @@ namespace Player
 					UICamera.Tap(target);
 				} else if (words[0] == "hold") {
 					UICamera.Hold(target, true);
-					FrameLoop.Run(Number(words, 2));
+					Run(Number(words, 2));
 					UICamera.Hold(target, false);
 				} else {
 					UICamera.Drag(target, new Vector2(Number(words, 2), Number(words, 3)));
@@ -88,8 +97,21 @@ namespace Player
 				Console.WriteLine("unknown command " + words[0]);
 				return false;
 			}
-			FrameLoop.Run(SecondsPerCommand);
+			Run(SecondsPerCommand);
 			return true;
+		}
+
+		/// <summary>
+		/// Lets that much game time pass, frame by frame, giving the app's own threads (the book
+		/// parser, unzipping) a little real time each frame, as a device's frames take.
+		/// </summary>
+		public static void Run(float seconds)
+		{
+			float end = Time.realtimeSinceStartup + seconds;
+			while (!FrameLoop.QuitRequested && Time.realtimeSinceStartup < end) {
+				FrameLoop.Step();
+				System.Threading.Thread.Sleep(2);
+			}
 		}
 
 		static float Number(string[] words, int index)
@@ -121,8 +143,17 @@ namespace Player
 					return found.gameObject;
 				}
 			}
-			// A single name may stand anywhere in the tree.
-			return names.Length == 1 ? GameObject.Find(path) : null;
+			// The first name may stand anywhere in the tree.
+			foreach (Transform start in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) {
+				Transform found = start.name == names[0] && start.gameObject.activeInHierarchy ? start : null;
+				for (int i = 1; found != null && i < names.Length; i++) {
+					found = found.FindChild(names[i]);
+				}
+				if (found != null) {
+					return found.gameObject;
+				}
+			}
+			return null;
 		}
 
 		static IEnumerable<GameObject> Roots()

@@ -141,10 +141,10 @@ public class ReaderFrontendTemplate : MonoBehaviour
     }
 
     /// <summary>
-    /// Key-up is polled in FixedUpdate, so a release may be seen zero or several times per frame
-    /// depending on the physics step rate.
+    /// Key-up is polled once per frame in Update (polled in FixedUpdate, one release could be seen
+    /// twice in a frame and quit at once).
     /// </summary>
-    void FixedUpdate()
+    void Update()
     {
         if (Input.GetKeyUp(KeyCode.Escape))
         {

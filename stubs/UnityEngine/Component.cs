@@ -53,7 +53,7 @@ namespace UnityEngine
 				return;
 			}
 			var b = this as Behaviour;
-			if (b != null) b.Destroying();
+			if (b != null && !go.destroying) b.Destroying();
 			destroyed = true;
 			if (!go.destroying) go.comps.Remove(this);
 		}

@@ -206,6 +206,8 @@ namespace UnityEngine
 			destroying = true;
 			if (activeInHierarchy) Deactivated();
 			foreach (var ch in tr.children.ToArray()) ch.gameObject.DestroyNow();
+			// As in Unity, every behaviour gets OnDestroy while its siblings can still be found; then they all go.
+			foreach (var c in comps.ToArray()) if (c is Behaviour) ((Behaviour)c).Destroying();
 			foreach (var c in comps.ToArray()) c.DestroyNow();
 			if (tr.parent != null) tr.parent.children.Remove(tr);
 			destroyed = true;

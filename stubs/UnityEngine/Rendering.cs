@@ -19,6 +19,7 @@ namespace UnityEngine
 		public Vector2 mainTextureOffset = Vector2.zero;
 		public Vector2 mainTextureScale = Vector2.one;
 
+		Material() : this((Shader)null) { }
 		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
 		public Material(Material source)
 		{

@@ -52,8 +52,8 @@ namespace Finn
 				// localize broadcast.
 				ImprintData.GetBookRelatedLocalizedString();
 				
-				// force uifont to rerender the text
-				UIRoot.Broadcast("OnLocalize");
+				// force uifont to rerender the text (UILocalizeX's OnLocalize takes the LocalizationX)
+				UIRoot.Broadcast("OnLocalize", LocalizationX.instance);
 				
 				ShowContent(ImprintContent);
 			}

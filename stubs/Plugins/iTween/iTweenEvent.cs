@@ -6,6 +6,8 @@ using UnityEngine;
 /// Time.deltaTime (so timeScale 0 holds it), linearly, after delay seconds, over time seconds.
 /// To/By kinds: amount is the target (To) or the offset (By; a factor per axis for ScaleBy, degrees for
 /// RotateBy). PunchScale swings the scale by up to amount and settles back where it started.
+/// iTween's "oncomplete": the message onComplete is sent to onCompleteTarget (null: this object) when the
+/// tween ends, and for a looping tween at the end of every cycle.
 /// </summary>
 public class iTweenEvent : MonoBehaviour
 {
@@ -19,9 +21,12 @@ public class iTweenEvent : MonoBehaviour
 	public float time = 1f;
 	public float delay;
 	public LoopType loopType = LoopType.none;
+	public string onComplete = "";
+	public GameObject onCompleteTarget;
 
 	bool playing;
 	float elapsed;
+	int cycles;
 	Vector3 startPosition, startScale, startEuler;
 
 	public bool IsPlaying { get { return playing; } }
@@ -38,6 +43,7 @@ public class iTweenEvent : MonoBehaviour
 		startScale = transform.localScale;
 		startEuler = transform.localEulerAngles;
 		elapsed = 0f;
+		cycles = 0;
 		playing = true;
 	}
 
@@ -59,7 +65,10 @@ public class iTweenEvent : MonoBehaviour
 		{
 			Apply(Mathf.Min(phase, 1f));
 			if (phase >= 1f)
+			{
 				playing = false;
+				Complete();
+			}
 		}
 		else if (loopType == LoopType.loop)
 		{
@@ -70,6 +79,17 @@ public class iTweenEvent : MonoBehaviour
 			float cycle = phase % 2f;
 			Apply(cycle <= 1f ? cycle : 2f - cycle);
 		}
+		while (playing && loopType != LoopType.none && cycles < (int)phase)
+		{
+			cycles++;
+			Complete();
+		}
+	}
+
+	void Complete()
+	{
+		if (!string.IsNullOrEmpty(onComplete))
+			(onCompleteTarget != null ? onCompleteTarget : gameObject).SendMessage(onComplete, SendMessageOptions.DontRequireReceiver);
 	}
 
 	void Apply(float p)

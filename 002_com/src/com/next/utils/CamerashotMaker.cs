@@ -32,6 +32,7 @@ namespace com.next.utils
         }
 
         public void TakeCamerashotIntoTexture ( Camera mainCamera, GameObject gameObjectToTakeCamerashotOf, Vector2 camerashotSize, bool useNGUIManualHeight, Action<Texture2D> OnTextureCreated ) {
+            this.mainCamera = mainCamera;
             this.gameObjectToTakeCamerashotOf = gameObjectToTakeCamerashotOf;
             this.camerashotSize = camerashotSize;
 

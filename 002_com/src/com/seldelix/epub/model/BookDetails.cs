@@ -1,5 +1,6 @@
 using System;
 using com.seldelix.epub.model.wrapper;
+using com.seldelix.reader.core;
 using com.next.utils;
 using com.next.errors;
 using com.seldelix.epub.model.xml;

@@ -6,6 +6,7 @@ using com.seldelix.epub.model.xml;
 using com.next.utils;
 using com.next.errors;
 using System.IO;
+using com.seldelix.reader.core;
 using com.seldelix.reader.presentation.localization;
 
 namespace com.seldelix.epub.model.inner {

@@ -143,6 +143,8 @@ namespace com.seldelix.games.shared.puzzle
 
         private void OnCloseButtonClicked(GameObject go)
         {
+            // The board is left as it is: LoadGame restores it on the next start.
+            SaveBoard();
             Config.GameListener.OnGameClosed(Config.GameInfo);
         }
 

@@ -79,7 +79,9 @@ namespace com.seldelix.games.shared.puzzle
         public T LoadFromXML<T>(string filepath)
         {
             string data;
-            FileReadStream reader = new FileReadStream(filepath);
+            // The save file lies in persistentDataPath and is read on the main thread, where
+            // FileReadStream (served by FileStreamHelper for other threads) gives nothing.
+            IOFileReadStream reader = new IOFileReadStream(filepath);
             StreamReader textReader = new StreamReader(reader);
             string data2 = textReader.ReadToEnd();
             textReader.Close();

@@ -1,0 +1,45 @@
+using com.next.utils;
+using com.seldelix.reader.core;
+using UnityEngine;
+
+namespace Player
+{
+	/// <summary>
+	/// The reader's part of the app's scene: a UI root with its UI camera, a main camera, a UIAnchor
+	/// (whose camera the page flip reads) and under it the Reader on its UIPanel; beside them the
+	/// FileStreamHelper the book parser reads through.
+	/// </summary>
+	public static class ReaderScene
+	{
+		public static Reader Build()
+		{
+			// The book parser reads its files through the scene's FileStreamHelper.
+			new GameObject("FileStreamHelper").AddComponent<FileStreamHelper>();
+
+			GameObject mainCamera = new GameObject("Main Camera");
+			mainCamera.tag = "MainCamera";
+			mainCamera.AddComponent<Camera>().depth = -1;
+
+			GameObject root = new GameObject("UI Root");
+			root.AddComponent<UIRoot>().manualHeight = 768;
+
+			GameObject uiCamera = new GameObject("Camera");
+			uiCamera.transform.parent = root.transform;
+			uiCamera.transform.localScale = Vector3.one;
+			Camera camera = uiCamera.AddComponent<Camera>();
+			camera.orthographic = true;
+			camera.orthographicSize = 1f;
+			camera.clearFlags = CameraClearFlags.Depth;
+			uiCamera.AddComponent<UICamera>();
+
+			GameObject anchor = new GameObject("Anchor");
+			anchor.transform.parent = uiCamera.transform;
+			anchor.AddComponent<UIAnchor>().uiCamera = camera;
+
+			GameObject reader = new GameObject("Reader");
+			reader.transform.parent = anchor.transform;
+			reader.AddComponent<UIPanel>();
+			return reader.AddComponent<Reader>();
+		}
+	}
+}

@@ -1,0 +1,177 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using com.next.errors;
+using com.next.threading;
+using com.next.utils;
+using com.seldelix.epub.model;
+using com.seldelix.epub.model.games;
+using com.seldelix.epub.model.inner;
+using com.seldelix.epub.model.wrapper;
+using com.seldelix.epub.parsing;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>J9 (parse a book folder through TBEpubManager, errors on broken copies) and J10 (CheckEpubValidity).</summary>
+	public class EpubTests : Frames
+	{
+		static string Book { get { return Application.streamingAssetsPath + "/ePub"; } }
+
+		ExtendedBookDetails details;
+		NMError error;
+
+		public EpubTests()
+		{
+			// As the app's frontend does: the file reads of the parser go through it on the main thread.
+			FileStreamHelper.Instance.Check();
+			NMDispatcher.Instance.Initialize();
+		}
+
+		void Parse(string folder)
+		{
+			bool done = false;
+			TBEpubManager.Instance.ParseBookDetailsInBackground(new TBBookDetailsParseTask(folder,
+				t => { details = ((TBBookDetailsParseTask)t).BookDetails; done = true; },
+				e => { error = e; done = true; }));
+			Assert.True(RunUntil(() => done, 10));
+		}
+
+		/// <summary>A copy of the sample book in the temp folder, to break.</summary>
+		string CopyBook()
+		{
+			string to = Path.Combine(Temp, "book");
+			foreach (string f in Directory.GetFiles(Book, "*", SearchOption.AllDirectories)) {
+				string dest = Path.Combine(to, Path.GetRelativePath(Book, f));
+				Directory.CreateDirectory(Path.GetDirectoryName(dest));
+				File.Copy(f, dest);
+			}
+			return to;
+		}
+
+		[Fact]
+		public void TheSampleBookParsesIntoPagesTextsNarrationHintsLogicAndGames()
+		{
+			Parse(Book);
+			Assert.Null(error);
+			Assert.Equal(BookDetails.BookType.Picturebook, details.bookType);
+			Assert.Equal(3, details.BookScenes.Count);
+			TBPicturebookScene page1 = details.BookScenes[0];
+			Assert.Equal("The Sun", page1.SceneTitle);
+			Assert.Equal(new Vector2(1024, 768), page1.SceneFrame.FrameSize);
+			var overlays = page1.SceneFrame.getAllFrameOverlaysByLanguage("XX");
+			Assert.Equal(IMAGE_OVERLAY_TYPE.SIMPLE_IMAGE, ((TBPicturebookImageOverlay)overlays["sun"]).OverlayType);
+			var text = page1.SceneFrame.getAllTextOverlays().Values.SelectMany(d => d.Values).Single();
+			Assert.Contains("time", string.Join("", text.TextEntries.Select(e => e.Text)));
+			var narration = details.SpeakerScenes[0].GetAllSpeakerSoundItems();
+			Assert.Equal(TBSpeakerSoundItem.SoundItemType.Clip, narration[0].Type);
+			Assert.Equal(4.5f, narration[0].ClipEnd);
+			Assert.Equal(TBSpeakerSoundItem.SoundItemType.TextHighlight, narration[1].Type);
+			Assert.Equal(1.2f, narration[1].ClipBegin, 3);
+			Assert.True(details.hintConfig.HintsEnabled);
+			Assert.True(details.userDefinedActionObjects.ContainsKey("ball"));
+			Assert.NotNull(details.BookReaderConfig.getGameConfig<TBMemoryGameMetaData>());
+			Assert.NotNull(details.BookReaderConfig.getGameConfig<TBPuzzleGameMetaData>());
+			Assert.EndsWith("images/outline.png", details.BookReaderConfig.getGameConfig<TBDoodleGameMetaData>().pathToDoodleImage);
+		}
+
+		[Fact]
+		public void ABookWithoutItsOpfFailsWithTheContentOpfStage()
+		{
+			string book = CopyBook();
+			File.Delete(Path.Combine(book, "OEBPS", "content.opf"));
+			Parse(book);
+			Assert.Null(details);
+			Assert.Equal(ERR_TYPE.EXCEPTION_MESSAGE, error.ErrorType);
+			Assert.Contains("content.opf", error.ErrMessage);
+		}
+
+		[Fact]
+		public void APicturebookWithoutItsLogicFileFails()
+		{
+			string book = CopyBook();
+			File.Delete(Path.Combine(book, "OEBPS", "anim", "logic.lxml"));
+			Parse(book);
+			Assert.Null(details);
+			Assert.Contains("logic.xml", error.ErrMessage);
+		}
+
+		[Fact]
+		public void ABadNcxFailsWithTheTocStage()
+		{
+			string book = CopyBook();
+			File.WriteAllText(Path.Combine(book, "OEBPS", "toc.ncx"), "<ncx xmlns=\"http://www.daisy.org/z3986/2005/ncx/\"><head><meta content=\"no name\"/></head></ncx>");
+			Parse(book);
+			Assert.Null(details);
+			Assert.Contains("toc.ncx", error.ErrMessage);
+		}
+
+		[Fact]
+		public void APagesAnimationParsesWithFrameValuesCarriedOver()
+		{
+			Parse(Book);
+			bool done = false;
+			TBAnimationScene scene = null;
+			TBEpubManager.Instance.ParseAnimationForSceneInBackground(new TBAnimationSceneParseTask(details, details.BookScenes[0],
+				t => { scene = ((TBAnimationSceneParseTask)t).ParsedAnimationScene; done = true; }, e => done = true));
+			Assert.True(RunUntil(() => done, 10));
+			TBAnimation spin = scene.Animations["sun_spin"];
+			Assert.Equal(TBEventType.TOUCH, spin.EventType);
+			Assert.Equal("sun", spin.OnObjectID);
+			Assert.Equal(0.1f, spin.TimePerFrame, 3);
+			var frames = spin.AnimationObjects["sun"].AnimationFrames;
+			Assert.Equal(4, frames.Count);
+			Assert.Equal(819m, frames[1].PositionX);
+			Assert.Equal(180m, frames[1].Rotation);
+			Assert.Equal(2m, frames[2].ScaleX);
+			Assert.Equal(360m, frames[3].Rotation);
+			Assert.Equal(1m, frames[3].ScaleY);
+		}
+
+		string Zip(string name, bool mimetypeFirst, string mimetype = "application/epub+zip")
+		{
+			string path = Path.Combine(Temp, name);
+			using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create)) {
+				if (!mimetypeFirst) Write(zip, "META-INF/container.xml", "<container/>", CompressionLevel.Optimal);
+				Write(zip, "mimetype", mimetype, CompressionLevel.NoCompression);
+				Write(zip, "OEBPS/content.opf", "<package/>", CompressionLevel.Optimal);
+			}
+			return path;
+		}
+
+		static void Write(ZipArchive zip, string entry, string text, CompressionLevel level)
+		{
+			using (Stream s = zip.CreateEntry(entry, level).Open()) {
+				byte[] b = Encoding.ASCII.GetBytes(text);
+				s.Write(b, 0, b.Length);
+			}
+		}
+
+		/// <summary>The check reads through FileReadStream, which waits for the main thread: run it on a worker, as the parser does.</summary>
+		NMError Check(string path)
+		{
+			NMError result = null;
+			bool done = false;
+			new System.Threading.Thread(() => { result = TBEpubManager.Instance.CheckEpubValidity(path); done = true; }).Start();
+			Assert.True(RunUntil(() => done, 10));
+			return result;
+		}
+
+		[Fact]
+		public void CheckEpubValidityAcceptsAGoodEpubAndNamesEachFault()
+		{
+			Assert.Null(Check(Zip("good.epub", true)));
+			Assert.Equal(ERR_TYPE.EPUB_CHECK_FAILED_WRONG_FILE_EXTENSION, Check(Zip("good.EPUB", true)).ErrorType);
+			Assert.Equal(ERR_TYPE.EPUB_CHECK_FAILED_MIMETYPE_ENTRY_MISSING, Check(Zip("late.epub", false)).ErrorType);
+			Assert.Equal(ERR_TYPE.EPUB_CHECK_FAILED_MIMETYPE_WRONG_TYPE, Check(Zip("type.epub", true, "application/zip+epub")).ErrorType);
+			string shortFile = Path.Combine(Temp, "short.epub");
+			File.WriteAllText(shortFile, "PK");
+			Assert.Equal(ERR_TYPE.EPUB_CHECK_FAILED_CAN_NOT_READ_HEADER, Check(shortFile).ErrorType);
+			string notZip = Path.Combine(Temp, "text.epub");
+			File.WriteAllText(notZip, new string('x', 100));
+			Assert.Equal(ERR_TYPE.EPUB_CHECK_FAILED_CORRUPTED_ZIP_HEADER, Check(notZip).ErrorType);
+		}
+	}
+}

@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using com.seldelix.reader.api;
+using com.seldelix.reader.core;
+using com.seldelix.reader.presentation.audiorecorder;
+using com.seldelix.reader.presentation.imprint;
+using com.seldelix.reader.utils;
+using com.seldelix.reader.webview;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>J18 (audio recorder), J20 (imprint page), J12 (screenshot navigation) on the player's scene.</summary>
+	public class RecorderImprintTests : Frames, IDisposable
+	{
+		static string Book { get { return Application.streamingAssetsPath + "/ePub"; } }
+
+		Reader reader;
+		readonly List<string> loaded = new List<string>();
+		readonly StringWriter output = new StringWriter();
+		readonly TextWriter console = Console.Out;
+
+		Reader Open()
+		{
+			Console.SetOut(output);
+			reader = Player.ReaderScene.Build();
+			FrameLoop.Step();
+			bool done = false;
+			ReaderAPI.Instance.Bookloading.FinishedLoadingBook += () => done = true;
+			ReaderAPI.Instance.Bookloading.LoadBook(Book, "<p>Printed by Sample &amp; Sons</p>");
+			Assert.True(RunUntil(() => done, 20), output.ToString());
+			reader.PageLoaded += n => loaded.Add("page " + n);
+			return reader;
+		}
+
+		void Show(int page)
+		{
+			loaded.Clear();
+			reader.DisplayPage(page, false);
+			Assert.True(RunUntil(() => loaded.Contains("page " + page), 20));
+		}
+
+		static GameObject Find(string name)
+		{
+			return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+				.Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		}
+
+		public new void Dispose()
+		{
+			Console.SetOut(console);
+			base.Dispose();
+		}
+
+		/// <summary>The HTML of the imprint's web view pages.</summary>
+		static string ImprintHtml()
+		{
+			var webView = (PowerUIWebView)UnityEngine.Object.FindObjectOfType(typeof(PowerUIWebView));
+			var pages = (List<PowerUI.WorldUI>)typeof(PowerUIWebView).GetField("nativeWebViews", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(webView);
+			return string.Concat(pages.Select(p => p.document.body.innerHTML));
+		}
+
+		[Fact]
+		public void J20_ImprintPageShowsTheTextAndItsButtonsOpenTheirPages()
+		{
+			Open();
+			ReaderAPI.Instance.Configuration.ImprintSharingOptionsEnabled = true;
+			Show(reader.NumberOfPages);
+			Assert.True(reader.IsImprintPage);
+			var controller = (TBImprintViewControllerPowerUI)UnityEngine.Object.FindObjectOfType(typeof(TBImprintViewControllerPowerUI));
+			Assert.True(RunUntil(() => controller.IsControllerReady));
+			Assert.Contains("Printed by Sample", ImprintHtml());
+
+			UICamera.Tap(Find("StoreButton"));
+			UICamera.Tap(Find("FacebookButton"));
+			FrameLoop.Step();
+			Assert.Contains("OpenURL: http://www.bookstore.example/", output.ToString());
+			Assert.Contains("OpenURL: http://www.facebook.com/", output.ToString());
+		}
+
+		/// <summary>A recorder on its own, recording into a folder of the test.</summary>
+		TBAudioRecorder Recorder(float maxSeconds)
+		{
+			string dir = Path.Combine(Temp, "recordedAudioFiles", "book");
+			Directory.CreateDirectory(dir);
+			TBAudioRecorder recorder = TBAudioRecorder.Instance;
+			recorder.ConfigureRecordedAudioDirectory(dir);
+			recorder.ConfigureCurrentSceneNumber(0);
+			recorder.ConfigureMaxRecordTimeInSeconds(maxSeconds);
+			return recorder;
+		}
+
+		[Fact]
+		public void J18_RecorderWindowRecordsPlaysDeletesAndClosesThroughItsButtons()
+		{
+			Open();
+			Show(0);
+			reader.OpenAudioRecorder();
+			Assert.True(RunUntil(() => Find("RecordStopButton") != null));
+			FrameLoop.Step();
+			string file = Path.Combine(TBConst.RECORDED_AUDIO_PATH, "ePub", "0.m4a");
+
+			UICamera.Tap(Find("RecordStopButton"));
+			FrameLoop.Run(1f);
+			Assert.True(TBAudioRecorder.Instance.IsAudioRecorderRecording());
+			UICamera.Tap(Find("RecordStopButton"));
+			Assert.True(RunUntil(() => TBAudioRecorder.Instance.IsAudioRecorderStopped() && File.Exists(file)));
+
+			UICamera.Tap(Find("PlayStopButton"));
+			Assert.True(TBAudioRecorder.Instance.IsAudioRecorderPlaying());
+			Assert.True(RunUntil(() => TBAudioRecorder.Instance.IsAudioRecorderStopped()));
+
+			UICamera.Tap(Find("DeleteButton"));
+			FrameLoop.Step();
+			Assert.True(File.Exists(file));
+			UICamera.Tap(Find("ConfirmContainer"));
+			FrameLoop.Step();
+			Assert.False(File.Exists(file));
+
+			UICamera.Tap(Find("RejectContainer"));
+			Assert.True(RunUntil(() => Find("RecordStopButton") == null));
+		}
+
+		[Fact]
+		public void RecordingIsCutAtTheBudgetLeftAndCountsAgainstIt()
+		{
+			TBAudioRecorder recorder = Recorder(2f);
+			Assert.True(recorder.RecordAudio());
+			Assert.True(RunUntil(() => recorder.IsAudioRecorderStopped()));
+			Assert.True(recorder.HasRecordedAudio());
+			Assert.InRange(FrameLoop.StepSeconds, 0f, 1f);
+			Assert.True(recorder.UsedRecordingTimeInPercent() > 0f);
+			Assert.True(recorder.AvailableRecordingTimeInSeconds() >= 0f);
+		}
+
+		[Fact]
+		public void NoRecordingWhilePlaying()
+		{
+			TBAudioRecorder recorder = Recorder(60f);
+			recorder.RecordAudio();
+			FrameLoop.Run(0.5f);
+			recorder.StopRecordingAudio();
+			Assert.True(RunUntil(() => recorder.HasRecordedAudio()));
+			Assert.True(recorder.PlayRecordedAudio());
+			Assert.False(recorder.RecordAudio());
+			Assert.True(recorder.IsAudioRecorderPlaying());
+		}
+
+		[Fact]
+		public void J12_NavigationPanelListsThePagesAndOpensTheOneTapped()
+		{
+			Open();
+			Show(0);
+			reader.ControlPanel.gameObject.SetActive(true);
+			FrameLoop.Step();
+			UICamera.Tap(reader.ControlPanel.ButtonOpenControlPanel.gameObject);
+			FrameLoop.Run(1f);
+			UICamera.Tap(reader.ControlPanel.ButtonScreenshotNav.gameObject);
+			FrameLoop.Run(1f);
+			Assert.NotNull(Find("NavigationItem2"));
+			Assert.NotNull(Find("NavigationItem3"));
+			Assert.NotNull(Find("NavigationItem1").GetComponent<com.seldelix.reader.presentation.navigation.NavigationItem>().Screenshot.mainTexture);
+			loaded.Clear();
+			UICamera.Tap(Find("NavigationItem2"));
+			Assert.True(RunUntil(() => loaded.Contains("page 2"), 20));
+			reader.LogToc();
+			Assert.Contains("Apple and Ball", output.ToString());
+		}
+	}
+}
