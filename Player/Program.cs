@@ -84,7 +84,7 @@ namespace Player
 					Run(Number(words, 2));
 					UICamera.Hold(target, false);
 				} else {
-					UICamera.Drag(target, new Vector2(Number(words, 2), Number(words, 3)));
+					Drag(target, new Vector2(Number(words, 2), Number(words, 3)));
 				}
 				break;
 			case "key":
@@ -112,6 +112,27 @@ namespace Player
 				FrameLoop.Step();
 				System.Threading.Thread.Sleep(2);
 			}
+		}
+
+		/// <summary>
+		/// A finger that goes down on the object, moves by delta screen pixels over a few frames
+		/// (the mouse follows, for code that reads Input) and lifts.
+		/// </summary>
+		static void Drag(GameObject target, Vector2 delta)
+		{
+			const int steps = 5;
+			Camera camera = NGUITools.FindCameraForLayer(target.layer);
+			Vector3 start = camera != null ? camera.WorldToScreenPoint(target.transform.position) : Input.mousePosition;
+			Input.SetMouse(start, true);
+			FrameLoop.Step();
+			UICamera.Hold(target, true);
+			for (int i = 1; i <= steps; i++) {
+				Input.SetMouse(start + (Vector3)(delta * i / steps), true);
+				UICamera.Drag(target, delta / steps);
+				FrameLoop.Step();
+			}
+			UICamera.Hold(target, false);
+			Input.SetMouse(start + (Vector3)delta, false);
 		}
 
 		static float Number(string[] words, int index)
@@ -199,6 +220,11 @@ namespace Player
 				} else if (texture != null && texture.enabled && texture.mainTexture != null) {
 					shows += " texture " + texture.mainTexture.name;
 				}
+			}
+			PowerUI.WorldUI view = PowerUI.WorldUI.ForObject(t.gameObject);
+			if (view != null) {
+				string html = System.Text.RegularExpressions.Regex.Replace(view.document.body.innerHTML ?? "", "<[^>]*>|\\s+", " ").Trim();
+				shows += " html \"" + (html.Length > 80 ? html.Substring(0, 80) + "..." : html) + "\"";
 			}
 			Console.WriteLine(indent + t.name + shows);
 			for (int i = 0; i < t.childCount; i++) {

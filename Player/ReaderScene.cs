@@ -29,15 +29,19 @@ namespace Player
 			Camera camera = uiCamera.AddComponent<Camera>();
 			camera.orthographic = true;
 			camera.orthographicSize = 1f;
+			camera.nearClipPlane = -10f;
+			camera.farClipPlane = 10f;
 			camera.clearFlags = CameraClearFlags.Depth;
 			uiCamera.AddComponent<UICamera>();
 
 			GameObject anchor = new GameObject("Anchor");
 			anchor.transform.parent = uiCamera.transform;
+			anchor.transform.localScale = Vector3.one;
 			anchor.AddComponent<UIAnchor>().uiCamera = camera;
 
 			GameObject reader = new GameObject("Reader");
 			reader.transform.parent = anchor.transform;
+			reader.transform.localScale = Vector3.one;
 			reader.AddComponent<UIPanel>();
 			return reader.AddComponent<Reader>();
 		}

@@ -151,6 +151,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J29_LanguageSelectionSetsNGUIsLanguageAndUILocalizeXFollowsLocalizationX()
+		{
+			Localization.language = "de";
+			Start();
+			Player.Program.Execute("add LanguageSelection");
+			Player.Program.Execute("add UILocalizeX");
+			UIPopupList list = Find("LanguageSelection(Clone)").GetComponent<UIPopupList>();
+			Assert.Equal(new[] { "de", "en", "cn" }, list.items);
+			Assert.Equal("de", list.value);
+			Assert.Equal("Yes", Text("LocalizedLabel(Clone)"));
+
+			Tap("LanguageSelection(Clone)");
+			Assert.Equal("en", Localization.language);
+			Assert.Equal("Hold the button for 3 seconds.", Text("Frame/Cloud/Text"));
+			OpenSettings();
+			Tap("Frame/Settings/SettingsPanel/LanguageButton");
+			Assert.Equal("cn", LocalizationX.instance.currentLanguage);
+			Assert.Equal("是", Text("LocalizedLabel(Clone)"));
+		}
+
+		[Fact]
 		public void J4_TheImprintTabsShowTheBooksTextsAndResetTheScroll()
 		{
 			Start();

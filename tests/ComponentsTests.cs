@@ -25,47 +25,50 @@ namespace Tests
 			Dispose();
 		}
 
-		/// <summary>The text field with its keyboard, as `add SimpleUIInput` places it under a UI root.</summary>
-		static GameObject TextInput()
+		/// <summary>The keyboard and a text field, as `add KeyboardController` and `add TYPE` place them under a UI root.</summary>
+		static GameObject TextInput(string type = "SimpleUIInput")
 		{
 			GameObject root = new GameObject("UI Root");
 			root.AddComponent<UIRoot>().manualHeight = 768;
-			GameObject input = NGUITools.AddChild(root, (GameObject)Resources.Load("Prefabs/Add/SimpleUIInput", typeof(GameObject)));
+			NGUITools.AddChild(root, (GameObject)Resources.Load("Prefabs/Add/KeyboardController", typeof(GameObject)));
+			NGUITools.AddChild(root, (GameObject)Resources.Load("Prefabs/Add/" + type, typeof(GameObject)));
 			FrameLoop.Step();
-			return input;
+			return root;
 		}
 
-		static void Tap(GameObject input, string path)
+		const string Keys = "OnScreenKeyboard(Clone)/Keyboard/";
+
+		static void Tap(GameObject root, string path)
 		{
-			UICamera.Tap(input.transform.Find(path).gameObject);
+			UICamera.Tap(root.transform.Find(path).gameObject);
 			FrameLoop.Run(0.1f);
 		}
 
 		[Fact]
 		public void J27_KeysTypedOnTheKeyboardReachTheFieldAndReturnSubmits()
 		{
-			GameObject input = TextInput();
-			SimpleUIInput field = input.GetComponentInChildren<SimpleUIInput>();
-			KeyboardController keyboard = input.GetComponentInChildren<KeyboardController>();
+			GameObject ui = TextInput();
+			SimpleUIInput field = ui.GetComponentInChildren<SimpleUIInput>();
+			KeyboardController keyboard = ui.GetComponentInChildren<KeyboardController>();
 			Assert.False(keyboard.StandardKeyboard.gameObject.activeSelf);
 			int submitted = 0;
 			field.onSubmit += () => submitted++;
 
-			Tap(input, "Panel/Field");
+			Tap(ui, "TextInput(Clone)/Panel/Field");
 			Assert.True(keyboard.KeyboardVisible);
 			foreach (string key in new[] { "H", "I", "Space" }) {
-				Tap(input, "Keyboard/Standard/Keys/" + key);
+				Tap(ui, Keys + "Standard/Keys/" + key);
 			}
-			Tap(input, "Keyboard/Standard/Keys/Specials");
+			Tap(ui, Keys + "Standard/Keys/Specials");
 			Assert.True(keyboard.SpecialsKeyboard.gameObject.activeSelf);
-			Tap(input, "Keyboard/Specials/Keys/Exclamation");
-			Tap(input, "Keyboard/Specials/Keys/Backspace");
-			Tap(input, "Keyboard/Specials/Keys/Standard");
-			Tap(input, "Keyboard/Standard/Keys/Z");
+			Tap(ui, Keys + "Specials/Keys/Exclamation");
+			Tap(ui, Keys + "Specials/Keys/Backspace");
+			Tap(ui, Keys + "Specials/Keys/Standard");
+			Tap(ui, Keys + "Standard/Keys/Z");
 			Assert.Equal("Hi z", field.Value);
 			Assert.Equal("Hi z|", field.Label.text);
 
-			Tap(input, "Keyboard/Standard/Keys/Return");
+			Tap(ui, Keys + "Standard/Keys/Return");
 			Assert.Equal(1, submitted);
 			Assert.False(keyboard.KeyboardVisible);
 			Assert.Equal("Hi z", field.Label.text);
@@ -74,14 +77,28 @@ namespace Tests
 		[Fact]
 		public void J27_TappingTheGivenObjectHidesTheKeyboardAndAnEmptyFieldShowsItsPlaceholder()
 		{
-			GameObject input = TextInput();
-			KeyboardController keyboard = input.GetComponentInChildren<KeyboardController>();
-			Tap(input, "Panel/Field");
+			GameObject ui = TextInput();
+			KeyboardController keyboard = ui.GetComponentInChildren<KeyboardController>();
+			Tap(ui, "TextInput(Clone)/Panel/Field");
 			Assert.True(keyboard.StandardKeyboard.gameObject.activeSelf);
-			Tap(input, "Panel/Background");
+			Tap(ui, "TextInput(Clone)/Panel/Background");
 			Assert.False(keyboard.KeyboardVisible);
 			Assert.False(keyboard.StandardKeyboard.gameObject.activeSelf);
-			Assert.Equal("Your name", input.GetComponentInChildren<SimpleUIInput>().Label.text);
+			Assert.Equal("Your name", ui.GetComponentInChildren<SimpleUIInput>().Label.text);
+		}
+
+		[Fact]
+		public void J27_AnNGUIInputOpensTheKeyboardAndLiftsItsPanelUntilDeselected()
+		{
+			GameObject ui = TextInput("TBUIInput");
+			KeyboardController keyboard = ui.GetComponentInChildren<KeyboardController>();
+			Transform panel = ui.transform.Find("TBTextInput(Clone)/Panel");
+			Tap(ui, "TBTextInput(Clone)/Panel/MailField");
+			Assert.True(RunUntil(() => panel.localPosition.y == 392f));
+			Assert.True(keyboard.KeyboardVisible);
+			Tap(ui, "TBTextInput(Clone)/Panel/Background");
+			Assert.True(RunUntil(() => panel.localPosition.y == 0f));
+			Assert.False(keyboard.KeyboardVisible);
 		}
 
 		static Touch Finger(int id)

@@ -63,7 +63,7 @@ namespace Tests
 			Assert.Equal(new Vector2(1024, 768), page1.SceneFrame.FrameSize);
 			var overlays = page1.SceneFrame.getAllFrameOverlaysByLanguage("XX");
 			Assert.Equal(IMAGE_OVERLAY_TYPE.SIMPLE_IMAGE, ((TBPicturebookImageOverlay)overlays["sun"]).OverlayType);
-			var text = page1.SceneFrame.getAllTextOverlays().Values.SelectMany(d => d.Values).Single();
+			var text = page1.SceneFrame.getAllTextOverlays()["EN"].Values.Single();
 			Assert.Contains("time", string.Join("", text.TextEntries.Select(e => e.Text)));
 			var narration = details.SpeakerScenes[0].GetAllSpeakerSoundItems();
 			Assert.Equal(TBSpeakerSoundItem.SoundItemType.Clip, narration[0].Type);

@@ -1,105 +1,269 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using com.next.threading;
-using com.next.utils;
-using com.seldelix.epub.model.games;
-using com.seldelix.epub.model.inner;
-using com.seldelix.epub.parsing;
+using com.norvibex.games.paint;
 using com.seldelix.games.shared;
+using com.seldelix.games.shared.match;
 using com.seldelix.games.shared.memory;
+using com.seldelix.games.shared.puzzle;
+using com.seldelix.reader.api;
+using com.seldelix.reader.core;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
-	/// <summary>J23/J24: the games started as PicturebookReader starts them (repacked config from the sample book,
-	/// a game component on the reader panel, PrepareForScreenshot, StartGame), played by taps.</summary>
-	public class GamesTests : Frames, IGameListener
+	/// <summary>J23-J26: the games started through GameAPI on the player's reader scene with the sample book,
+	/// played by taps, drags and the mouse, closed back to the reader.</summary>
+	public class GamesTests : Frames
 	{
 		readonly List<string> events = new List<string>();
 		GameScoreInfo score;
-		ExtendedBookDetails book;
-		GameObject readerPanel;
+		Reader reader;
 
-		public void OnGameFinishedLoading(GameInfo info) { events.Add("loaded " + info.GameName); }
-		public void OnGameLoadingError(GameInfo info, string error) { events.Add("error " + error); }
-		public void OnGameFinished(GameInfo info, GameScoreInfo s) { score = s; events.Add("finished " + info.GameName); }
-		public void OnGameClosed(GameInfo info) { events.Add("closed " + info.GameName); }
-
-		public GamesTests()
+		void Open()
 		{
-			// The memory record file's path is fixed at the first use, as persistentDataPath is on a device.
+			// The memory record file's path is fixed at its first use, as persistentDataPath is on a device.
 			typeof(MemoryPlayerSaver).GetField("_prefsPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-				.SetValue(null, Temp + "/PlayerPrefs.pp");
-			FileStreamHelper.Instance.Check();
-			NMDispatcher.Instance.Initialize();
-			bool done = false;
-			TBEpubManager.Instance.ParseBookDetailsInBackground(new TBBookDetailsParseTask(Application.streamingAssetsPath + "/ePub",
-				t => { book = ((TBBookDetailsParseTask)t).BookDetails; done = true; }, e => done = true));
-			Assert.True(RunUntil(() => done, 10));
-			Assert.NotNull(book);
-			readerPanel = new GameObject("Reader");
-			readerPanel.AddComponent<UIPanel>();
+				.SetValue(null, Application.persistentDataPath + "/PlayerPrefs.pp");
+			reader = Player.ReaderScene.Build();
+			FrameLoop.Step();
+			bool loaded = false, page = false;
+			ReaderAPI.Instance.Bookloading.FinishedLoadingBook += () => loaded = true;
+			ReaderAPI.Instance.Bookloading.LoadBook(Application.streamingAssetsPath + "/ePub", "Imprint");
+			Assert.True(RunUntil(() => loaded, 20));
+			reader.PageLoaded += n => page = true;
+			reader.DisplayPage(0, true);
+			Assert.True(RunUntil(() => page, 20));
+			GameAPI api = ReaderAPI.Instance.Games;
+			api.GameFinishedLoading += g => events.Add("loaded " + g.GameName);
+			api.GameClosed += g => events.Add("closed " + g.GameName);
+			api.GameFinished += (g, s) => { score = s; events.Add("finished " + g.GameName); };
 		}
 
-		T Start<T, C>(C config) where T : Game where C : GameConfig
+		void Start(GAME_TYPE type)
 		{
-			T game = readerPanel.AddComponent<T>();
-			typeof(T).GetProperty("Config").SetValue(game, config);
-			GameObject loaded = null;
-			game.PrepareForScreenshot(go => loaded = go);
-			Assert.True(RunUntil(() => loaded != null));
-			game.StartGame();
-			return game;
+			GameAPI api = ReaderAPI.Instance.Games;
+			api.StartGame(type == GAME_TYPE.MATCH ? new GameInfo(type, "MATCH") : api.AvailableGames.First(g => g.GameType == type));
+			Assert.True(RunUntil(() => events.Contains("loaded " + type), 20));
 		}
 
-		MemoryGame StartMemory()
+		void Close(GameObject button, string game)
 		{
-			MemoryConfig config = GameConfigRepacker.getMemoryConfigFromGameMetaData(book.BookReaderConfig.getGameConfig<TBMemoryGameMetaData>(),
-				readerPanel, new Rect(0, 0, 1024, 768), 1f, this, true);
-			MemoryGame game = Start<MemoryGame, MemoryConfig>(config);
+			UICamera.Tap(button);
+			Assert.True(RunUntil(() => !reader.PicturebookReader.IsInGame && GameObject.Find(game) == null, 20));
+			Assert.Contains("closed " + game, events);
+		}
+
+		/// <summary>A finger on the object that moves to a world point and lifts.</summary>
+		static void Finger(GameObject go, Vector3 to)
+		{
+			Mouse(go.transform.position, true);
+			UICamera.Hold(go, true);
+			Mouse(to, true);
+			UICamera.Hold(go, false);
+			Mouse(to, false);
+		}
+
+		static void Mouse(Vector3 world, bool down)
+		{
+			Input.SetMouse(UICamera.currentCamera.WorldToScreenPoint(world), down);
+			FrameLoop.Step();
+		}
+
+		static List<T> All<T>() where T : Component { return Object.FindObjectsOfType<T>().Where(c => c != null).ToList(); }
+
+		void StartMemory()
+		{
+			Start(GAME_TYPE.MEMORY);
 			// The board reports loaded once its cards are dealt, after the game's own report.
-			Assert.True(RunUntil(() => events.Count(e => e.StartsWith("loaded")) == 2));
-			Assert.True(RunUntil(() => Cards().All(c => c.CardClickable)));
-			return game;
+			Assert.True(RunUntil(() => events.Count(e => e == "loaded MEMORY") == 2 && All<MemoryCard>().All(c => c.CardClickable)));
 		}
-
-		static List<MemoryCard> Cards() { return Object.FindObjectsOfType<MemoryCard>().Where(c => c != null).ToList(); }
 
 		[Fact]
 		public void J23_MemoryIsPlayedToTheEndByTappingPairs()
 		{
+			Open();
 			StartMemory();
-			Assert.Equal(16, Cards().Count);
-			while (Cards().Count > 0) {
-				int n = Cards()[0].CardNumber;
-				foreach (MemoryCard c in Cards().Where(c => c.CardNumber == n).ToList()) {
+			Assert.Equal(16, All<MemoryCard>().Count);
+			while (All<MemoryCard>().Count > 0) {
+				int n = All<MemoryCard>()[0].CardNumber;
+				foreach (MemoryCard c in All<MemoryCard>().Where(c => c.CardNumber == n).ToList()) {
 					UICamera.Tap(c.gameObject);
 					Assert.True(RunUntil(() => c.CardClickable));
 				}
-				Assert.True(RunUntil(() => Cards().All(c => c.CardNumber != n)));
+				Assert.True(RunUntil(() => All<MemoryCard>().All(c => c.CardNumber != n)));
 			}
 			Assert.True(RunUntil(() => score != null));
 			Assert.Equal(800, score.Score);
-			Assert.Contains("finished MEMORY", events);
-			MemoryBoard board = Object.FindObjectOfType<MemoryBoard>();
-			UICamera.Tap(board.CloseButton.gameObject);
-			Assert.Contains("closed MEMORY", events);
+			Close(Object.FindObjectOfType<MemoryBoard>().CloseButton.gameObject, "MEMORY");
 		}
 
 		[Fact]
 		public void J23_AWrongPairTurnsBack()
 		{
+			Open();
 			StartMemory();
-			MemoryCard a = Cards()[0];
-			MemoryCard b = Cards().First(c => c.CardNumber != a.CardNumber);
+			MemoryCard a = All<MemoryCard>()[0];
+			MemoryCard b = All<MemoryCard>().First(c => c.CardNumber != a.CardNumber);
 			UICamera.Tap(a.gameObject);
 			UICamera.Tap(b.gameObject);
 			Assert.True(RunUntil(() => a.Cardfacing && b.Cardfacing));
 			Assert.True(RunUntil(() => !a.Cardfacing && !b.Cardfacing && a.CardClickable && b.CardClickable));
-			Assert.Equal(16, Cards().Count);
+			Assert.Equal(16, All<MemoryCard>().Count);
 		}
 
+		static PuzzlePiece Piece(int x, int y) { return GameObject.Find("Piece_" + x + "_" + y).GetComponent<PuzzlePiece>(); }
+
+		PuzzleBoard StartPuzzle()
+		{
+			Start(GAME_TYPE.PUZZLE);
+			PuzzleBoard board = Object.FindObjectOfType<PuzzleBoard>();
+			// The pieces are dropped one by one; the clock starts after the last.
+			Assert.True(RunUntil(() => All<PuzzleChunk>().Count > 0 && board.Game_Clock.enabled, 20));
+			return board;
+		}
+
+		/// <summary>Drags the piece onto its place beside the piece at the top left.</summary>
+		static void Join(int x, int y)
+		{
+			PuzzlePiece p = Piece(x, y);
+			int chunks = All<PuzzleChunk>().Count;
+			Finger(p.gameObject, p.SnapLocations.First(a => a.parent.parent == Piece(0, 0).transform.parent).position);
+			Assert.True(RunUntil(() => All<PuzzleChunk>().Count == chunks - 1));
+		}
+
+		[Fact]
+		public void J24_PuzzleIsPlayedToTheEndByDraggingPieces()
+		{
+			Open();
+			PuzzleBoard board = StartPuzzle();
+			Assert.Equal(12, All<PuzzleChunk>().Count);
+			// The first piece goes where the whole picture lies in the middle of the drop zone.
+			float s = board.transform.lossyScale.x;
+			Finger(Piece(0, 0).gameObject, board.SaveZone.bounds.center + new Vector3(-1.5f * 210 * s, 180 * s, 0));
+			for (int i = 1; i < 12; i++) {
+				Join(i % 4, i / 4);
+			}
+			Assert.Contains("finished PUZZLE", events);
+			Assert.Equal(board.Game_Clock.Label.text, board.Label_RecordTime.text);
+			Assert.True(PlayerPrefs.HasKey("RecordTime_12"));
+			Close(board.CloseButton.gameObject, "PUZZLE");
+		}
+
+		[Fact]
+		public void J24_APieceDroppedOffItsPlaceStaysLoose()
+		{
+			Open();
+			PuzzleBoard board = StartPuzzle();
+			Vector3 spot = board.SaveZone.bounds.center;
+			Finger(Piece(0, 0).gameObject, spot);
+			FrameLoop.Run(1f);
+			Assert.Equal(12, All<PuzzleChunk>().Count);
+			Assert.Equal(spot.x, Piece(0, 0).transform.position.x, 3);
+		}
+
+		[Fact]
+		public void J24_ASavedPuzzleComesBackOnTheNextStart()
+		{
+			Open();
+			PuzzleBoard board = StartPuzzle();
+			Join(1, 0);
+			Close(board.CloseButton.gameObject, "PUZZLE");
+			Assert.True(File.Exists(Temp + "/SaveGame.sav"));
+			StartPuzzle();
+			Assert.True(RunUntil(() => All<PuzzleChunk>().Count == 11));
+			Assert.Equal(Piece(0, 0).transform.parent, Piece(1, 0).transform.parent);
+		}
+
+		PaintDrawer StartPaint()
+		{
+			Start(GAME_TYPE.DOODLE);
+			FrameLoop.Run(0.5f);
+			return Object.FindObjectOfType<PaintDrawer>();
+		}
+
+		[Fact]
+		public void J25_PaintIsPaintedAndSavedToTheGallery()
+		{
+			// ScreenshotManager saves to persistentDataPath/../../../../DCIM, as on a device.
+			Application.persistentDataPath = Temp + "/a/b/c/d";
+			Open();
+			PaintDrawer drawer = StartPaint();
+			Transform paper = drawer.WhitePaper.transform;
+			Mouse(paper.TransformPoint(new Vector3(-100, 0, 0)), true);
+			Mouse(paper.TransformPoint(new Vector3(0, 40, 0)), true);
+			Mouse(paper.TransformPoint(new Vector3(100, 40, 0)), false);
+			Assert.Contains("New Line", drawer.PaintCollector.GetComponentsInChildren<Transform>().Select(t => t.name));
+			UICamera.Tap(GameObject.Find("Button_SaveImage"));
+			Assert.True(RunUntil(() => Directory.Exists(Temp + "/DCIM/PaintGallery") && Directory.GetFiles(Temp + "/DCIM/PaintGallery", "PaintedImage_*.png").Length == 1));
+			Close(GameObject.Find("Button_Close"), "DOODLE");
+		}
+
+		[Fact]
+		public void J25_AFillStopsAtTheOutline()
+		{
+			Open();
+			PaintDrawer drawer = StartPaint();
+			UICamera.Tap(GameObject.Find("Button_FillTool"));
+			FrameLoop.Run(0.5f);
+			// The outline is a frame with a cross at the middle: the tap is in the lower left quarter.
+			Mouse(drawer.WhitePaper.transform.TransformPoint(new Vector3(-200, -150, 0)), true);
+			Mouse(Vector3.zero, false);
+			Texture2D fill = (Texture2D)typeof(PaintDrawer).GetField("fillTex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(drawer);
+			Color32 yellow = new Color32(0xFE, 0xEF, 0x00, 255);
+			Assert.True(RunUntil(() => fill.GetPixels32()[500 + 500 * 1024].Equals(yellow)));
+			Assert.Equal(0, fill.GetPixels32()[520 + 256 * 1024].a);
+			Assert.Equal(0, fill.GetPixels32()[256 + 520 * 1024].a);
+		}
+
+		void StartMatch()
+		{
+			Start(GAME_TYPE.MATCH);
+			FrameLoop.Run(0.5f);
+			UICamera.Tap(GameObject.Find("Button_1"));
+			Assert.True(RunUntil(() => GameObject.Find("CountDown") != null));
+		}
+
+		[Fact]
+		public void J26_MatchIsPlayedThroughItsFifteenLevels()
+		{
+			Open();
+			StartMatch();
+			FrameLoop.Run(3.2f);
+			PlayerZone zone = Object.FindObjectOfType<PlayerZone>();
+			for (int level = 1; level <= 15; level++) {
+				GameObject right = PlayerZone.CORRECTOBJECTS[0];
+				UICamera.Tap(right);
+				Assert.True(RunUntil(() => right == null));
+			}
+			Assert.Equal(15, zone.Score);
+			Assert.True(RunUntil(() => GameObject.Find("PauseMenu") != null));
+			FrameLoop.Step();
+			Close(GameObject.Find("Button_Quit"), "MATCH");
+		}
+
+		[Fact]
+		public void J26_TheCountdownEndsOnTimeAndAWrongPieceCosts()
+		{
+			Open();
+			StartMatch();
+			UILabel count = GameObject.Find("CountDown").GetComponentInChildren<UILabel>();
+			FrameLoop.Run(1.1f);
+			Assert.Equal("2", count.text);
+			Assert.Empty(GameObject.FindGameObjectsWithTag("MatchPiece"));
+			FrameLoop.Run(2f);
+			Assert.False(count.gameObject.activeInHierarchy);
+			GameObject[] pieces = GameObject.FindGameObjectsWithTag("MatchPiece");
+			Assert.Equal(4, pieces.Length);
+			PlayerZone zone = Object.FindObjectOfType<PlayerZone>();
+			GameObject right = PlayerZone.CORRECTOBJECTS[0];
+			UICamera.Tap(right);
+			Assert.Equal(1, zone.Score);
+			// The next round starts when the right piece has flown to the score.
+			Assert.True(RunUntil(() => right == null));
+			UICamera.Tap(GameObject.FindGameObjectsWithTag("MatchPiece").First(p => !PlayerZone.CORRECTOBJECTS.Contains(p)));
+			Assert.Equal(0, zone.Score);
+		}
 	}
 }

@@ -28,14 +28,14 @@ namespace Tests
 			base.Dispose();
 		}
 
-		void Open(int page)
+		void Open(int page, string book = null)
 		{
 			Console.SetOut(output);
 			reader = Player.ReaderScene.Build();
 			FrameLoop.Step();
 			bool done = false;
 			ReaderAPI.Instance.Bookloading.FinishedLoadingBook += () => done = true;
-			ReaderAPI.Instance.Bookloading.LoadBook(Book, "Imprint");
+			ReaderAPI.Instance.Bookloading.LoadBook(book ?? Book, "Imprint");
 			Assert.True(RunUntil(() => done, 20));
 			reader.PageLoaded += n => loaded.Add("page " + n);
 			reader.DisplayPage(page, false);
@@ -76,53 +76,183 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J13_FreeAndScratchableObjectsAnswerAPress()
+		public void J13_AFreedObjectFollowsTheDragFallsAndBouncesToRestAndAScratchClearsTheMask()
 		{
 			Open(1);
-			FreeObject free = (FreeObject)UnityEngine.Object.FindObjectOfType(typeof(FreeObject));
-			Assert.True(free.CoreObject.GetComponent<Rigidbody>().isKinematic);
-			UICamera.Hold(free.DragHelper, true);
+			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(FreeObject)) != null));
 			FrameLoop.Step();
-			Assert.False(free.CoreObject.GetComponent<Rigidbody>().isKinematic);
-			Assert.True(free.CoreObject.GetComponent<Rigidbody>().useGravity);
+			FreeObject free = (FreeObject)UnityEngine.Object.FindObjectOfType(typeof(FreeObject));
+			Rigidbody body = free.CoreObject.GetComponent<Rigidbody>();
+			Assert.True(body.isKinematic);
+			UICamera.Hold(free.DragHelper, true);
+			Assert.False(body.isKinematic);
+			Assert.True(body.useGravity);
+			Vector3 start = body.transform.position;
+			UICamera.Drag(free.DragHelper, new Vector2(150, 0));
+			Assert.True(RunUntil(() => body.transform.position.x > start.x + 0.2f), body.transform.position + " " + start);
 			UICamera.Hold(free.DragHelper, false);
+			float floor = UnityEngine.Object.FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>()
+				.Where(c => c.name.StartsWith("TopBottomWall")).Min(c => c.bounds.max.y);
+			bool fell = false, bounced = false;
+			Assert.True(RunUntil(() => {
+				bounced |= fell && body.velocity.y > 0f;
+				fell |= body.velocity.y < -1f;
+				return bounced && body.velocity == Vector3.zero;
+			}), body.transform.position + " " + body.velocity);
+			Assert.InRange(body.GetComponent<Collider>().bounds.min.y, floor - 0.01f, start.y);
 
 			ScratchableTexture scratch = (ScratchableTexture)UnityEngine.Object.FindObjectOfType(typeof(ScratchableTexture));
 			UICamera.Hold(scratch.gameObject, true);
-			FrameLoop.Run(0.2f);
+			for (int i = 0; i < 10; i++) {
+				// the finger moves across the picture
+				UICamera.lastHit.point = scratch.transform.TransformPoint(new Vector3(-60 + 12 * i, 0, 0));
+				FrameLoop.Step();
+			}
 			UICamera.Hold(scratch.gameObject, false);
 			Texture2D mask = (Texture2D)scratch.uiTexture.material.GetTexture("_MaskTex");
 			Assert.Contains(mask.GetPixels(), p => p.a == 0f);
 		}
 
-		[Fact]
-		public void J14_SpeakerReadsTheClipHighlightingTheWordAtTheClipTime()
+		/// <summary>The word the label shows in the highlight colour (whose range takes the space before it), or null.</summary>
+		static string Highlighted(UILabel label)
 		{
+			int start = label.text.IndexOf("[ff0000]");
+			return start < 0 ? null : label.text.Substring(start + 8, label.text.IndexOf("[-]", start) - start - 8).Trim();
+		}
+
+		[Fact]
+		public void J14_TheSpeakerReadsHighlightingWordByWordPausesAndTurnsThePageAtTheEnd()
+		{
+			Open(0, CopyOfBook(oebps => System.IO.File.WriteAllText(oebps + "toc.ncx", System.IO.File.ReadAllText(oebps + "toc.ncx")
+				.Replace("</head>", "<meta name=\"oskar:auto-forward-audio\" content=\"true\"/></head>"))));
+			ReaderAPI.Instance.BookFeatures.ActivateTextHighlighting();
+			ReaderAPI.Instance.BookFeatures.StartSpeaker(true);
+			UILabel label = Find("text1").GetComponentInChildren<UILabel>();
+			AudioSource speaker = TBSpeaker.Instance.GetComponent<AudioSource>();
+			Assert.True(RunUntil(() => Highlighted(label) == "time"), label.text);
+
+			ReaderAPI.Instance.BookFeatures.PauseSpeaker();
+			FrameLoop.Step();
+			float paused = speaker.time;
+			FrameLoop.Run(1f);
+			Assert.False(speaker.isPlaying);
+			Assert.Equal(paused, speaker.time);
+			ReaderAPI.Instance.BookFeatures.StartSpeaker(true);
+			Assert.True(RunUntil(() => Highlighted(label) == "sun"));
+			Assert.True(RunUntil(() => loaded.Contains("page 1"), 20));
+		}
+
+		[Fact]
+		public void AWordIsHighlightedFromTheStartOfItsWindowInTheClipUntilTheNextWordOrTheClipsEnd()
+		{
+			// page 1: "time" 1.2-1.8 s, "sun" 3.6-4.2 s of audio/page1.mp3
 			Open(0);
 			ReaderAPI.Instance.BookFeatures.ActivateTextHighlighting();
 			ReaderAPI.Instance.BookFeatures.StartSpeaker(true);
 			UILabel label = Find("text1").GetComponentInChildren<UILabel>();
-			Assert.True(RunUntil(() => label.text.Contains("[ff0000]time[-]"), 10), label.text + "\n" + output);
-			Assert.True(RunUntil(() => label.text.Contains("[ff0000]sun[-]"), 10));
-
-			ReaderAPI.Instance.BookFeatures.PauseSpeaker();
-			FrameLoop.Step();
 			AudioSource speaker = TBSpeaker.Instance.GetComponent<AudioSource>();
-			Assert.False(speaker.isPlaying);
-			ReaderAPI.Instance.BookFeatures.StopSpeaker();
+			Assert.True(RunUntil(() => speaker.isPlaying));
+			var seen = new List<string>();
+			while (speaker.isPlaying) {
+				// the speaker may read the clock before the source advances it in the frame
+				Func<float, string> word = time => time < 1.2f ? null : time < 3.6f ? "time" : "sun";
+				Assert.Contains(Highlighted(label), new[] { word(speaker.time), word(speaker.time - FrameLoop.StepSeconds) });
+				seen.Add(Highlighted(label));
+				FrameLoop.Step();
+			}
+			Assert.Contains("time", seen);
+			Assert.Contains("sun", seen);
+			Assert.True(RunUntil(() => Highlighted(label) == null));
 		}
 
 		[Fact]
 		public void J15_HintsAppearAfterTheWaitAndStopWhileDisabled()
 		{
 			Open(1);
-			Assert.Null(Find("HintImage"));
-			Assert.True(RunUntil(() => Find("HintImage") != null, 15));
+			float shown = Time.time;
+			// a hint grows from scale 0 on its sprite
+			Func<bool> hintShows = () => UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+				.Any(t => t.name == "HintImage" && t.localScale.x > 0f);
+			Assert.True(RunUntil(hintShows, 15));
+			// logic.lxml: hint_initial_wait="5"
+			Assert.True(Time.time - shown >= 5f, (Time.time - shown).ToString());
 			ReaderAPI.Instance.BookFeatures.DisableHints();
 			FrameLoop.Step();
 			Assert.False(TBHintManager.Instance.HintsAreEnabledAndRunning);
+			FrameLoop.Run(10f);
+			Assert.False(hintShows());
 			ReaderAPI.Instance.BookFeatures.EnableHints();
-			Assert.True(TBHintManager.Instance.HintsAreEnabled);
+			Assert.True(RunUntil(hintShows, 15));
+		}
+
+		/// <summary>A copy of the sample book in the test's folder; the edit changes its files.</summary>
+		string CopyOfBook(Action<string> edit)
+		{
+			string copy = System.IO.Path.Combine(Temp, "ePub");
+			foreach (string file in System.IO.Directory.GetFiles(Book, "*", System.IO.SearchOption.AllDirectories)) {
+				string target = copy + file.Substring(Book.Length);
+				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
+				System.IO.File.Copy(file, target);
+			}
+			edit(copy + "/OEBPS/");
+			return copy;
+		}
+
+		string BookWithPage1Animations(string animations)
+		{
+			return CopyOfBook(oebps => System.IO.File.WriteAllText(oebps + "anim/page1.xml", "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n"
+				+ "<scene id=\"page1\" img=\"images/bg1.png\" frameRate=\"0.05\" width=\"1024\" height=\"768\" mask=\"false\"><animations>" + animations + "</animations></scene>"));
+		}
+
+		static string Animation(string attributes, string obj, string repeat, string rate, string relative, params string[] frames)
+		{
+			return "<animation " + attributes + "><object id=\"" + obj + "\" img=\"images/" + obj + ".png\" anchor_x=\"0.5\" anchor_y=\"0.5\"><steps repeat=\"" + repeat
+				+ "\"><frames rate=\"" + rate + "\" relative=\"" + relative + "\">" + string.Concat(frames.Select(f => "<frame " + f + "/>")) + "</frames></steps></object></animation>";
+		}
+
+		[Fact]
+		public void AFrameCarriesOverTheValuesItLeavesOut()
+		{
+			// sun_spin: p, r, s, a; then r="180"; then r="360" s="2 2"; then s="1 1": the position of the first frame stays.
+			Open(0);
+			Transform sun = Find("sun").transform;
+			Assert.True(RunUntil(() => sun.Find("_TouchArea") != null));
+			UICamera.Tap(sun.Find("_TouchArea").gameObject);
+			Assert.True(RunUntil(() => sun.localEulerAngles.z != 0f));
+			Vector3 position = sun.localPosition;
+			bool turned = false, grew = false, stayed = true;
+			Assert.True(RunUntil(() => {
+				stayed &= sun.localPosition == position;
+				turned |= Mathf.Abs(sun.localEulerAngles.z - 180f) < 10f && sun.localScale.x == 1f;
+				grew |= sun.localScale.x > 1.9f;
+				return turned && grew && sun.localScale.x == 1f;
+			}), turned + " " + grew + " " + sun.localScale);
+			Assert.True(stayed);
+		}
+
+		[Fact]
+		public void ARelativeAnimationMovesFromTheRunningAbsoluteFrameWhichThenKeepsItsOffset()
+		{
+			// cloud_drift steps the cloud 100 px right every 0.2 s, forever; a touch on the cloud runs cloud_hop, which
+			// lifts it 100 px from wherever the drift has it.
+			Open(0, BookWithPage1Animations(
+				Animation("id=\"cloud_drift\" type=\"start\"", "cloud", "0", "0.2", "0", "p=\"179 196\" r=\"0\" s=\"1 1\" a=\"1\"", "p=\"279 296\"", "p=\"379 396\"")
+				+ Animation("id=\"cloud_hop\" type=\"touch\" onObject=\"cloud\"", "cloud", "1", "0.1", "1", "p=\"179 196\" r=\"0\" s=\"1 1\" a=\"1\"", "p=\"179 96\"", "p=\"179 96\"")));
+			Transform cloud = Find("cloud").transform;
+			Assert.True(RunUntil(() => cloud.Find("_TouchArea") != null));
+			// the drift runs down a line, 200 page px wide and high: the hop's 100 px up are half its height
+			var drift = new List<Vector3>();
+			Assert.True(RunUntil(() => { drift.Add(cloud.localPosition); return drift.Count == 30; }));
+			Vector3 left = drift.OrderBy(p => p.x).First(), right = drift.OrderBy(p => p.x).Last();
+			float lift = (left.y - right.y) / 2f;
+			Func<float, float> line = x => left.y + (x - left.x) * (right.y - left.y) / (right.x - left.x);
+
+			UICamera.Tap(cloud.Find("_TouchArea").gameObject);
+			FrameLoop.Run(0.4f);
+			for (int i = 0; i < 30; i++) {
+				FrameLoop.Step();
+				Assert.Equal(line(cloud.localPosition.x) + lift, cloud.localPosition.y, 0);
+			}
 		}
 
 		[Fact]

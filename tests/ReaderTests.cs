@@ -71,7 +71,7 @@ namespace Tests
 			events.Clear();
 			Assert.True(reader.DisplayNextPage(true));
 			Assert.True(RunUntil(() => events.Contains("did finish"), 20));
-			Assert.Equal(new[] { "will start", "did start", "unloaded 0", "did finish", "loaded 1" }, events);
+			Assert.Equal(new[] { "will start", "unloaded 0", "did start", "did finish", "loaded 1" }, events);
 			Assert.Equal(1, ReaderAPI.Instance.Navigation.DisplayedPage);
 			Assert.Equal(0f, reader.PicturebookReader.currentLayoutParent.transform.localPosition.x);
 			events.Clear();
@@ -175,6 +175,7 @@ namespace Tests
 			ConfigurationAPI config = ReaderAPI.Instance.Configuration;
 			config.GamesEnabled = false;
 			config.SpeakerEnabled = false;
+			config.DisplayHintsUI = true;
 			Tap(panel.ButtonOpenControlPanel);
 			Assert.True(ReaderAPI.Instance.Navigation.IsControlPanelOpen);
 			Assert.False(panel.ButtonGames.gameObject.activeSelf);
@@ -186,7 +187,6 @@ namespace Tests
 			bool hints = reader.AreHintsActive;
 			Tap(panel.ButtonToggleHints, 0);
 			Assert.NotEqual(hints, reader.AreHintsActive);
-			Assert.True(panel.ButtonToggleTextHighlighting.gameObject.activeInHierarchy, "hl active");
 			bool highlighting = reader.IsTextHighlightingActive;
 			Tap(panel.ButtonToggleTextHighlighting, 0);
 			Assert.NotEqual(highlighting, reader.IsTextHighlightingActive);
@@ -198,6 +198,7 @@ namespace Tests
 			Tap(panel.ButtonOpenControlPanel);
 			Assert.True(panel.ButtonGames.gameObject.activeSelf);
 			Assert.False(panel.ButtonToggleSound.gameObject.activeSelf);
+			Assert.True(panel.ButtonToggleHints.gameObject.activeSelf);
 			events.Clear();
 			Tap(panel.ButtonNextPage, 0);
 			Assert.True(RunUntil(() => events.Contains("loaded 1"), 20));

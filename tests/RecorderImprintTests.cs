@@ -50,6 +50,13 @@ namespace Tests
 				.Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
 
+		/// <summary>The newest object of that name (a popup's button over the recorder window's).</summary>
+		static GameObject FindNewest(string name)
+		{
+			return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+				.Select(t => t.gameObject).LastOrDefault(g => g.name == name && g.activeInHierarchy);
+		}
+
 		public new void Dispose()
 		{
 			Console.SetOut(console);
@@ -107,6 +114,7 @@ namespace Tests
 			UICamera.Tap(Find("RecordStopButton"));
 			FrameLoop.Run(1f);
 			Assert.True(TBAudioRecorder.Instance.IsAudioRecorderRecording());
+			Assert.False(com.seldelix.reader.presentation.speaker.TBSpeaker.Instance.SpeakerEnabled);
 			UICamera.Tap(Find("RecordStopButton"));
 			Assert.True(RunUntil(() => TBAudioRecorder.Instance.IsAudioRecorderStopped() && File.Exists(file)));
 
@@ -117,7 +125,7 @@ namespace Tests
 			UICamera.Tap(Find("DeleteButton"));
 			FrameLoop.Step();
 			Assert.True(File.Exists(file));
-			UICamera.Tap(Find("ConfirmContainer"));
+			UICamera.Tap(FindNewest("ConfirmContainer"));
 			FrameLoop.Step();
 			Assert.False(File.Exists(file));
 
@@ -126,15 +134,54 @@ namespace Tests
 		}
 
 		[Fact]
-		public void RecordingIsCutAtTheBudgetLeftAndCountsAgainstIt()
+		public void RecordingOverAnExistingRecordingAsksFirst()
+		{
+			Open();
+			Show(0);
+			reader.OpenAudioRecorder();
+			Assert.True(RunUntil(() => Find("RecordStopButton") != null));
+			FrameLoop.Step();
+			string file = Path.Combine(TBConst.RECORDED_AUDIO_PATH, "ePub", "0.m4a");
+			UICamera.Tap(Find("RecordStopButton"));
+			FrameLoop.Run(0.5f);
+			UICamera.Tap(Find("RecordStopButton"));
+			Assert.True(RunUntil(() => File.Exists(file)));
+			DateTime first = File.GetLastWriteTimeUtc(file);
+
+			UICamera.Tap(Find("RecordStopButton"));
+			FrameLoop.Step();
+			Assert.False(TBAudioRecorder.Instance.IsAudioRecorderRecording());
+			UICamera.Tap(FindNewest("RejectContainer"));
+			FrameLoop.Run(0.5f);
+			Assert.False(TBAudioRecorder.Instance.IsAudioRecorderRecording());
+			Assert.Equal(first, File.GetLastWriteTimeUtc(file));
+			Assert.NotNull(Find("RecordStopButton"));
+
+			UICamera.Tap(Find("RecordStopButton"));
+			FrameLoop.Step();
+			UICamera.Tap(FindNewest("ConfirmContainer"));
+			FrameLoop.Step();
+			Assert.True(TBAudioRecorder.Instance.IsAudioRecorderRecording());
+		}
+
+		[Fact]
+		public void ARecordingIsCutAtTheBooksBudgetLeftWhereAPagesOwnClipCountsAsFree()
 		{
 			TBAudioRecorder recorder = Recorder(2f);
+			float start = Time.time;
 			Assert.True(recorder.RecordAudio());
 			Assert.True(RunUntil(() => recorder.IsAudioRecorderStopped()));
-			Assert.True(recorder.HasRecordedAudio());
-			Assert.InRange(FrameLoop.StepSeconds, 0f, 1f);
-			Assert.True(recorder.UsedRecordingTimeInPercent() > 0f);
-			Assert.True(recorder.AvailableRecordingTimeInSeconds() >= 0f);
+			Assert.InRange(Time.time - start, 1.9f, 2.2f);
+			Assert.InRange(recorder.UsedRecordingTimeInPercent(), 0.95f, 1.05f);
+			Assert.InRange(recorder.AvailableRecordingTimeInSeconds(), 1.9f, 2.1f);
+
+			recorder.ConfigureCurrentSceneNumber(1);
+			Assert.InRange(recorder.AvailableRecordingTimeInSeconds(), -0.1f, 0.1f);
+			start = Time.time;
+			recorder.RecordAudio();
+			Assert.True(RunUntil(() => !recorder.IsAudioRecorderRecording()));
+			Assert.InRange(Time.time - start, 0f, 0.1f);
+			Assert.InRange(recorder.UsedRecordingTimeInPercent(), 0.95f, 1.05f);
 		}
 
 		[Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Unity's colliders (Collider, BoxCollider, MeshCollider, SphereCollider), Rigidbody and Joint: shapes for bounds and ray casts, no simulation.
+// Stand-in for Unity's colliders (Collider, BoxCollider, MeshCollider, SphereCollider), PhysicMaterial, Rigidbody, Joint and SpringJoint: shapes for bounds and ray casts; free bodies fall, follow their spring and bounce off static colliders (boxes, no rotation).
 using System;
 
 namespace UnityEngine
@@ -7,6 +7,7 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public bool isTrigger;
+		public PhysicMaterial material;
 
 		internal bool Live { get { return enabled && gameObject.activeInHierarchy; } }
 
@@ -104,6 +105,11 @@ namespace UnityEngine
 		}
 	}
 
+	public class PhysicMaterial : Object
+	{
+		public float bounciness;
+	}
+
 	public class Rigidbody : Component
 	{
 		public bool isKinematic;
@@ -111,14 +117,63 @@ namespace UnityEngine
 		public Vector3 inertiaTensor = Vector3.one;
 		public Vector3 velocity;
 		public float mass = 1f;
-		public void AddForce(Vector3 force) { }
-		public void AddForce(float x, float y, float z) { }
+		Vector3 force;
+		public void AddForce(Vector3 force) { this.force += force; }
+		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
 		public void WakeUp() { }
 		public void Sleep() { }
+
+		static float Bounciness(Collider c) { return c.material != null ? c.material.bounciness : 0f; }
+
+		/// <summary>One physics step of a free body: gravity, added forces and a spring joint change the velocity, the body
+		/// moves, then leaves the static colliders it overlaps by the shortest way out (so flat colliders in one plane pass each other), its velocity into them reflected
+		/// by the average bounciness (below Physics.bounceThreshold it stops).</summary>
+		internal void Simulate(float dt)
+		{
+			Vector3 f = force;
+			force = Vector3.zero;
+			if (isKinematic) return;
+			Vector3 acc = f / mass + (useGravity ? Physics.gravity : Vector3.zero);
+			SpringJoint spring = GetComponent<SpringJoint>();
+			if (spring != null && spring.connectedBody != null)
+				acc += ((spring.connectedBody.transform.position - transform.position) * spring.spring - velocity * spring.damper) / mass;
+			velocity += acc * dt;
+			transform.position += velocity * dt;
+			Collider own = GetComponent<Collider>();
+			if (own == null || !own.Live || own.isTrigger) return;
+			foreach (Object o in FindObjectsOfType(typeof(Collider)))
+			{
+				Collider other = (Collider)o;
+				if (!other.Live || other.isTrigger || other.GetComponent<Rigidbody>() != null || other.transform.IsChildOf(transform)) continue;
+				Bounds a = own.bounds, b = other.bounds;
+				if (!a.Intersects(b)) continue;
+				int axis = -1;
+				float depth = float.PositiveInfinity, sign = 1f;
+				for (int i = 0; i < 3; i++)
+				{
+					float down = a.max[i] - b.min[i], up = b.max[i] - a.min[i];
+					if (Math.Min(down, up) < depth) { depth = Math.Min(down, up); axis = i; sign = up < down ? 1f : -1f; }
+				}
+				Vector3 push = Vector3.zero;
+				push[axis] = depth * sign;
+				transform.position += push;
+				if (velocity[axis] * sign < 0f)
+				{
+					float v = -velocity[axis] * (Bounciness(own) + Bounciness(other)) / 2f;
+					velocity[axis] = Math.Abs(v) < Physics.bounceThreshold ? 0f : v;
+				}
+			}
+		}
 	}
 
 	public class Joint : Component
 	{
 		public Rigidbody connectedBody;
+	}
+
+	public class SpringJoint : Joint
+	{
+		public float spring = 10f;
+		public float damper = 0.2f;
 	}
 }

@@ -51,6 +51,7 @@ namespace UnityEngine
 				fixedDone += Time.fixedDeltaTime;
 				Time.fixedTime = (float)fixedDone;
 				Send("FixedUpdate");
+				Physics.Simulate(Time.fixedDeltaTime);
 			}
 			Time.deltaTime = dt;
 			Send("Update");

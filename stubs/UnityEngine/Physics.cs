@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Physics and RaycastHit: ray casts against box colliders and mesh-collider quads.
+// Stand-in for Unity's UnityEngine.Physics and RaycastHit: ray casts against box colliders and mesh-collider quads; the step that moves free rigidbodies.
 using System;
 using System.Collections.Generic;
 
@@ -19,6 +19,14 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = -5;
 		public const int AllLayers = -1;
+		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+		public static float bounceThreshold = 2f;
+
+		/// <summary>The physics step after each round of FixedUpdate.</summary>
+		internal static void Simulate(float dt)
+		{
+			foreach (Object o in Object.FindObjectsOfType(typeof(Rigidbody))) ((Rigidbody)o).Simulate(dt);
+		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }

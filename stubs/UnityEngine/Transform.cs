@@ -90,7 +90,15 @@ namespace UnityEngine
 				return parentT != null ? parentT.localToWorldMatrix * m : m;
 			}
 		}
-		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+		// Undoes each level from the root down; a zero scale axis maps to 0 there, as in Unity, so the other axes stay right.
+		public Matrix4x4 worldToLocalMatrix {
+			get {
+				Vector3 s = localScale;
+				var m = Matrix4x4.Scale(new Vector3(s.x != 0f ? 1f / s.x : 0f, s.y != 0f ? 1f / s.y : 0f, s.z != 0f ? 1f / s.z : 0f))
+					* Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(localRotation), Vector3.one) * Matrix4x4.TRS(-localPosition, Quaternion.identity, Vector3.one);
+				return parentT != null ? m * parentT.worldToLocalMatrix : m;
+			}
+		}
 
 		public Vector3 position {
 			get { return parentT != null ? parentT.TransformPoint(localPosition) : localPosition; }

@@ -52,4 +52,5 @@ public class UILabel : UIWidget
 	}
 
 	public override void MakePixelPerfect() { ProcessText(); }
+	protected override void OnResize() { ProcessText(); }
 }

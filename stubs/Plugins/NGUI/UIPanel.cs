@@ -4,6 +4,9 @@ using UnityEngine;
 
 public class UIPanel : UIRect
 {
+	/// <summary>Rebuilds the panel's draw calls at once in NGUI; nothing is drawn here.</summary>
+	public void Refresh() { }
+
 	public enum RenderQueue { Automatic, StartAt, Explicit }
 
 	public static List<UIPanel> list = new List<UIPanel>();

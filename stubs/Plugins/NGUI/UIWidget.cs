@@ -81,9 +81,13 @@ public class UIWidget : UIRect
 		if (w == mWidth && h == mHeight) return;
 		mWidth = w;
 		mHeight = h;
+		OnResize();
 		if (autoResizeBoxCollider) ResizeCollider();
 		if (onChange != null) onChange();
 	}
+
+	/// <summary>Called after a change of size; a label that sizes itself to its text lays it out again.</summary>
+	protected virtual void OnResize() { }
 
 	public virtual void MarkAsChanged() { }
 	public virtual void MakePixelPerfect() { }

@@ -17,11 +17,21 @@ namespace PowerUI
 		public int BaseDepth;
 		public readonly Document document;
 
+		static readonly System.Collections.Generic.Dictionary<GameObject, WorldUI> views = new System.Collections.Generic.Dictionary<GameObject, WorldUI>();
+
 		public WorldUI(string name)
 		{
 			gameObject = new GameObject(name);
 			transform = gameObject.transform;
 			document = new Document(this);
+			views[gameObject] = this;
+		}
+
+		/// <summary>The view on that object, for the player's screen; null if none.</summary>
+		public static WorldUI ForObject(GameObject go)
+		{
+			WorldUI view;
+			return go != null && views.TryGetValue(go, out view) ? view : null;
 		}
 
 		public void SetDimensions(int width, int height)
