@@ -17,7 +17,12 @@ namespace Player
 
 		public static int Main(string[] args)
 		{
-			Scene.Build();
+			// "reader": the reader alone on its UI root, as a scene holding only the reader and its samples.
+			if (args.Length > 0 && args[0] == "reader") {
+				ReaderScene.Build();
+			} else {
+				Scene.Build();
+			}
 			Run(SecondsPerCommand);
 			string line;
 			while (!FrameLoop.QuitRequested && (line = Console.ReadLine()) != null) {
@@ -72,7 +77,7 @@ namespace Player
 			case "hold":
 			case "drag":
 				string path = words.Length > 1 ? words[1] : "";
-				GameObject target = Find(path);
+				GameObject target = Find(path, words[0] == "tap" && words.Length > 2 ? (int)Number(words, 2) : 1);
 				if (target == null) {
 					Console.WriteLine("no object " + path);
 					return false;
@@ -102,15 +107,18 @@ namespace Player
 		}
 
 		/// <summary>
-		/// Lets that much game time pass, frame by frame, giving the app's own threads (the book
-		/// parser, unzipping) a little real time each frame, as a device's frames take.
+		/// Lets that much game time pass, frame by frame, at the pace of a device's frames, so that
+		/// the app's own threads (the book parser, unzipping) get the real time they would have.
 		/// </summary>
 		public static void Run(float seconds)
 		{
 			float end = Time.realtimeSinceStartup + seconds;
+			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+			float start = Time.realtimeSinceStartup;
 			while (!FrameLoop.QuitRequested && Time.realtimeSinceStartup < end) {
 				FrameLoop.Step();
-				System.Threading.Thread.Sleep(2);
+				int ahead = (int)((Time.realtimeSinceStartup - start) * 1000 - clock.ElapsedMilliseconds);
+				System.Threading.Thread.Sleep(Math.Max(ahead, 1));
 			}
 		}
 
@@ -152,25 +160,16 @@ namespace Player
 		}
 
 		/// <summary>The active root objects, or the object at a path of names ("A/B/C").</summary>
-		public static GameObject Find(string path)
+		public static GameObject Find(string path, int n = 1)
 		{
 			string[] names = path.Split('/');
-			foreach (GameObject root in Roots()) {
-				Transform found = root.name == names[0] ? root.transform : null;
+			int seen = 0;
+			foreach (Transform start in Tree()) {
+				Transform found = start.name == names[0] ? start : null;
 				for (int i = 1; found != null && i < names.Length; i++) {
 					found = found.FindChild(names[i]);
 				}
-				if (found != null) {
-					return found.gameObject;
-				}
-			}
-			// The first name may stand anywhere in the tree.
-			foreach (Transform start in UnityEngine.Object.FindObjectsOfType(typeof(Transform))) {
-				Transform found = start.name == names[0] && start.gameObject.activeInHierarchy ? start : null;
-				for (int i = 1; found != null && i < names.Length; i++) {
-					found = found.FindChild(names[i]);
-				}
-				if (found != null) {
+				if (found != null && found.gameObject.activeInHierarchy && ++seen == n) {
 					return found.gameObject;
 				}
 			}
@@ -181,6 +180,21 @@ namespace Player
 		{
 			return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
 				.Where(t => t.parent == null && t.gameObject.activeInHierarchy).Select(t => t.gameObject);
+		}
+
+		/// <summary>The active objects, root by root, each before its children.</summary>
+		static IEnumerable<Transform> Tree()
+		{
+			Stack<Transform> open = new Stack<Transform>(Roots().Select(r => r.transform).Reverse());
+			while (open.Count > 0) {
+				Transform t = open.Pop();
+				yield return t;
+				for (int i = t.childCount - 1; i >= 0; i--) {
+					if (t.GetChild(i).gameObject.activeSelf) {
+						open.Push(t.GetChild(i));
+					}
+				}
+			}
 		}
 
 		/// <summary>The stand-in's screen: the active objects with what they show.</summary>
@@ -213,6 +227,9 @@ namespace Player
 				UILabel label = c as UILabel;
 				UISprite sprite = c as UISprite;
 				UITexture texture = c as UITexture;
+				if (c is UIWidget && ((UIWidget)c).enabled) {
+					shows += string.Format(System.Globalization.CultureInfo.InvariantCulture, " at ({0:0},{1:0})", t.localPosition.x, t.localPosition.y);
+				}
 				if (label != null && label.enabled) {
 					shows += " label \"" + label.text + "\"";
 				} else if (sprite != null && sprite.enabled) {

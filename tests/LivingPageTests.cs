@@ -104,8 +104,7 @@ namespace Tests
 			ScratchableTexture scratch = (ScratchableTexture)UnityEngine.Object.FindObjectOfType(typeof(ScratchableTexture));
 			UICamera.Hold(scratch.gameObject, true);
 			for (int i = 0; i < 10; i++) {
-				// the finger moves across the picture
-				UICamera.lastHit.point = scratch.transform.TransformPoint(new Vector3(-60 + 12 * i, 0, 0));
+				UICamera.Drag(scratch.gameObject, new Vector2(12, 0));
 				FrameLoop.Step();
 			}
 			UICamera.Hold(scratch.gameObject, false);
@@ -213,21 +212,22 @@ namespace Tests
 		[Fact]
 		public void AFrameCarriesOverTheValuesItLeavesOut()
 		{
-			// sun_spin: p, r, s, a; then r="180"; then r="360" s="2 2"; then s="1 1": the position of the first frame stays.
+			// sun_spin: p, r, s, a; then r="180"; then r="360" s="2 2"; then s="1 1": the first frame's position and
+			// alpha hold throughout, and the scale is 1 (never the 0 of a missing value) until it grows to 2.
 			Open(0);
 			Transform sun = Find("sun").transform;
+			UITexture texture = sun.GetComponentInChildren<UITexture>();
 			Assert.True(RunUntil(() => sun.Find("_TouchArea") != null));
 			UICamera.Tap(sun.Find("_TouchArea").gameObject);
 			Assert.True(RunUntil(() => sun.localEulerAngles.z != 0f));
 			Vector3 position = sun.localPosition;
-			bool turned = false, grew = false, stayed = true;
+			bool grew = false, held = true;
 			Assert.True(RunUntil(() => {
-				stayed &= sun.localPosition == position;
-				turned |= Mathf.Abs(sun.localEulerAngles.z - 180f) < 10f && sun.localScale.x == 1f;
+				held &= sun.localPosition == position && texture.alpha == 1f && sun.localScale.x >= 1f;
 				grew |= sun.localScale.x > 1.9f;
-				return turned && grew && sun.localScale.x == 1f;
-			}), turned + " " + grew + " " + sun.localScale);
-			Assert.True(stayed);
+				return grew && sun.localScale.x == 1f;
+			}));
+			Assert.True(held);
 		}
 
 		[Fact]

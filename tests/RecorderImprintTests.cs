@@ -80,7 +80,7 @@ namespace Tests
 			Assert.True(reader.IsImprintPage);
 			var controller = (TBImprintViewControllerPowerUI)UnityEngine.Object.FindObjectOfType(typeof(TBImprintViewControllerPowerUI));
 			Assert.True(RunUntil(() => controller.IsControllerReady));
-			Assert.Contains("Printed by Sample", ImprintHtml());
+			Assert.Contains("Printed by Sample &amp; Sons", ImprintHtml());
 
 			UICamera.Tap(Find("StoreButton"));
 			UICamera.Tap(Find("FacebookButton"));

@@ -48,9 +48,8 @@ public static class TBMethodExtension
                     yield return currentString;
                     currentString = "";
                 }
-                // The whitespace is stored before the word that follows it, so segments begin with
-                // a separator.
-                currentString += c + currentWord;
+                // The word is stored with the whitespace after it, so words keep their separators.
+                currentString += currentWord + c;
                 currentWord = "";
             }
             else

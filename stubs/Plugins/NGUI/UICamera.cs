@@ -91,6 +91,12 @@ public class UICamera : MonoBehaviour
 		currentTouch.delta = delta;
 		currentTouch.totalDelta += delta;
 		currentTouch.dragStarted = true;
+		if (currentCamera != null && go != null) {
+			// The hit point follows the finger, as the ray under a moving touch does.
+			RaycastHit hit = lastHit;
+			hit.point = currentCamera.ScreenToWorldPoint(currentCamera.WorldToScreenPoint(go.transform.position) + (Vector3)currentTouch.totalDelta);
+			lastHit = hit;
+		}
 		Notify(go, "OnDrag", delta);
 		if (!held) Hold(go, false);
 	}
