@@ -85,9 +85,16 @@ namespace Player
 				if (words[0] == "tap") {
 					UICamera.Tap(target);
 				} else if (words[0] == "hold") {
+					// With a count of fingers, that many touches rest on the screen meanwhile.
+					Touch[] fingers = new Touch[(int)Number(words, 3)];
+					for (int i = 0; i < fingers.Length; i++) {
+						fingers[i] = new Touch(i, new Vector2(Screen.width / 2 + 40 * i, Screen.height / 2), TouchPhase.Began);
+					}
+					Input.SetTouches(fingers);
 					UICamera.Hold(target, true);
 					Run(Number(words, 2));
 					UICamera.Hold(target, false);
+					Input.SetTouches();
 				} else {
 					Drag(target, new Vector2(Number(words, 2), Number(words, 3)));
 				}

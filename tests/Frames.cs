@@ -18,6 +18,8 @@ namespace Tests
 		protected Frames()
 		{
 			FrameLoop.Reset();
+			// The games shuffle with Random: each test sees the same draws.
+			UnityEngine.Random.seed = 1;
 			Temp = Path.Combine(Path.GetTempPath(), "reader-tests-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Temp);
 			Application.persistentDataPath = Temp;

@@ -34,16 +34,26 @@ namespace UnityEngine
 		internal static void Init()
 		{
 			mainThreadId = Thread.CurrentThread.ManagedThreadId;
-			AppDomain.CurrentDomain.UnhandledException += (sender, e) =>
+			AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
+		}
+
+		// Kept the last handler (the frame loop moves it back each frame), so that the project's own
+		// handlers (NMExceptionHandler) run before this one parks the thread.
+		internal static void KeepExceptionHandlerLast()
+		{
+			AppDomain.CurrentDomain.UnhandledException -= OnUnhandledException;
+			AppDomain.CurrentDomain.UnhandledException += OnUnhandledException;
+		}
+
+		static void OnUnhandledException(object sender, UnhandledExceptionEventArgs e)
+		{
+			Exception ex = e.ExceptionObject as Exception;
+			Debug.LogException(ex ?? new Exception(Convert.ToString(e.ExceptionObject)));
+			if (Thread.CurrentThread.ManagedThreadId != mainThreadId)
 			{
-				Exception ex = e.ExceptionObject as Exception;
-				Debug.LogException(ex ?? new Exception(Convert.ToString(e.ExceptionObject)));
-				if (Thread.CurrentThread.ManagedThreadId != mainThreadId)
-				{
-					Thread.CurrentThread.IsBackground = true;
-					Thread.Sleep(Timeout.Infinite);
-				}
-			};
+				Thread.CurrentThread.IsBackground = true;
+				Thread.Sleep(Timeout.Infinite);
+			}
 		}
 
 		/// <summary>&lt;root&gt;/Assets; root from UNITY_PROJECT_ROOT or the nearest folder above the working or base directory holding Assets and Assembly-CSharp.csproj.</summary>
@@ -63,7 +73,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				string path = persistentDataPathValue ?? Path.Combine(Path.GetTempPath(), "tbreader-persistent");
+				// Laid out as on a device's storage (<storage>/Android/data/<app>/files), so that paths the
+				// code builds above it (the gallery's DCIM) stay inside <tmp>/tbreader.
+				string path = persistentDataPathValue ?? Path.Combine(Path.GetTempPath(), "tbreader", "Android", "data", "reader", "files");
 				Directory.CreateDirectory(path);
 				return path;
 			}

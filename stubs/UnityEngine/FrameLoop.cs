@@ -70,6 +70,7 @@ namespace UnityEngine
 				Send("OnApplicationQuit");
 			}
 			Input.EndFrame();
+			Application.KeepExceptionHandlerLast();
 		}
 
 		// Steps until that much loop time (unscaled) has passed, or until Application.Quit.

@@ -57,7 +57,7 @@ namespace UnityEngine
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static GUISkin skin = new GUISkin();
 
-		/// <summary>What the last OnGUI pass drew, one entry each: "button: X", "toggle: X", "label: X", "box: X".</summary>
+		/// <summary>What the last OnGUI pass drew, one entry each: "button: X", "toggle: X", "label: X", "box: X", "text: X".</summary>
 		public static List<string> LastFrameLabels = new List<string>();
 
 		/// <summary>Queues a click on the n-th button (or toggle) labelled <paramref name="label"/> in the next OnGUI pass.</summary>
@@ -107,8 +107,8 @@ namespace UnityEngine
 		public static void Label(Rect position, string text) { Note("label", text); }
 		public static void Label(Rect position, string text, GUIStyle style) { Note("label", text); }
 		public static void Box(Rect position, string text) { Note("box", text); }
-		public static string TextField(Rect position, string text) { return text; }
-		public static string TextArea(Rect position, string text) { return text; }
+		public static string TextField(Rect position, string text) { Note("text", text); return text; }
+		public static string TextArea(Rect position, string text) { Note("text", text); return text; }
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
 		public static void EndScrollView() { }
@@ -122,7 +122,7 @@ namespace UnityEngine
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Note("label", text); }
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Note("label", text); }
 		public static void Box(string text, params GUILayoutOption[] options) { GUI.Note("box", text); }
-		public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
+		public static string TextArea(string text, params GUILayoutOption[] options) { GUI.Note("text", text); return text; }
 		public static string TextField(string text, params GUILayoutOption[] options) { return text; }
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
 		public static void EndScrollView() { }
