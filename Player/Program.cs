@@ -170,17 +170,19 @@ namespace Player
 		public static GameObject Find(string path, int n = 1)
 		{
 			string[] names = path.Split('/');
-			int seen = 0;
+			List<GameObject> matches = new List<GameObject>();
 			foreach (Transform start in Tree()) {
 				Transform found = start.name == names[0] ? start : null;
 				for (int i = 1; found != null && i < names.Length; i++) {
 					found = found.FindChild(names[i]);
 				}
-				if (found != null && found.gameObject.activeInHierarchy && ++seen == n) {
-					return found.gameObject;
+				if (found != null && !matches.Contains(found.gameObject)) {
+					matches.Add(found.gameObject);
 				}
 			}
-			return null;
+			// Active objects count first; a hidden one is found when no active one has that path.
+			matches = matches.OrderBy(go => go.activeInHierarchy ? 0 : 1).ToList();
+			return n >= 1 && n <= matches.Count ? matches[n - 1] : null;
 		}
 
 		static IEnumerable<GameObject> Roots()
@@ -189,7 +191,7 @@ namespace Player
 				.Where(t => t.parent == null && t.gameObject.activeInHierarchy).Select(t => t.gameObject);
 		}
 
-		/// <summary>The active objects, root by root, each before its children.</summary>
+		/// <summary>The objects under the active roots, root by root, each before its children.</summary>
 		static IEnumerable<Transform> Tree()
 		{
 			Stack<Transform> open = new Stack<Transform>(Roots().Select(r => r.transform).Reverse());
@@ -197,9 +199,7 @@ namespace Player
 				Transform t = open.Pop();
 				yield return t;
 				for (int i = t.childCount - 1; i >= 0; i--) {
-					if (t.GetChild(i).gameObject.activeSelf) {
-						open.Push(t.GetChild(i));
-					}
+					open.Push(t.GetChild(i));
 				}
 			}
 		}
