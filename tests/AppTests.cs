@@ -12,7 +12,7 @@ namespace Tests
 	/// <summary>J1-J8, J29: the app on the player's scene, driven by taps, holds and keys as a person would.</summary>
 	public class AppTests : Frames, IDisposable
 	{
-		readonly StringWriter output = new StringWriter();
+		readonly StringWriter output = new Printed();
 		readonly TextWriter console = Console.Out;
 
 		public AppTests()

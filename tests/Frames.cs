@@ -39,6 +39,18 @@ namespace Tests
 			return true;
 		}
 
+		/// <summary>What the program prints, safe to read while its threads write.</summary>
+		protected class Printed : StringWriter
+		{
+			public override void Write(char value) { lock (this) base.Write(value); }
+			public override void Write(string value) { lock (this) base.Write(value); }
+			public override void Write(char[] buffer, int index, int count) { lock (this) base.Write(buffer, index, count); }
+			public override void Write(ReadOnlySpan<char> buffer) { lock (this) base.Write(buffer); }
+			public override void WriteLine(string value) { lock (this) base.WriteLine(value); }
+			public override void WriteLine(ReadOnlySpan<char> buffer) { lock (this) base.WriteLine(buffer); }
+			public override string ToString() { lock (this) return base.ToString(); }
+		}
+
 		public void Dispose()
 		{
 			FrameLoop.Reset();

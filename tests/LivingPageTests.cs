@@ -19,7 +19,7 @@ namespace Tests
 		Reader reader;
 		readonly List<string> loaded = new List<string>();
 
-		readonly System.IO.StringWriter output = new System.IO.StringWriter();
+		readonly System.IO.StringWriter output = new Printed();
 		readonly System.IO.TextWriter console = Console.Out;
 
 		public new void Dispose()

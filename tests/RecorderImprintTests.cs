@@ -21,7 +21,7 @@ namespace Tests
 
 		Reader reader;
 		readonly List<string> loaded = new List<string>();
-		readonly StringWriter output = new StringWriter();
+		readonly StringWriter output = new Printed();
 		readonly TextWriter console = Console.Out;
 
 		Reader Open()

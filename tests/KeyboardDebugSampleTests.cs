@@ -8,12 +8,12 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>J27 the on-screen keyboard and its text field, J32 the debug toggle, J33 the ParseXML sample.</summary>
-	public class ComponentsTests : Frames, IDisposable
+	public class KeyboardDebugSampleTests : Frames, IDisposable
 	{
-		readonly StringWriter output = new StringWriter();
+		readonly StringWriter output = new Printed();
 		readonly TextWriter console = Console.Out;
 
-		public ComponentsTests()
+		public KeyboardDebugSampleTests()
 		{
 			Console.SetOut(output);
 		}
