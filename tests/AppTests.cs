@@ -99,13 +99,16 @@ namespace Tests
 			OpenSettings();
 			Assert.Equal("de", Localization.language);
 			Tap("Frame/Settings/SettingsPanel/LanguageButton");
+			Tap("Frame/Settings/SettingsPanel/LanguageButton");
 			Tap("Frame/Settings/SettingsPanel/SoundButton");
 			Tap("Frame/Settings/CloseButton");
 			Tap("Frame/BookButton");
 			Assert.True(RunUntil(() => Frontend.CurrentState == ReaderFrontendTemplate.State.BookDisplaying, 20));
+			// cn is not the book's default, so the frame's language change reloads page 0: its animations still run
+			Assert.True(RunUntil(() => Printed("RunSceneOnStartAnimations"), 10));
 			FrameLoop.Run(0.5f);
-			Assert.Equal("en", ReaderFrontendTemplate.PreSelectedLanguage);
-			Assert.Equal("en", ReaderAPI.Instance.BookFeatures.CurrentlyActiveLanguage.ToLower());
+			Assert.Equal("cn", ReaderFrontendTemplate.PreSelectedLanguage);
+			Assert.Equal("cn", ReaderAPI.Instance.BookFeatures.CurrentlyActiveLanguage.ToLower());
 			Assert.False(ReaderAPI.Instance.Configuration.BackgroundSoundsEnabled);
 			Assert.True(ReaderAPI.Instance.Configuration.SpeakerEnabled);
 			Assert.Equal(0, ReaderAPI.Instance.Navigation.DisplayedPage);

@@ -1332,6 +1332,8 @@ namespace com.seldelix.reader.picturebook
 			} else if (hasBookDetails) {
                 this.reader.DisableUserInteraction();
 				currentScene = getScene (NumberOfCurrentPage);				
+				// As in DisplayPage: a page not shown before (the frame's language before the first page) has no parsed animations yet.
+				triggerSceneAnimationParseTaskIfNeeded ();
 				closeControlPanelAfterPageFlip = true;
 				displayScene (false, IsImprintPage);
 			}
