@@ -12,17 +12,8 @@ namespace Tests
 	/// <summary>J1-J8, J29: the app on the player's scene, driven by taps, holds and keys as a person would.</summary>
 	public class AppTests : Frames, IDisposable
 	{
-		readonly StringWriter output = new Printed();
-		readonly TextWriter console = Console.Out;
-
-		public AppTests()
-		{
-			Console.SetOut(output);
-		}
-
 		void IDisposable.Dispose()
 		{
-			Console.SetOut(console);
 			Application.systemLanguage = SystemLanguage.English;
 			Dispose();
 		}
@@ -73,7 +64,7 @@ namespace Tests
 
 		bool Printed(string text)
 		{
-			return output.ToString().Contains(text);
+			return Output.ToString().Contains(text);
 		}
 
 		[Fact]

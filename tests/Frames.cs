@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using com.seldelix.reader.api;
+using com.seldelix.reader.core;
 using UnityEngine;
 using Xunit;
 
@@ -8,15 +10,18 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Each test starts on an empty scene with its own persistent data folder, and runs frames until
-	/// what it waits for has happened.
+	/// Each test starts on an empty scene with its own persistent data folder, catches what the program
+	/// prints, and runs frames until what it waits for has happened.
 	/// </summary>
 	public abstract class Frames : IDisposable
 	{
 		protected readonly string Temp;
+		protected readonly StringWriter Output = new Printed();
+		readonly TextWriter console = Console.Out;
 
 		protected Frames()
 		{
+			Console.SetOut(Output);
 			FrameLoop.Reset();
 			// The games shuffle with Random: each test sees the same draws.
 			UnityEngine.Random.seed = 1;
@@ -39,6 +44,18 @@ namespace Tests
 			return true;
 		}
 
+		/// <summary>The reader on the player's scene with a book loaded through ReaderAPI.</summary>
+		protected Reader LoadBook(string book, string imprint)
+		{
+			Reader reader = Player.ReaderScene.Build();
+			FrameLoop.Step();
+			bool loaded = false;
+			ReaderAPI.Instance.Bookloading.FinishedLoadingBook += () => loaded = true;
+			ReaderAPI.Instance.Bookloading.LoadBook(book, imprint);
+			Assert.True(RunUntil(() => loaded, 20), Output.ToString());
+			return reader;
+		}
+
 		/// <summary>What the program prints, safe to read while its threads write.</summary>
 		protected class Printed : StringWriter
 		{
@@ -54,6 +71,7 @@ namespace Tests
 		public void Dispose()
 		{
 			FrameLoop.Reset();
+			Console.SetOut(console);
 			try {
 				Directory.Delete(Temp, true);
 			} catch (IOException) {

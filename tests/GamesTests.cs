@@ -26,12 +26,8 @@ namespace Tests
 			// The memory record file's path is fixed at its first use, as persistentDataPath is on a device.
 			typeof(MemoryPlayerSaver).GetField("_prefsPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
 				.SetValue(null, Application.persistentDataPath + "/PlayerPrefs.pp");
-			reader = Player.ReaderScene.Build();
-			FrameLoop.Step();
-			bool loaded = false, page = false;
-			ReaderAPI.Instance.Bookloading.FinishedLoadingBook += () => loaded = true;
-			ReaderAPI.Instance.Bookloading.LoadBook(Application.streamingAssetsPath + "/ePub", "Imprint");
-			Assert.True(RunUntil(() => loaded, 20));
+			reader = LoadBook(Application.streamingAssetsPath + "/ePub", "Imprint");
+			bool page = false;
 			reader.PageLoaded += n => page = true;
 			reader.DisplayPage(0, true);
 			Assert.True(RunUntil(() => page, 20));

@@ -10,17 +10,8 @@ namespace Tests
 	/// <summary>J27 the on-screen keyboard and its text field, J32 the debug toggle, J33 the ParseXML sample.</summary>
 	public class KeyboardDebugSampleTests : Frames, IDisposable
 	{
-		readonly StringWriter output = new Printed();
-		readonly TextWriter console = Console.Out;
-
-		public KeyboardDebugSampleTests()
-		{
-			Console.SetOut(output);
-		}
-
 		void IDisposable.Dispose()
 		{
-			Console.SetOut(console);
 			Input.SetTouches();
 			Dispose();
 		}
@@ -146,9 +137,9 @@ namespace Tests
 			}
 			new GameObject("FileStreamHelper").AddComponent<com.next.utils.FileStreamHelper>();
 			new GameObject("Sample").AddComponent<ParseXML>();
-			Assert.True(RunUntil(() => output.ToString().Contains("BookTitle: "), 20));
-			Assert.Contains("BookTitle: Sun, Apple and Moon", output.ToString());
-			Assert.Contains("BookCreator: Sample Author", output.ToString());
+			Assert.True(RunUntil(() => Output.ToString().Contains("BookTitle: "), 20));
+			Assert.Contains("BookTitle: Sun, Apple and Moon", Output.ToString());
+			Assert.Contains("BookCreator: Sample Author", Output.ToString());
 		}
 	}
 }

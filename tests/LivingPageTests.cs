@@ -12,34 +12,19 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>J13 (the living page), J14 (read-aloud), J15 (hints) on the sample book, and the rules under them.</summary>
-	public class LivingPageTests : Frames, IDisposable
+	public class LivingPageTests : Frames
 	{
 		static string Book { get { return Application.streamingAssetsPath + "/ePub"; } }
 
 		Reader reader;
 		readonly List<string> loaded = new List<string>();
 
-		readonly System.IO.StringWriter output = new Printed();
-		readonly System.IO.TextWriter console = Console.Out;
-
-		public new void Dispose()
-		{
-			Console.SetOut(console);
-			base.Dispose();
-		}
-
 		void Open(int page, string book = null)
 		{
-			Console.SetOut(output);
-			reader = Player.ReaderScene.Build();
-			FrameLoop.Step();
-			bool done = false;
-			ReaderAPI.Instance.Bookloading.FinishedLoadingBook += () => done = true;
-			ReaderAPI.Instance.Bookloading.LoadBook(book ?? Book, "Imprint");
-			Assert.True(RunUntil(() => done, 20));
+			reader = LoadBook(book ?? Book, "Imprint");
 			reader.PageLoaded += n => loaded.Add("page " + n);
 			reader.DisplayPage(page, false);
-			Assert.True(RunUntil(() => loaded.Contains("page " + page), 20), output.ToString());
+			Assert.True(RunUntil(() => loaded.Contains("page " + page), 20), Output.ToString());
 		}
 
 		static GameObject Find(string name)

@@ -24,12 +24,7 @@ namespace Tests
 
 		Reader Open()
 		{
-			reader = Player.ReaderScene.Build();
-			FrameLoop.Step();
-			bool loaded = false;
-			ReaderAPI.Instance.Bookloading.FinishedLoadingBook += () => loaded = true;
-			ReaderAPI.Instance.Bookloading.LoadBook(Book, "Imprint text");
-			Assert.True(RunUntil(() => loaded, 20));
+			reader = LoadBook(Book, "Imprint text");
 			ReaderAPI.Instance.Navigation.PageLoaded += n => events.Add("loaded " + n);
 			ReaderAPI.Instance.Navigation.PageUnloaded += n => events.Add("unloaded " + n);
 			panel = reader.ControlPanel;

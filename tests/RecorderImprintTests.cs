@@ -15,24 +15,16 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>J18 (audio recorder), J20 (imprint page), J12 (screenshot navigation) on the player's scene.</summary>
-	public class RecorderImprintTests : Frames, IDisposable
+	public class RecorderImprintTests : Frames
 	{
 		static string Book { get { return Application.streamingAssetsPath + "/ePub"; } }
 
 		Reader reader;
 		readonly List<string> loaded = new List<string>();
-		readonly StringWriter output = new Printed();
-		readonly TextWriter console = Console.Out;
 
 		Reader Open()
 		{
-			Console.SetOut(output);
-			reader = Player.ReaderScene.Build();
-			FrameLoop.Step();
-			bool done = false;
-			ReaderAPI.Instance.Bookloading.FinishedLoadingBook += () => done = true;
-			ReaderAPI.Instance.Bookloading.LoadBook(Book, "<p>Printed by Sample &amp; Sons</p>");
-			Assert.True(RunUntil(() => done, 20), output.ToString());
+			reader = LoadBook(Book, "<p>Printed by Sample &amp; Sons</p>");
 			reader.PageLoaded += n => loaded.Add("page " + n);
 			return reader;
 		}
@@ -57,11 +49,6 @@ namespace Tests
 				.Select(t => t.gameObject).LastOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
 
-		public new void Dispose()
-		{
-			Console.SetOut(console);
-			base.Dispose();
-		}
 
 		/// <summary>The HTML of the imprint's web view pages.</summary>
 		static string ImprintHtml()
@@ -85,8 +72,8 @@ namespace Tests
 			UICamera.Tap(Find("StoreButton"));
 			UICamera.Tap(Find("FacebookButton"));
 			FrameLoop.Step();
-			Assert.Contains("OpenURL: http://www.bookstore.example/", output.ToString());
-			Assert.Contains("OpenURL: http://www.facebook.com/", output.ToString());
+			Assert.Contains("OpenURL: http://www.bookstore.example/", Output.ToString());
+			Assert.Contains("OpenURL: http://www.facebook.com/", Output.ToString());
 		}
 
 		/// <summary>A recorder on its own, recording into a folder of the test.</summary>
@@ -215,7 +202,7 @@ namespace Tests
 			UICamera.Tap(Find("NavigationItem2"));
 			Assert.True(RunUntil(() => loaded.Contains("page 2"), 20));
 			reader.LogToc();
-			Assert.Contains("Apple and Ball", output.ToString());
+			Assert.Contains("Apple and Ball", Output.ToString());
 		}
 	}
 }
