@@ -88,15 +88,21 @@ namespace Tests
 			return recorder;
 		}
 
-		[Fact]
-		public void J18_RecorderWindowRecordsPlaysDeletesAndClosesThroughItsButtons()
+		/// <summary>The recorder window over the first page; answers where that page's recording goes.</summary>
+		string OpenRecorderOnFirstPage()
 		{
 			Open();
 			Show(0);
 			reader.OpenAudioRecorder();
 			Assert.True(RunUntil(() => Find("RecordStopButton") != null));
 			FrameLoop.Step();
-			string file = Path.Combine(TBConst.RECORDED_AUDIO_PATH, "ePub", "0.m4a");
+			return Path.Combine(TBConst.RECORDED_AUDIO_PATH, "ePub", "0.m4a");
+		}
+
+		[Fact]
+		public void J18_RecorderWindowRecordsPlaysDeletesAndClosesThroughItsButtons()
+		{
+			string file = OpenRecorderOnFirstPage();
 
 			UICamera.Tap(Find("RecordStopButton"));
 			FrameLoop.Run(1f);
@@ -123,12 +129,7 @@ namespace Tests
 		[Fact]
 		public void RecordingOverAnExistingRecordingAsksFirst()
 		{
-			Open();
-			Show(0);
-			reader.OpenAudioRecorder();
-			Assert.True(RunUntil(() => Find("RecordStopButton") != null));
-			FrameLoop.Step();
-			string file = Path.Combine(TBConst.RECORDED_AUDIO_PATH, "ePub", "0.m4a");
+			string file = OpenRecorderOnFirstPage();
 			UICamera.Tap(Find("RecordStopButton"));
 			FrameLoop.Run(0.5f);
 			UICamera.Tap(Find("RecordStopButton"));
