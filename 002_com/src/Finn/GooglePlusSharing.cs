@@ -9,6 +9,11 @@ namespace Finn
 		public GooglePlusSharing()
 		{
 		}
+
+		private void Start()
+		{
+			RegisterForSharingCallbacks();
+		}
 		
 		/// <summary>
 		/// This adds handlers on every call, and repeated registration would duplicate the

@@ -21,7 +21,8 @@ namespace Finn
 				
 		
 		/// <summary>
-		/// Not called from this class; subclasses must call it themselves if they need callbacks.
+		/// Not called from this class; each subclass calls it once: Twitter and Google+ in Start,
+		/// Facebook on the first tap (its credentials need the book's id).
 		/// </summary>
 		protected abstract void RegisterForSharingCallbacks();
 		

@@ -12,6 +12,11 @@ namespace Finn
 		{
 		}
 
+		private void Start()
+		{
+			RegisterForSharingCallbacks();
+		}
+
 		protected override void RegisterForSharingCallbacks()
 		{
 			Twitter.instance.OnOauthCallBack += HandleTwitterOauthCallBack;

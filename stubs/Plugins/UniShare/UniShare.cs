@@ -1,4 +1,5 @@
 // Stand-in for the UniShare asset's shared types: platforms, results and the base of its share services.
+// A plain sign-in stand-in: Authorize binds the account at once, Share prints the text it would post and answers success.
 using System;
 using UnityEngine;
 
@@ -22,8 +23,8 @@ namespace UniShare
 
 	/// <summary>
 	/// One share service per platform, reached through the static instance (the one in the scene, else a
-	/// new GameObject). No account can be bound here: IsBinded is false, Authorize answers OnOauthCallBack
-	/// with false and Share answers OnCallBack with RETURNTYPE_FAIL, both at once.
+	/// new GameObject). Authorize binds the account (IsBinded from then on) and answers OnOauthCallBack with
+	/// true; Share prints the text it would post and answers OnCallBack with RETURNTYPE_SUCCESS, both at once.
 	/// </summary>
 	public abstract class ShareService<T> : MonoBehaviour where T : ShareService<T>
 	{
@@ -46,23 +47,21 @@ namespace UniShare
 			}
 		}
 
-		public bool IsBinded
-		{
-			get { return false; }
-		}
+		public bool IsBinded { get; private set; }
 
 		public void Authorize()
 		{
-			Debug.Log("UniShare: " + Platform + " sign-in is not available here");
+			IsBinded = true;
+			Debug.Log("UniShare: " + Platform + " signed in");
 			if (OnOauthCallBack != null)
-				OnOauthCallBack(Platform, false);
+				OnOauthCallBack(Platform, true);
 		}
 
 		public void Share(string text)
 		{
-			Debug.Log("UniShare: " + Platform + " share not sent (not logged in): " + text);
+			Debug.Log("UniShare: " + Platform + " posts: " + text);
 			if (OnCallBack != null)
-				OnCallBack(new ResponseResult(ReturnType.RETURNTYPE_FAIL, "not logged in"));
+				OnCallBack(new ResponseResult(ReturnType.RETURNTYPE_SUCCESS, "posted"));
 		}
 	}
 }
