@@ -40,12 +40,16 @@ namespace UnityEngine
 			var ps = m.GetParameters();
 			object[] args = null;
 			if (ps.Length == 1) {
-				var pt = ps[0].ParameterType;
-				if (value != null && !pt.IsInstanceOfType(value)) {
+				// As Unity: a message without argument doesn't call a method that takes one; it logs an error.
+				if (value == null) {
+					Debug.LogError("Failed to call function " + m.Name + " of class " + b.GetType().Name + ": calling it with no parameters but the function requires 1");
+					return;
+				}
+				if (!ps[0].ParameterType.IsInstanceOfType(value)) {
 					Debug.LogError("Failed to call function " + m.Name + " of class " + b.GetType().Name + ": wrong argument type " + value.GetType().Name);
 					return;
 				}
-				args = new[] { value ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null) };
+				args = new[] { value };
 			}
 			try {
 				var r = m.Invoke(b, args) as IEnumerator;
