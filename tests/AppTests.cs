@@ -163,6 +163,7 @@ namespace Tests
 			Tap("Frame/Settings/SettingsPanel/LanguageButton");
 			Assert.Equal("cn", LocalizationX.instance.currentLanguage);
 			Assert.Equal("是", Text("LocalizedLabel(Clone)"));
+			Assert.False(Printed("Exception"));
 		}
 
 		[Fact]
@@ -202,17 +203,23 @@ namespace Tests
 			Start();
 			OpenSettings();
 			Assert.True(RunUntil(() => Reachability.Instance.IsReachable, 20));
+			// the first tap signs in, then posts the book's share text
 			Tap("Frame/Settings/SettingsPanel/TwitterButton");
-			Assert.True(Printed("UniShare: PLATFORM_TWITTER sign-in"));
+			Assert.True(Printed("UniShare: PLATFORM_TWITTER posts: I am reading Finn and the Dragon!"));
 			Tap("Frame/Settings/SettingsPanel/FacebookButton");
 			Assert.True(Printed("set app key: fb-key-dragon"));
-			Assert.True(Printed("error in HandleFacebookOAuthCallBack"));
+			Assert.True(Printed("UniShare: PLATFORM_FACEBOOK posts: I am reading Finn and the Dragon!"));
+			Assert.True(Printed("[toast] Shared."));
+			Tap("Frame/Settings/SettingsPanel/GooglePlusButton");
+			Assert.True(Printed("UniShare: PLATFORM_GOOGLEPLUS posts: I am reading Finn and the Dragon!"));
 			Assert.False(Printed("no internet connection"));
 
+			int online = Output.ToString().Length;
 			Reachability.Instance.Enabled = false;
 			Tap("Frame/Settings/SettingsPanel/GooglePlusButton");
-			Assert.True(Printed("no internet connection"));
-			Assert.False(Printed("PLATFORM_GOOGLEPLUS"));
+			string offline = Output.ToString().Substring(online);
+			Assert.Contains("no internet connection", offline);
+			Assert.DoesNotContain("PLATFORM_GOOGLEPLUS", offline);
 		}
 
 		[Fact]
