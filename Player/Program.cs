@@ -19,6 +19,9 @@ namespace Player
 		{
 			// "reader": the reader alone on its UI root, as a scene holding only the reader and its samples.
 			if (args.Length > 0 && args[0] == "reader") {
+				// No frame picks LocalizationX's language from the system's here, as FinnFrame does in the app.
+				ReaderScene.Localization();
+				LocalizationX.instance.currentLanguage = "en";
 				ReaderScene.Build();
 			} else {
 				Scene.Build();

@@ -45,5 +45,19 @@ namespace Player
 			reader.AddComponent<UIPanel>();
 			return reader.AddComponent<Reader>();
 		}
+
+		/// <summary>
+		/// LocalizationX with its languages, which the popups and panels read, as the app's scene holds
+		/// it; built asleep, so that AddLocalizationX wakes with its languages set.
+		/// </summary>
+		public static void Localization()
+		{
+			GameObject loc = new GameObject("LocalizationX");
+			loc.SetActive(false);
+			loc.AddComponent<LocalizationX>();
+			loc.AddComponent<AddLocalizationX>().languages = new[] {
+				Resources.Load<TextAsset>("LocalizationX/de"), Resources.Load<TextAsset>("LocalizationX/en"), Resources.Load<TextAsset>("LocalizationX/cn") };
+			loc.SetActive(true);
+		}
 	}
 }

@@ -31,10 +31,7 @@ namespace Player
 			new GameObject("NMExceptionHandler").AddComponent<NMExceptionHandler>();
 			Reachability.Instance.Hostname = OnlineHost ?? (OnlineHost = StartLocalAnswer());
 
-			GameObject loc = Node("LocalizationX", null);
-			loc.AddComponent<LocalizationX>();
-			loc.AddComponent<AddLocalizationX>().languages = new[] {
-				Resources.Load<TextAsset>("LocalizationX/de"), Resources.Load<TextAsset>("LocalizationX/en"), Resources.Load<TextAsset>("LocalizationX/cn") };
+			ReaderScene.Localization();
 			Node("BookRelatedContentManager", null).AddComponent<BookRelatedContentManager>();
 			Node("UniShare", null).AddComponent<Facebook>();
 			WakeAll();
