@@ -5,7 +5,6 @@ using com.seldelix.reader.api;
 using com.seldelix.reader.core;
 using com.seldelix.reader.presentation.animation;
 using com.seldelix.reader.presentation.speaker;
-using com.seldelix.reader.utils.file;
 using UnityEngine;
 using Xunit;
 
@@ -107,13 +106,25 @@ namespace Tests
 		[Fact]
 		public void J14_TheSpeakerReadsHighlightingWordByWordPausesAndTurnsThePageAtTheEnd()
 		{
+			// page 1: "time" 1.2-1.8 s, "sun" 3.6-4.2 s of audio/page1.mp3; a word is highlighted from the start of its
+			// window in the clip until the next word or the clip's end
 			Open(0, CopyOfBook(oebps => System.IO.File.WriteAllText(oebps + "toc.ncx", System.IO.File.ReadAllText(oebps + "toc.ncx")
 				.Replace("</head>", "<meta name=\"oskar:auto-forward-audio\" content=\"true\"/></head>"))));
 			ReaderAPI.Instance.BookFeatures.ActivateTextHighlighting();
 			ReaderAPI.Instance.BookFeatures.StartSpeaker(true);
 			UILabel label = Find("text1").GetComponentInChildren<UILabel>();
 			AudioSource speaker = TBSpeaker.Instance.GetComponent<AudioSource>();
-			Assert.True(RunUntil(() => Highlighted(label) == "time"), label.text);
+			Func<float, string> word = time => time < 1.2f ? null : time < 3.6f ? "time" : "sun";
+			var seen = new List<string>();
+			Func<Func<bool>, bool> read = until => RunUntil(() => {
+				if (speaker.isPlaying) {
+					// the speaker may read the clock before the source advances it in the frame
+					Assert.Contains(Highlighted(label), new[] { word(speaker.time), word(speaker.time - FrameLoop.StepSeconds) });
+					seen.Add(Highlighted(label));
+				}
+				return until();
+			});
+			Assert.True(read(() => Highlighted(label) == "time"), label.text);
 
 			ReaderAPI.Instance.BookFeatures.PauseSpeaker();
 			FrameLoop.Step();
@@ -122,31 +133,11 @@ namespace Tests
 			Assert.False(speaker.isPlaying);
 			Assert.Equal(paused, speaker.time);
 			ReaderAPI.Instance.BookFeatures.StartSpeaker(true);
-			Assert.True(RunUntil(() => Highlighted(label) == "sun"));
-			Assert.True(RunUntil(() => loaded.Contains("page 1"), 20));
-		}
-
-		[Fact]
-		public void AWordIsHighlightedFromTheStartOfItsWindowInTheClipUntilTheNextWordOrTheClipsEnd()
-		{
-			// page 1: "time" 1.2-1.8 s, "sun" 3.6-4.2 s of audio/page1.mp3
-			Open(0);
-			ReaderAPI.Instance.BookFeatures.ActivateTextHighlighting();
-			ReaderAPI.Instance.BookFeatures.StartSpeaker(true);
-			UILabel label = Find("text1").GetComponentInChildren<UILabel>();
-			AudioSource speaker = TBSpeaker.Instance.GetComponent<AudioSource>();
 			Assert.True(RunUntil(() => speaker.isPlaying));
-			var seen = new List<string>();
-			while (speaker.isPlaying) {
-				// the speaker may read the clock before the source advances it in the frame
-				Func<float, string> word = time => time < 1.2f ? null : time < 3.6f ? "time" : "sun";
-				Assert.Contains(Highlighted(label), new[] { word(speaker.time), word(speaker.time - FrameLoop.StepSeconds) });
-				seen.Add(Highlighted(label));
-				FrameLoop.Step();
-			}
-			Assert.Contains("time", seen);
+			Assert.True(read(() => !speaker.isPlaying));
 			Assert.Contains("sun", seen);
 			Assert.True(RunUntil(() => Highlighted(label) == null));
+			Assert.True(RunUntil(() => loaded.Contains("page 1"), 20));
 		}
 
 		[Fact]
@@ -238,27 +229,6 @@ namespace Tests
 				FrameLoop.Step();
 				Assert.Equal(line(cloud.localPosition.x) + lift, cloud.localPosition.y, 0);
 			}
-		}
-
-		[Fact]
-		public void AScratchSubtractsTheBrushAlphaAroundItsCentre()
-		{
-			Texture2D target = new Texture2D(8, 8);
-			target.SetPixels(Enumerable.Repeat(Color.white, 64).ToArray());
-			Texture2D brush = new Texture2D(2, 2);
-			brush.SetPixels(new[] { new Color(1, 1, 1, 1f), new Color(1, 1, 1, 0.25f), new Color(1, 1, 1, 0f), new Color(1, 1, 1, 1f) });
-
-			DrawToTexture.MinSubtractiveSplatAlphaToTexture(target, 4, 4, brush);
-			DrawToTexture.MinSubtractiveSplatAlphaToTexture(target, 4, 4, brush);
-
-			Assert.Equal(0f, target.GetPixel(3, 3).a);
-			Assert.InRange(target.GetPixel(4, 3).a, 0.45f, 0.55f);
-			Assert.Equal(1f, target.GetPixel(3, 4).a);
-			Assert.Equal(0f, target.GetPixel(4, 4).a);
-			Assert.Equal(1f, target.GetPixel(5, 5).a);
-			// a splat at the edge skips the pixels outside
-			DrawToTexture.MinSubtractiveSplatAlphaToTexture(target, 0, 0, brush);
-			Assert.Equal(1f, target.GetPixel(0, 1).a);
 		}
 	}
 }

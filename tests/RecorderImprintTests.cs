@@ -202,8 +202,11 @@ namespace Tests
 			loaded.Clear();
 			UICamera.Tap(Find("NavigationItem2"));
 			Assert.True(RunUntil(() => loaded.Contains("page 2"), 20));
+			int printed = Output.ToString().Length;
 			reader.LogToc();
-			Assert.Contains("Apple and Ball", Output.ToString());
+			// the ToC's entries, by their pages' files
+			Assert.Equal(new[] { "Warning: page1.xhtml", "Warning: page2.xhtml", "Warning: page3.xhtml" },
+				Output.ToString().Substring(printed).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
 		}
 	}
 }
