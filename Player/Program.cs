@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -42,7 +43,12 @@ namespace Player
 			Console.WriteLine("> " + line.Trim());
 			switch (words[0]) {
 			case "wait":
-				Run(Number(words, 1));
+				float seconds;
+				if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) {
+					Console.WriteLine("not a number: " + rest);
+					return false;
+				}
+				Run(seconds);
 				return true;
 			case "quit":
 				Application.Quit();
@@ -76,31 +82,40 @@ namespace Player
 			case "tap":
 			case "hold":
 			case "drag":
-				string path = words.Length > 1 ? words[1] : "";
-				GameObject target = Find(path, words[0] == "tap" && words.Length > 2 ? (int)Number(words, 2) : 1);
+				// The path is the rest of the line less the trailing numbers: tap [N], hold SECONDS [FINGERS], drag DX DY.
+				float[] numbers = Numbers(words, words[0] == "tap" ? 0 : words[0] == "hold" ? 1 : 2, words[0] == "tap" ? 1 : 2, out rest);
+				if (numbers == null) {
+					return false;
+				}
+				GameObject target = Find(rest, words[0] == "tap" && numbers.Length > 0 ? (int)numbers[0] : 1);
 				if (target == null) {
-					Console.WriteLine("no object " + path);
+					Console.WriteLine("no object " + rest);
 					return false;
 				}
 				if (words[0] == "tap") {
 					UICamera.Tap(target);
 				} else if (words[0] == "hold") {
 					// With a count of fingers, that many touches rest on the screen meanwhile.
-					Touch[] fingers = new Touch[(int)Number(words, 3)];
+					Touch[] fingers = new Touch[numbers.Length > 1 ? (int)numbers[1] : 0];
 					for (int i = 0; i < fingers.Length; i++) {
 						fingers[i] = new Touch(i, new Vector2(Screen.width / 2 + 40 * i, Screen.height / 2), TouchPhase.Began);
 					}
 					Input.SetTouches(fingers);
 					UICamera.Hold(target, true);
-					Run(Number(words, 2));
+					Run(numbers[0]);
 					UICamera.Hold(target, false);
 					Input.SetTouches();
 				} else {
-					Drag(target, new Vector2(Number(words, 2), Number(words, 3)));
+					Drag(target, new Vector2(numbers[0], numbers[1]));
 				}
 				break;
 			case "key":
-				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+				KeyCode key;
+				if (!Enum.TryParse(rest, true, out key)) {
+					Console.WriteLine("no key " + rest);
+					return false;
+				}
+				Input.PressKey(key);
 				break;
 			case "show":
 				Show(rest);
@@ -150,9 +165,25 @@ namespace Player
 			Input.SetMouse(start + (Vector3)delta, false);
 		}
 
-		static float Number(string[] words, int index)
+		/// <summary>
+		/// Splits up to max trailing numbers off the words after the command, the path being the rest; prints
+		/// an error and answers null when fewer than min of them parse.
+		/// </summary>
+		static float[] Numbers(string[] words, int min, int max, out string path)
 		{
-			return words.Length > index ? float.Parse(words[index], System.Globalization.CultureInfo.InvariantCulture) : 0f;
+			List<float> numbers = new List<float>();
+			float number;
+			int last = words.Length - 1;
+			while (numbers.Count < max && last > 1 && float.TryParse(words[last], NumberStyles.Float, CultureInfo.InvariantCulture, out number)) {
+				numbers.Insert(0, number);
+				last--;
+			}
+			path = string.Join(" ", words.Skip(1).Take(last));
+			if (numbers.Count < min) {
+				Console.WriteLine(last > 1 ? "not a number: " + words[last] : words[0] + " needs " + min + " number(s) after the path");
+				return null;
+			}
+			return numbers.ToArray();
 		}
 
 		public static Type FindType(string name)
@@ -229,13 +260,25 @@ namespace Player
 			if (!t.gameObject.activeSelf) {
 				return;
 			}
-			string shows = "";
+			CultureInfo culture = CultureInfo.InvariantCulture;
+			Vector3 at = t.localPosition, turned = t.localEulerAngles, scale = t.localScale;
+			string shows = string.Format(culture, at.z == 0 ? " at ({0:0},{1:0})" : " at ({0:0},{1:0},{2:0})", at.x, at.y, at.z);
+			if (t.localRotation != Quaternion.identity) {
+				shows += string.Format(culture, " rotated ({0:0},{1:0},{2:0})", turned.x, turned.y, turned.z);
+			}
+			if (scale != Vector3.one) {
+				shows += string.Format(culture, " scale ({0:G3},{1:G3},{2:G3})", scale.x, scale.y, scale.z);
+			}
 			foreach (Component c in t.GetComponents<Component>()) {
 				UILabel label = c as UILabel;
 				UISprite sprite = c as UISprite;
 				UITexture texture = c as UITexture;
-				if (c is UIWidget && ((UIWidget)c).enabled) {
-					shows += string.Format(System.Globalization.CultureInfo.InvariantCulture, " at ({0:0},{1:0})", t.localPosition.x, t.localPosition.y);
+				AudioSource sound = c as AudioSource;
+				if (c is UIRect && ((UIRect)c).alpha < 1f) {
+					shows += string.Format(culture, " alpha {0:0.##}", ((UIRect)c).alpha);
+				}
+				if (sound != null && sound.isPlaying) {
+					shows += string.Format(culture, " playing {0} at {1:0.0} s", sound.clip.name, sound.time);
 				}
 				if (label != null && label.enabled) {
 					shows += " label \"" + label.text + "\"";
