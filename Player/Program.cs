@@ -117,6 +117,14 @@ namespace Player
 				}
 				Input.PressKey(key);
 				break;
+			case "turn":
+				// The device turns; the screen follows as far as the app lets it auto-rotate.
+				if (rest != "portrait" && rest != "landscape") {
+					Console.WriteLine("turn portrait or turn landscape");
+					return false;
+				}
+				Screen.Turn(rest == "portrait" ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft);
+				break;
 			case "show":
 				Show(rest);
 				return true;
@@ -235,9 +243,10 @@ namespace Player
 			}
 		}
 
-		/// <summary>The stand-in's screen: the active objects with what they show.</summary>
+		/// <summary>The stand-in's screen: its orientation and size, the active objects with what they show.</summary>
 		static void Show(string path)
 		{
+			Console.WriteLine("[screen] " + Screen.orientation + " " + Screen.width + "x" + Screen.height);
 			if (path.Length > 0) {
 				GameObject go = Find(path);
 				if (go == null) {

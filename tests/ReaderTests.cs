@@ -223,13 +223,22 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_J22_HomeButtonTurnsBackToTheAppOrientationAndClosesTheReader()
+		public void J21_J22_TurnsRelayThePageAndHomeTurnsBackToTheAppOrientation()
 		{
-			Screen.orientation = ScreenOrientation.Portrait;
+			// The app starts held upright; each turn of the device lays the page out again for the screen.
+			Screen.Turn(ScreenOrientation.Portrait);
 			try {
 				Open();
 				Show(0);
-				Screen.orientation = ScreenOrientation.LandscapeLeft;
+				Assert.Equal(0.5625f, reader.PicturebookReader.currentLayoutParent.transform.localScale.x, 3);
+				Screen.Turn(ScreenOrientation.LandscapeLeft);
+				Show(0);
+				Assert.Equal(1f, reader.PicturebookReader.currentLayoutParent.transform.localScale.x, 3);
+				Screen.Turn(ScreenOrientation.Portrait);
+				Show(0);
+				Assert.True(reader.OrientationChangeHandler.IsOrientationPortrait());
+				Assert.Equal(0.5625f, reader.PicturebookReader.currentLayoutParent.transform.localScale.x, 3);
+				Screen.Turn(ScreenOrientation.LandscapeLeft);
 				FrameLoop.Step();
 				bool closing = false;
 				ReaderAPI.Instance.ReaderWillClose += () => closing = true;
@@ -244,7 +253,8 @@ namespace Tests
 				Assert.True(reader == null);
 				Assert.True(panel == null);
 			} finally {
-				Screen.orientation = ScreenOrientation.LandscapeLeft;
+				Screen.Turn(ScreenOrientation.LandscapeLeft);
+				Screen.orientation = ScreenOrientation.AutoRotation;
 			}
 		}
 	}
