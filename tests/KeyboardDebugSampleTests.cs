@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J27 the on-screen keyboard and its text field, J32 the debug toggle, J33 the ParseXML sample.</summary>
+	/// <summary>J27 the on-screen keyboard and its text field, J32 the debug toggle, J33 the ParseXML samples.</summary>
 	public class KeyboardDebugSampleTests : Frames, IDisposable
 	{
 		void IDisposable.Dispose()
@@ -127,7 +127,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J33_ParseXMLReadsTheUnzippedBooksDetailsInTheBackground()
+		public void J33_ParseXMLReadsTheUnzippedBooksDetailsInTheBackgroundAndParseXMLWithTextReaderAnAnimationFile()
 		{
 			string book = Application.streamingAssetsPath + "/ePub";
 			foreach (string file in Directory.GetFiles(book, "*", SearchOption.AllDirectories)) {
@@ -140,6 +140,14 @@ namespace Tests
 			Assert.True(RunUntil(() => Output.ToString().Contains("BookTitle: "), 20));
 			Assert.Contains("BookTitle: Sun, Apple and Moon", Output.ToString());
 			Assert.Contains("BookCreator: Sample Author", Output.ToString());
+
+			// ParseXMLWithTextReader's start, on the main thread: both parsers count the page's animation file.
+			File.Copy(book + "/OEBPS/anim/page1.xml", Application.persistentDataPath + "/anim_test.xml");
+			Player.Program.Execute("add ParseXMLWithTextReader");
+			Player.Program.Execute("gui start");
+			foreach (string parser in new[] { "XMLSerializer", "XMLTextReader" }) {
+				Assert.Contains("==== parseUsing" + parser + " ====\nNumber of animations found: 3\nNumber of objects found: 2\nNumber of frames found: ", Output.ToString());
+			}
 		}
 	}
 }

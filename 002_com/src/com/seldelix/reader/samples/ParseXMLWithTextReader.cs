@@ -60,7 +60,9 @@ namespace com.seldelix.reader.samples
 		private void parseUsingXMLSerializer (string pathToXML)
 		{
 			XmlSerializer ser = new XmlSerializer (typeof(scene));
-			using (FileReadStream stream = new FileReadStream (pathToXML))
+			// Read on the calling thread (OnGUI, the main thread), where FileReadStream (served by
+			// FileStreamHelper for other threads) gives nothing.
+			using (IOFileReadStream stream = new IOFileReadStream (pathToXML))
 			{
 				scene animationScene = (scene)ser.Deserialize (stream);
 				stopWatch.Stop ();
@@ -105,7 +107,7 @@ namespace com.seldelix.reader.samples
 			TBAnimationObject curAnimationObject = null;
 			TBAnimationFrame curAnimationFrame = null;
 			
-			FileReadStream stream = new FileReadStream (pathToXML);
+			IOFileReadStream stream = new IOFileReadStream (pathToXML);
 			XmlTextReader reader = new XmlTextReader (stream);
 			// With no resolver, external entities and DTDs are not fetched.
 			reader.XmlResolver = null;
