@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class OnScreenKeyboard : MonoBehaviour
 {
-	public enum ReturnKeyStyle { Default, Go, Search, Send, Done }
+	public enum ReturnKeyStyle { Default }
 
 	public List<OnScreenKeyboardKey> Keys = new List<OnScreenKeyboardKey>();
 	public bool ResetsToLowerCase;

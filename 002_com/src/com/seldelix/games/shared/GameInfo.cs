@@ -6,12 +6,12 @@ namespace com.seldelix.games.shared
 	/// </summary>
 	public enum GAME_TYPE
 	{
-		NONE,
+		GAME_TYPE_NONE,
 		DOODLE,
 		MEMORY,
 		MATCH,
 		PUZZLE,
-		QUIZ,
+		GAME_TYPE_QUIZ,
 		
 	}
 	

@@ -31,8 +31,5 @@ namespace com.seldelix.epub.model.xml
 		
 		[XmlAttribute("full-path")]
 		public string fullpath { get; set; }
-		
-		[XmlAttribute("media-type")]
-		public string mediatype { get; set; }
 	}
 }
