@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J27 the on-screen keyboard and its text field, J32 the debug toggle, J33 the ParseXML samples.</summary>
+	/// <summary>J27 the on-screen keyboard and its text field, J32 the debug toggle and the exception handler, J33 the samples.</summary>
 	public class KeyboardDebugSampleTests : Frames, IDisposable
 	{
 		void IDisposable.Dispose()
@@ -124,6 +124,34 @@ namespace Tests
 			Assert.NotEqual(before, TBConst.DebugModeActive);
 			Assert.Equal(TBConst.DebugModeActive, target.activeSelf);
 			TBConst.DebugModeActive = before;
+		}
+
+		[Fact]
+		public void J32_AnExceptionOnTheMainThreadIsLoggedOneInTheBackgroundReachesTheAppsHandlerAndTheLoopGoesOn()
+		{
+			Player.Scene.Build();
+			Player.Program.Execute("add NMExceptionHandlerSample");
+			Player.Program.Execute("gui Application Exception 2");
+			Assert.Contains("Exception: ApplicationException: Error in the application.", Output.ToString());
+			int before = Output.ToString().Length;
+			Player.Program.Execute("gui Null Reference");
+			// NMExceptionHandler's line, then the engine's own as it parks the failed thread.
+			Assert.True(RunUntil(() => Output.ToString().Substring(before).Split("Exception: NullReferenceException").Length == 3));
+			Player.Program.Execute("gui Catch in Background 2");
+			Assert.Contains("System.Exception didn't reach the Handler!", Output.ToString());
+		}
+
+		[Fact]
+		public void J33_ReaderAPISampleUnzipsAnEpubItFindsAndOpensIt()
+		{
+			string epub = Path.Combine(Temp, "sample.epub");
+			System.IO.Compression.ZipFile.CreateFromDirectory(Application.streamingAssetsPath + "/ePub", epub);
+			Player.ReaderScene.Build();
+			Player.Program.Execute("add ReaderAPISample");
+			Assert.True(RunUntil(() => !File.Exists(epub), 20), Output.ToString());
+			Assert.True(File.Exists(Path.Combine(Temp, "MY_EPUBS/sample/OEBPS/content.opf")));
+			Player.Program.Execute("gui Buch öffnen");
+			Assert.True(RunUntil(() => GameObject.Find("page1[PicturebookScene]") != null, 20), Output.ToString());
 		}
 
 		[Fact]
