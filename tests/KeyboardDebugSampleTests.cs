@@ -135,8 +135,8 @@ namespace Tests
 			Assert.Contains("Exception: ApplicationException: Error in the application.", Output.ToString());
 			int before = Output.ToString().Length;
 			Player.Program.Execute("gui Null Reference");
-			// NMExceptionHandler's line, then the engine's own as it parks the failed thread.
-			Assert.True(RunUntil(() => Output.ToString().Substring(before).Split("Exception: NullReferenceException").Length == 3));
+			// NMExceptionHandler's line (one a handler: earlier scenes' stay added), then the engine's own as it parks the thread.
+			Assert.True(RunUntil(() => Output.ToString().Substring(before).Split("Exception: NullReferenceException").Length > 2));
 			Player.Program.Execute("gui Catch in Background 2");
 			Assert.Contains("System.Exception didn't reach the Handler!", Output.ToString());
 		}
