@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J27 the on-screen keyboard and its text field, J32 the debug toggle, J33 the ParseXML sample.</summary>
+	/// <summary>J27 the on-screen keyboard and its text field, J32 the debug toggle and the exception handler, J33 the samples.</summary>
 	public class KeyboardDebugSampleTests : Frames, IDisposable
 	{
 		void IDisposable.Dispose()
@@ -127,7 +127,35 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J33_ParseXMLReadsTheUnzippedBooksDetailsInTheBackground()
+		public void J32_AnExceptionOnTheMainThreadIsLoggedOneInTheBackgroundReachesTheAppsHandlerAndTheLoopGoesOn()
+		{
+			Player.Scene.Build();
+			Player.Program.Execute("add NMExceptionHandlerSample");
+			Player.Program.Execute("gui Application Exception 2");
+			Assert.Contains("Exception: ApplicationException: Error in the application.", Output.ToString());
+			int before = Output.ToString().Length;
+			Player.Program.Execute("gui Null Reference");
+			// NMExceptionHandler's line (one a handler: earlier scenes' stay added), then the engine's own as it parks the thread.
+			Assert.True(RunUntil(() => Output.ToString().Substring(before).Split("Exception: NullReferenceException").Length > 2));
+			Player.Program.Execute("gui Catch in Background 2");
+			Assert.Contains("System.Exception didn't reach the Handler!", Output.ToString());
+		}
+
+		[Fact]
+		public void J33_ReaderAPISampleUnzipsAnEpubItFindsAndOpensIt()
+		{
+			string epub = Path.Combine(Temp, "sample.epub");
+			System.IO.Compression.ZipFile.CreateFromDirectory(Application.streamingAssetsPath + "/ePub", epub);
+			Player.ReaderScene.Build();
+			Player.Program.Execute("add ReaderAPISample");
+			Assert.True(RunUntil(() => !File.Exists(epub), 20), Output.ToString());
+			Assert.True(File.Exists(Path.Combine(Temp, "MY_EPUBS/sample/OEBPS/content.opf")));
+			Player.Program.Execute("gui Buch öffnen");
+			Assert.True(RunUntil(() => GameObject.Find("page1[PicturebookScene]") != null, 20), Output.ToString());
+		}
+
+		[Fact]
+		public void J33_ParseXMLReadsTheUnzippedBooksDetailsInTheBackgroundAndParseXMLWithTextReaderAnAnimationFile()
 		{
 			string book = Application.streamingAssetsPath + "/ePub";
 			foreach (string file in Directory.GetFiles(book, "*", SearchOption.AllDirectories)) {
@@ -140,6 +168,14 @@ namespace Tests
 			Assert.True(RunUntil(() => Output.ToString().Contains("BookTitle: "), 20));
 			Assert.Contains("BookTitle: Sun, Apple and Moon", Output.ToString());
 			Assert.Contains("BookCreator: Sample Author", Output.ToString());
+
+			// ParseXMLWithTextReader's start, on the main thread: both parsers count the page's animation file.
+			File.Copy(book + "/OEBPS/anim/page1.xml", Application.persistentDataPath + "/anim_test.xml");
+			Player.Program.Execute("add ParseXMLWithTextReader");
+			Player.Program.Execute("gui start");
+			foreach (string parser in new[] { "XMLSerializer", "XMLTextReader" }) {
+				Assert.Contains("==== parseUsing" + parser + " ====\nNumber of animations found: 3\nNumber of objects found: 2\nNumber of frames found: ", Output.ToString());
+			}
 		}
 	}
 }
