@@ -45,6 +45,14 @@ namespace Tests
 			Transform cloud = Find("cloud").transform;
 			Vector3 start = cloud.localPosition;
 			Assert.True(RunUntil(() => cloud.localPosition != start, 10));
+			// cloud_drift: 100 px right in each 0.2 s frame, twice, then back; the cloud moves as far in each step until it turns
+			var steps = new List<float>();
+			for (float x = cloud.localPosition.x; steps.Count < 2 || steps[steps.Count - 1] > 0f; x = cloud.localPosition.x) {
+				FrameLoop.Step();
+				steps.Add(cloud.localPosition.x - x);
+			}
+			Assert.True(steps.Count > 6, string.Join(" ", steps));
+			Assert.All(steps.Take(steps.Count - 2), step => Assert.Equal(100f * FrameLoop.StepSeconds / 0.2f, step, 0.1f));
 			Assert.True(RunUntil(() => Playing().Any(a => a.loop), 10));
 
 			Transform sun = Find("sun").transform;

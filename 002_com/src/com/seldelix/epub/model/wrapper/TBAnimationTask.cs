@@ -198,9 +198,7 @@ namespace com.seldelix.epub.model.wrapper
                     int nextFrameNumber = currentFrameNumber + 1;
                     TBAnimationFrame startFrame = this.AnimationFrames[currentFrameNumber];
                     TBAnimationFrame endFrame = this.AnimationFrames[nextFrameNumber];
-                    // frameRest is passed straight to Lerp as t. Example: 0.5 s per frame with 0.2
-                    // s into the frame gives t = 0.2, not 0.4, and Lerp clamps t to 0..1.
-                    frame = this.getInterpolatedFrame(startFrame, endFrame, frameRest);
+                    frame = this.getInterpolatedFrame(startFrame, endFrame, frameRest / _definedTimePerFrame);
                 }
             }
             else if (this.AnimationFrames.Count == 1)
