@@ -69,9 +69,29 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J13_AFreedObjectFollowsTheDragFallsAndBouncesToRestAndAScratchClearsTheMask()
+		public void J13_AnAttachedObjectFollowsTheFingerAlongItsPathAFreedObjectFallsAndBouncesToRestAndAScratchClearsTheMask()
 		{
 			Open(1);
+			// page2.xml: apple_attach's second frame lies 144 px right and 20 px down the page from its first; a finger
+			// that goes down on the apple and moves that far brings it there, and no farther
+			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(AttachedObject)) != null));
+			FrameLoop.Step();
+			GameObject apple = ((AttachedObject)UnityEngine.Object.FindObjectOfType(typeof(AttachedObject))).gameObject;
+			Transform path = apple.transform.parent;
+			Vector3 second = path.localPosition + new Vector3(144, -20, 0);
+			Input.SetMouse(Vector3.zero, true);
+			UICamera.Hold(apple, true);
+			Camera camera = UICamera.currentCamera;
+			Vector2 finger = camera.WorldToScreenPoint(path.parent.TransformPoint(second)) - camera.WorldToScreenPoint(path.position);
+			for (int i = 1; i <= 5; i++) {
+				UICamera.Drag(apple, finger / 5);
+				FrameLoop.Step();
+			}
+			UICamera.Hold(apple, false);
+			Input.SetMouse(Vector3.zero, false);
+			Assert.Equal(second.x, path.localPosition.x, 0.5f);
+			Assert.Equal(second.y, path.localPosition.y, 0.5f);
+
 			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(FreeObject)) != null));
 			FrameLoop.Step();
 			FreeObject free = (FreeObject)UnityEngine.Object.FindObjectOfType(typeof(FreeObject));

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UICamera: turns a tap, hold or drag on an object (given by the player or a test, no raycast) into NGUI's messages OnPress/OnClick/OnDrag/OnSelect sent by SendMessage.
+// Stand-in for NGUI's UICamera: turns a tap, hold or drag on an object (given by the player or a test, no raycast) into NGUI's messages OnPress/OnClick/OnDrag/OnSelect sent by SendMessage. An object that a touch can't hit (collider off, or no widget of it seen) gets nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,6 +12,8 @@ public class UICamera : MonoBehaviour
 		public Vector2 delta;
 		public Vector2 totalDelta;
 		public bool dragStarted;
+		/// <summary>The screen point where the finger went down.</summary>
+		public Vector3 downPos;
 	}
 
 	public static List<UICamera> list = new List<UICamera>();
@@ -63,8 +65,14 @@ public class UICamera : MonoBehaviour
 	{
 		if (pressed)
 		{
+			if (!CanBeHit(go))
+			{
+				System.Console.WriteLine("can't hit " + go.name);
+				return;
+			}
 			Prepare(go);
 			currentTouch.pressed = go;
+			currentTouch.downPos = currentCamera != null ? currentCamera.WorldToScreenPoint(go.transform.position) : Vector3.zero;
 			currentTouch.delta = Vector2.zero;
 			currentTouch.totalDelta = Vector2.zero;
 			currentTouch.dragStarted = false;
@@ -73,6 +81,7 @@ public class UICamera : MonoBehaviour
 		}
 		else
 		{
+			if (currentTouch.pressed == null && !CanBeHit(go)) return;
 			GameObject target = currentTouch.pressed != null ? currentTouch.pressed : go;
 			Prepare(target);
 			currentTouch.pressed = null;
@@ -86,15 +95,16 @@ public class UICamera : MonoBehaviour
 	public static void Drag(GameObject go, Vector2 delta)
 	{
 		bool held = currentTouch.pressed == go && go != null;
+		if (!held && !CanBeHit(go)) return;
 		if (!held) Hold(go, true);
 		Prepare(go);
 		currentTouch.delta = delta;
 		currentTouch.totalDelta += delta;
 		currentTouch.dragStarted = true;
 		if (currentCamera != null && go != null) {
-			// The hit point follows the finger, as the ray under a moving touch does.
+			// The hit point follows the finger from where it went down, as the ray under a moving touch does.
 			RaycastHit hit = lastHit;
-			hit.point = currentCamera.ScreenToWorldPoint(currentCamera.WorldToScreenPoint(go.transform.position) + (Vector3)currentTouch.totalDelta);
+			hit.point = currentCamera.ScreenToWorldPoint(currentTouch.downPos + (Vector3)currentTouch.totalDelta);
 			lastHit = hit;
 		}
 		Notify(go, "OnDrag", delta);
@@ -114,6 +124,18 @@ public class UICamera : MonoBehaviour
 		hit.point = go.transform.position;
 		hit.collider = go.GetComponent<Collider>();
 		lastHit = hit;
+	}
+
+	/// <summary>A touch hits an object unless its collider is off or it has widgets and none of them is seen (final alpha 0).</summary>
+	static bool CanBeHit(GameObject go)
+	{
+		if (go == null) return true;
+		Collider collider = go.GetComponent<Collider>();
+		if (collider != null && !collider.enabled) return false;
+		UIWidget[] widgets = go.GetComponents<UIWidget>();
+		foreach (UIWidget w in widgets)
+			if (w.finalAlpha > 0f) return true;
+		return widgets.Length == 0;
 	}
 
 	/// <summary>Sends the message to an active object, like NGUI's notification of the touched object.</summary>
