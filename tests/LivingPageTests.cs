@@ -44,6 +44,14 @@ namespace Tests
 			Transform cloud = Find("cloud").transform;
 			Vector3 start = cloud.localPosition;
 			Assert.True(RunUntil(() => cloud.localPosition != start, 10));
+			// cloud_drift: 100 px right in each 0.2 s frame, twice, then back; the cloud moves as far in each step until it turns
+			var steps = new List<float>();
+			for (float x = cloud.localPosition.x; steps.Count < 2 || steps[steps.Count - 1] > 0f; x = cloud.localPosition.x) {
+				FrameLoop.Step();
+				steps.Add(cloud.localPosition.x - x);
+			}
+			Assert.True(steps.Count > 6, string.Join(" ", steps));
+			Assert.All(steps.Take(steps.Count - 2), step => Assert.Equal(100f * FrameLoop.StepSeconds / 0.2f, step, 0.1f));
 			Assert.True(RunUntil(() => Playing().Any(a => a.loop), 10));
 
 			Transform sun = Find("sun").transform;
@@ -60,9 +68,29 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J13_AFreedObjectFollowsTheDragFallsAndBouncesToRestAndAScratchClearsTheMask()
+		public void J13_AnAttachedObjectFollowsTheFingerAlongItsPathAFreedObjectFallsAndBouncesToRestAndAScratchClearsTheMask()
 		{
 			Open(1);
+			// page2.xml: apple_attach's second frame lies 144 px right and 20 px down the page from its first; a finger
+			// that goes down on the apple and moves that far brings it there, and no farther
+			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(AttachedObject)) != null));
+			FrameLoop.Step();
+			GameObject apple = ((AttachedObject)UnityEngine.Object.FindObjectOfType(typeof(AttachedObject))).gameObject;
+			Transform path = apple.transform.parent;
+			Vector3 second = path.localPosition + new Vector3(144, -20, 0);
+			Input.SetMouse(Vector3.zero, true);
+			UICamera.Hold(apple, true);
+			Camera camera = UICamera.currentCamera;
+			Vector2 finger = camera.WorldToScreenPoint(path.parent.TransformPoint(second)) - camera.WorldToScreenPoint(path.position);
+			for (int i = 1; i <= 5; i++) {
+				UICamera.Drag(apple, finger / 5);
+				FrameLoop.Step();
+			}
+			UICamera.Hold(apple, false);
+			Input.SetMouse(Vector3.zero, false);
+			Assert.Equal(second.x, path.localPosition.x, 0.5f);
+			Assert.Equal(second.y, path.localPosition.y, 0.5f);
+
 			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(FreeObject)) != null));
 			FrameLoop.Step();
 			FreeObject free = (FreeObject)UnityEngine.Object.FindObjectOfType(typeof(FreeObject));
