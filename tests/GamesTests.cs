@@ -74,6 +74,8 @@ namespace Tests
 			Start(GAME_TYPE.MEMORY);
 			// The board reports loaded once its cards are dealt, after the game's own report.
 			Assert.True(RunUntil(() => events.Count(e => e == "loaded MEMORY") == 2 && All<MemoryCard>().All(c => c.CardClickable)));
+			// The board takes taps once its start pause (waitGameBegin) is over, a frame or two after the last card lands.
+			FrameLoop.Run(0.1f);
 		}
 
 		[Fact]

@@ -1,105 +1,87 @@
-// Stand-in for NGUI's TweenPosition, TweenScale, TweenRotation, TweenAlpha and TweenColor: the value each tween moves from `from` to `to`, with their static Begin.
+// Stand-in for NGUI's TweenPosition, TweenScale, TweenRotation, TweenAlpha and TweenColor, written from the
+// project's calls: each moves one value of its object from `from` to `to` (see UITweener); Begin starts one
+// from the object's current value.
 using UnityEngine;
 
+/// <summary>Moves the local position.</summary>
 public class TweenPosition : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
-	public bool worldSpace;
 
-	public Vector3 value
-	{
-		get { return worldSpace ? transform.position : transform.localPosition; }
-		set { if (worldSpace) transform.position = value; else transform.localPosition = value; }
-	}
-
-	protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
+	protected override void OnUpdate(float factor, bool isFinished) { transform.localPosition = from + (to - from) * factor; }
 
 	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
 	{
-		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
-		comp.from = comp.value;
-		comp.to = pos;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
+		TweenPosition tween = Begin<TweenPosition>(go, duration);
+		tween.from = go.transform.localPosition;
+		tween.to = pos;
+		return tween;
 	}
 }
 
+/// <summary>Moves the local scale.</summary>
 public class TweenScale : UITweener
 {
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
 
-	public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
-
-	protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
+	protected override void OnUpdate(float factor, bool isFinished) { transform.localScale = from + (to - from) * factor; }
 
 	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
 	{
-		TweenScale comp = UITweener.Begin<TweenScale>(go, duration);
-		comp.from = comp.value;
-		comp.to = scale;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
+		TweenScale tween = Begin<TweenScale>(go, duration);
+		tween.from = go.transform.localScale;
+		tween.to = scale;
+		return tween;
 	}
 }
 
-/// <summary>Angles are Euler degrees, interpolated per axis (so 0 to 360 is a full turn).</summary>
+/// <summary>Turns the local rotation; from and to are Euler degrees, moved axis by axis (0 to 360 is a whole turn).</summary>
 public class TweenRotation : UITweener
 {
 	public Vector3 from;
 	public Vector3 to;
 
-	public Quaternion value { get { return transform.localRotation; } set { transform.localRotation = value; } }
-
-	protected override void OnUpdate(float factor, bool isFinished) { value = Quaternion.Euler(from * (1f - factor) + to * factor); }
-	public override void SetStartToCurrentValue() { from = value.eulerAngles; }
-	public override void SetEndToCurrentValue() { to = value.eulerAngles; }
+	protected override void OnUpdate(float factor, bool isFinished) { transform.localRotation = Quaternion.Euler(from + (to - from) * factor); }
 
 	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
 	{
-		TweenRotation comp = UITweener.Begin<TweenRotation>(go, duration);
-		comp.from = comp.value.eulerAngles;
-		comp.to = rot.eulerAngles;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
+		TweenRotation tween = Begin<TweenRotation>(go, duration);
+		tween.from = go.transform.localRotation.eulerAngles;
+		tween.to = rot.eulerAngles;
+		return tween;
 	}
 }
 
-/// <summary>Moves the alpha of the UIRect (widget or panel) on the object, else of the first one below it.</summary>
+/// <summary>Fades the UIRect (widget or panel) on the object, or else the first one below it.</summary>
 public class TweenAlpha : UITweener
 {
 	public float from = 1f;
 	public float to = 1f;
-	UIRect mRect;
+	UIRect faded;
 
-	UIRect cachedRect
+	UIRect Faded
 	{
 		get
 		{
-			if (mRect == null) mRect = GetComponent<UIRect>();
-			if (mRect == null) mRect = GetComponentInChildren<UIRect>();
-			return mRect;
+			if (faded == null) faded = GetComponent<UIRect>();
+			if (faded == null) faded = GetComponentInChildren<UIRect>();
+			return faded;
 		}
 	}
 
-	public float value { get { return cachedRect != null ? cachedRect.alpha : 1f; } set { if (cachedRect != null) cachedRect.alpha = value; } }
-
-	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.Lerp(from, to, factor); }
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		if (Faded != null) Faded.alpha = from + (to - from) * factor;
+	}
 
 	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
 	{
-		TweenAlpha comp = UITweener.Begin<TweenAlpha>(go, duration);
-		comp.from = comp.value;
-		comp.to = alpha;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
+		TweenAlpha tween = Begin<TweenAlpha>(go, duration);
+		tween.from = tween.Faded != null ? tween.Faded.alpha : 1f;
+		tween.to = alpha;
+		return tween;
 	}
 }
 
@@ -109,22 +91,18 @@ public class TweenColor : UITweener
 	public Color from = Color.white;
 	public Color to = Color.white;
 
-	public Color value
+	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		get { UIWidget w = GetComponent<UIWidget>(); return w != null ? w.color : Color.white; }
-		set { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.color = value; }
+		UIWidget widget = GetComponent<UIWidget>();
+		if (widget != null) widget.color = Color.Lerp(from, to, factor);
 	}
-
-	protected override void OnUpdate(float factor, bool isFinished) { value = Color.Lerp(from, to, factor); }
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 
 	public static TweenColor Begin(GameObject go, float duration, Color color)
 	{
-		TweenColor comp = UITweener.Begin<TweenColor>(go, duration);
-		comp.from = comp.value;
-		comp.to = color;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
+		TweenColor tween = Begin<TweenColor>(go, duration);
+		UIWidget widget = go.GetComponent<UIWidget>();
+		tween.from = widget != null ? widget.color : Color.white;
+		tween.to = color;
+		return tween;
 	}
 }
