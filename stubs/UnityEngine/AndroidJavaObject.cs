@@ -1,5 +1,5 @@
 // Stand-in for Unity's AndroidJavaObject and AndroidJavaClass: the "Java" class of a name is the C# class of the same full name
-// (stubs/Android); calls, fields and properties are reached by reflection.
+// (stubs/Android); calls are reached by reflection.
 using System;
 using System.Reflection;
 
@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
 	{
-		const string UnityPlayer = "com.unity3d.player.UnityPlayer";
 		internal Type type;
 		internal object instance;
 		string className;
@@ -30,7 +29,6 @@ namespace UnityEngine
 		internal void Bind(string name)
 		{
 			className = name;
-			if (name == UnityPlayer) return;
 			type = Find(name);
 			if (type == null) throw new Exception("java.lang.ClassNotFoundException: " + name);
 		}
@@ -80,37 +78,10 @@ namespace UnityEngine
 			return (T)Convert.ChangeType(value, typeof(T));
 		}
 
-		object Member(string name, bool isStatic)
-		{
-			if (className == UnityPlayer && name == "currentActivity") return new AndroidJavaObject(new object(), "android.app.Activity");
-			BindingFlags flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
-			object target = isStatic ? null : instance;
-			FieldInfo f = type == null ? null : type.GetField(name, flags);
-			if (f != null) return f.GetValue(target);
-			PropertyInfo p = type == null ? null : type.GetProperty(name, flags);
-			if (p != null) return p.GetValue(target, null);
-			throw new Exception("java.lang.NoSuchFieldError: " + className + "." + name);
-		}
-
-		void SetMember(string name, bool isStatic, object value)
-		{
-			BindingFlags flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
-			object target = isStatic ? null : instance;
-			FieldInfo f = type.GetField(name, flags);
-			if (f != null) { f.SetValue(target, value); return; }
-			PropertyInfo p = type.GetProperty(name, flags);
-			if (p == null) throw new Exception("java.lang.NoSuchFieldError: " + className + "." + name);
-			p.SetValue(target, value, null);
-		}
-
 		public void Call(string methodName, params object[] args) { Invoke(methodName, false, args); }
 		public T Call<T>(string methodName, params object[] args) { return Result<T>(Invoke(methodName, false, args)); }
 		public void CallStatic(string methodName, params object[] args) { Invoke(methodName, true, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { return Result<T>(Invoke(methodName, true, args)); }
-		public T Get<T>(string fieldName) { return Result<T>(Member(fieldName, false)); }
-		public void Set<T>(string fieldName, T value) { SetMember(fieldName, false, value); }
-		public T GetStatic<T>(string fieldName) { return Result<T>(Member(fieldName, true)); }
-		public void SetStatic<T>(string fieldName, T value) { SetMember(fieldName, true, value); }
 		public void Dispose() { }
 	}
 

@@ -24,8 +24,6 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static bool isPlaying = true;
-		public static bool isEditor = false;
-		public static string unityVersion = "4.6.9f1";
 		/// <summary>The last level asked for with LoadLevel (scenes are not loaded here, only recorded).</summary>
 		public static string loadedLevelName = "";
 
@@ -81,8 +79,6 @@ namespace UnityEngine
 			}
 			set { persistentDataPathValue = value; }
 		}
-
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 
 		static string FindRoot()
 		{

@@ -6,12 +6,9 @@ namespace UnityEngine
 		AudioClip playing;
 		bool paused, oneShot;
 
-		public float volume = 1f;
 		public float pitch = 1f;
 		public float panLevel = 1f;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
 		public float time;
 		public bool isPlaying { get; private set; }
 

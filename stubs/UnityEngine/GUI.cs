@@ -26,8 +26,6 @@ namespace UnityEngine
 		public GUIStyle label = new GUIStyle();
 		public GUIStyle button = new GUIStyle();
 		public GUIStyle box = new GUIStyle();
-		public GUIStyle textArea = new GUIStyle();
-		public GUIStyle textField = new GUIStyle();
 	}
 
 	public class GUIContent
@@ -130,14 +128,11 @@ namespace UnityEngine
 		public static void EndArea() { }
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
-		public static void BeginVertical(params GUILayoutOption[] options) { }
-		public static void EndVertical() { }
 		public static void Space(float pixels) { }
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 		public static GUILayoutOption MaxWidth(float width) { return new GUILayoutOption(); }
 		public static GUILayoutOption MaxHeight(float height) { return new GUILayoutOption(); }
 		public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption(); }
-		public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(); }
 	}
 }

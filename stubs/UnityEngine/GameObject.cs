@@ -165,12 +165,6 @@ namespace UnityEngine
 			foreach (var go in scene) if (Alive(go) && go.activeInHierarchy && go.tag == tag) found.Add(go);
 			return found.ToArray();
 		}
-		public static GameObject FindWithTag(string tag)
-		{
-			var a = FindGameObjectsWithTag(tag);
-			return a.Length > 0 ? a[0] : null;
-		}
-
 		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }

@@ -36,10 +36,6 @@ namespace UnityEngine
 	{
 		public static string operatingSystem = "Android OS 4.4 / API-19";
 		public static bool supportsImageEffects = true;
-		public static bool supportsRenderTextures = true;
-		public static string deviceModel = "Stand-in Tablet";
-		public static string deviceUniqueIdentifier = "00000000-0000-0000-0000-000000000000";
-		public static int systemMemorySize = 2048;
 	}
 
 	public static class Profiler

@@ -16,8 +16,6 @@ namespace UnityEngine
 		public Shader shader;
 		public Color color = Color.white;
 		public int renderQueue = 2000;
-		public Vector2 mainTextureOffset = Vector2.zero;
-		public Vector2 mainTextureScale = Vector2.one;
 
 		Material() : this((Shader)null) { }
 		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
@@ -30,7 +28,6 @@ namespace UnityEngine
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { Texture t; return textures.TryGetValue(propertyName, out t) ? t : null; }
-		public bool HasProperty(string propertyName) { return true; }
 		public void SetFloat(string propertyName, float value) { }
 		public void SetColor(string propertyName, Color value) { if (propertyName == "_Color") color = value; }
 	}
@@ -42,7 +39,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool castShadows = true;
 		public bool receiveShadows = true;
-		public int sortingOrder;
 
 		public Material sharedMaterial { get { return shared; } set { shared = value; ownCopy = false; } }
 
@@ -69,10 +65,8 @@ namespace UnityEngine
 		public float startWidth = 1f, endWidth = 1f;
 		public Color startColor = Color.white, endColor = Color.white;
 
-		public int positionCount { get { return positions.Length; } }
 		public void SetVertexCount(int count) { System.Array.Resize(ref positions, count); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
@@ -84,10 +78,7 @@ namespace UnityEngine
 		public int[] triangles = new int[0];
 		public Color[] colors = new Color[0];
 		public Color32[] colors32 = new Color32[0];
-		public Vector3[] normals = new Vector3[0];
 		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; colors = new Color[0]; colors32 = new Color32[0]; }
-		public void RecalculateBounds() { }
-		public void RecalculateNormals() { }
 		public Bounds bounds
 		{
 			get
@@ -121,9 +112,6 @@ namespace UnityEngine
 		{
 			if (clearColor && RenderTexture.active != null) RenderTexture.active.Fill(backgroundColor);
 		}
-		public static void PushMatrix() { }
-		public static void PopMatrix() { }
-		public static void LoadOrtho() { }
 	}
 
 	public static class Gizmos
@@ -131,13 +119,11 @@ namespace UnityEngine
 		public static Color color = Color.white;
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 
 	public sealed class Font : Object
 	{
 		public Material material;
-		public bool dynamic = true;
 		public Font() { }
 		public Font(string name) { this.name = name; }
 	}

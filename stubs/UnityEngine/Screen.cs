@@ -17,7 +17,6 @@ namespace UnityEngine
 		public static int height = 768;
 		public static float dpi = 160f;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static bool fullScreen = true;
 		public static bool autorotateToPortrait = true;
 		public static bool autorotateToPortraitUpsideDown = true;
 		public static bool autorotateToLandscapeLeft = true;
@@ -41,7 +40,5 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 }

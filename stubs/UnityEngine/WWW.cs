@@ -69,7 +69,6 @@ namespace UnityEngine
 		}
 
 		public Texture2D textureNonReadable { get { return texture; } }
-		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 
 		public AudioClip audioClip { get { return GetAudioClip(false); } }
 		public AudioClip GetAudioClip(bool threeD) { return AudioClip.FromBytes(bytes, Path.GetFileNameWithoutExtension(url ?? "")); }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's NGUIMath: the bounds of a hierarchy's widgets (relative to a transform or in world space), keeping a rectangle inside an area, and the spring step.
+// Stand-in for NGUI's NGUIMath: the bounds of a hierarchy's widgets relative to a transform, keeping a rectangle inside an area, and the spring step.
 using UnityEngine;
 
 public static class NGUIMath
@@ -26,24 +26,6 @@ public static class NGUIMath
 		if (!any) return new Bounds(Vector3.zero, Vector3.zero);
 		Bounds b = new Bounds(min, Vector3.zero);
 		b.Encapsulate(max);
-		return b;
-	}
-
-	/// <summary>The same box in world space.</summary>
-	public static Bounds CalculateAbsoluteWidgetBounds(Transform trans)
-	{
-		bool any = false;
-		Bounds b = new Bounds(Vector3.zero, Vector3.zero);
-		if (trans == null) return b;
-		foreach (UIWidget w in trans.GetComponentsInChildren<UIWidget>())
-		{
-			if (!w.enabled) continue;
-			foreach (Vector3 c in w.worldCorners)
-			{
-				if (!any) { b = new Bounds(c, Vector3.zero); any = true; }
-				else b.Encapsulate(c);
-			}
-		}
 		return b;
 	}
 

@@ -5,7 +5,6 @@ public class UILabel : UIWidget
 {
 	public enum Crispness { Never, OnDesktop, Always }
 	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
-	public enum Effect { None, Shadow, Outline }
 
 	[SerializeField] string mText = "";
 	[SerializeField] UIFont mFont;
@@ -16,15 +15,12 @@ public class UILabel : UIWidget
 	[SerializeField] NGUIText.Alignment mAlignment = NGUIText.Alignment.Automatic;
 	[SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
 	public Crispness keepCrispWhenShrunk = Crispness.OnDesktop;
-	public Effect effectStyle = Effect.None;
 
 	public string text { get { return mText; } set { mText = value ?? ""; ProcessText(); } }
-	public UIFont bitmapFont { get { return mFont; } set { mFont = value; } }
 	public UIFont font { get { return mFont; } set { mFont = value; } }
 	public Font trueTypeFont { get { return mTrueTypeFont; } set { mTrueTypeFont = value; } }
 	public int fontSize { get { return mFontSize; } set { mFontSize = value; ProcessText(); } }
 	public int spacingY { get { return mSpacingY; } set { mSpacingY = value; ProcessText(); } }
-	public int maxLineCount { get { return mMaxLineCount; } set { mMaxLineCount = value; } }
 	public bool multiLine { get { return mMaxLineCount != 1; } set { mMaxLineCount = value ? 0 : 1; } }
 	public NGUIText.Alignment alignment { get { return mAlignment; } set { mAlignment = value; } }
 	public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; ProcessText(); } }

@@ -28,7 +28,6 @@ public class UIPanel : UIRect
 	public Vector2 clipSoftness { get { return mClipSoftness; } set { mClipSoftness = value; } }
 	/// <summary>The clip region moved by the clip offset.</summary>
 	public Vector4 clipRange { get { return new Vector4(mClipRange.x + mClipOffset.x, mClipRange.y + mClipOffset.y, mClipRange.z, mClipRange.w); } }
-	public bool hasClipping { get { return mClipping == UIDrawCall.Clipping.SoftClip; } }
 
 	void OnEnable() { if (!list.Contains(this)) list.Add(this); }
 	void OnDisable() { list.Remove(this); }

@@ -17,14 +17,12 @@ public class UIScrollView : MonoBehaviour
 	public OnDragNotification onDragStarted;
 	public OnDragNotification onDragFinished;
 	Vector3 mMomentum = Vector3.zero;
-	bool mPressed;
 	bool mDragged;
 
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
 	public Vector3 currentMomentum { get { return mMomentum; } set { mMomentum = value; } }
 	public bool canMoveHorizontally { get { return movement == Movement.Horizontal || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.x != 0f); } }
 	public bool canMoveVertically { get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); } }
-	public bool isDragging { get { return mPressed && mDragged; } }
 
 	/// <summary>The content's widgets in the panel's space.</summary>
 	public Bounds bounds { get { return NGUIMath.CalculateRelativeWidgetBounds(transform, transform); } }
@@ -63,14 +61,12 @@ public class UIScrollView : MonoBehaviour
 		if (!enabled || !NGUITools.GetActive(gameObject)) return;
 		if (pressed)
 		{
-			mPressed = true;
 			mDragged = false;
 			mMomentum = Vector3.zero;
 			SpringPanel sp = GetComponent<SpringPanel>();
 			if (sp != null) sp.enabled = false;
 			return;
 		}
-		mPressed = false;
 		if (restrictWithinPanel && dragEffect == DragEffect.MomentumAndSpring) RestrictWithinBounds(false);
 		if (mDragged && onDragFinished != null) onDragFinished();
 		mDragged = false;

@@ -5,9 +5,7 @@ public abstract class UIBasicSprite : UIWidget
 {
 	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
 	[SerializeField] protected Type mType = Type.Simple;
-	[SerializeField] protected float mFillAmount = 1f;
 	public Type type { get { return mType; } set { mType = value; } }
-	public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
 }
 
 public class UISprite : UIBasicSprite
