@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static int height = 768;
 		public static float dpi = 160f;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static bool fullScreen = true;
 		public static bool autorotateToPortrait = true;
 		public static bool autorotateToPortraitUpsideDown = true;
 		public static bool autorotateToLandscapeLeft = true;
@@ -61,7 +60,5 @@ namespace UnityEngine
 				height = w;
 			}
 		}
-
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 }
