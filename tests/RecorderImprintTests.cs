@@ -127,6 +127,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J18_AfterARestartTheFirstPageOffersItsKeptRecording()
+		{
+			string dir = Path.Combine(TBConst.RECORDED_AUDIO_PATH, "ePub");
+			Directory.CreateDirectory(dir);
+			File.Copy(Path.Combine(Book, "OEBPS", "audio", "sun.mp3"), Path.Combine(dir, "0.m4a"), true);
+			Player.Scene.Build();
+			Assert.True(RunUntil(() => ReaderFrontendTemplate.Instance.CurrentState == ReaderFrontendTemplate.State.BookReady, 30));
+			UICamera.Tap(Player.Program.Find("Frame/BookButton"));
+			Assert.True(RunUntil(() => ReaderFrontendTemplate.Instance.CurrentState == ReaderFrontendTemplate.State.BookDisplaying, 20));
+			FrameLoop.Run(0.5f);
+			UICamera.Tap(Find("AudioRecorderPlay"));
+			Assert.True(TBAudioRecorder.Instance.IsAudioRecorderPlaying());
+			File.Delete(Path.Combine(dir, "0.m4a"));
+		}
+
+		[Fact]
 		public void RecordingOverAnExistingRecordingAsksFirst()
 		{
 			string file = OpenRecorderOnFirstPage();

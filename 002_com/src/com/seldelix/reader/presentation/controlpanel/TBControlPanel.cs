@@ -940,10 +940,11 @@ namespace com.seldelix.reader.presentation.controlpanel {
 		}
 
 		/// <summary>
-		/// The play button starts hidden. The reader decides when it appears.
+		/// Start runs only when the panel is first switched on, after the first page may have shown
+		/// the play button, so it follows the current page's recording here too.
 		/// </summary>
 		private void setupAudioRecorderPlayButton() {
-			ButtonAudioRecorderPlay.gameObject.SetActive(false);
+			ButtonAudioRecorderPlay.gameObject.SetActive(ReaderAPI.Instance.AudioRecorder.HasRecordedAudioForCurrentScene);
 			registerAudioRecorderPlayButtonEventListener();
 		}
 
