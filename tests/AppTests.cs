@@ -107,6 +107,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J1_J2_WithNoChoiceMadeAnEnglishSystemGetsAnEnglishFrameAndBook()
+		{
+			// NGUI's language as a fresh start has it: the first column of Localization.txt
+			Localization.language = "de";
+			Start();
+			Assert.Equal("Hold the button for 3 seconds.", Text("Frame/Cloud/Text"));
+			Tap("Frame/BookButton");
+			Assert.True(RunUntil(() => Frontend.CurrentState == ReaderFrontendTemplate.State.BookDisplaying, 20));
+			Assert.Equal("EN", ReaderAPI.Instance.BookFeatures.CurrentlyActiveLanguage);
+		}
+
+		[Fact]
 		public void J3_ALongPressOpensTheSettingsAShortOneOnlyTheHint()
 		{
 			Start();
@@ -147,22 +159,21 @@ namespace Tests
 		[Fact]
 		public void J29_LanguageSelectionSetsNGUIsLanguageAndUILocalizeXFollowsLocalizationX()
 		{
-			Localization.language = "de";
-			Start();
+			Start(SystemLanguage.German);
 			Player.Program.Execute("add LanguageSelection");
 			Player.Program.Execute("add UILocalizeX");
 			UIPopupList list = Find("LanguageSelection(Clone)").GetComponent<UIPopupList>();
 			Assert.Equal(new[] { "de", "en", "cn" }, list.items);
 			Assert.Equal("de", list.value);
-			Assert.Equal("Yes", Text("LocalizedLabel(Clone)"));
+			Assert.Equal("Ja", Text("LocalizedLabel(Clone)"));
 
 			Tap("LanguageSelection(Clone)");
 			Assert.Equal("en", Localization.language);
 			Assert.Equal("Hold the button for 3 seconds.", Text("Frame/Cloud/Text"));
 			OpenSettings();
 			Tap("Frame/Settings/SettingsPanel/LanguageButton");
-			Assert.Equal("cn", LocalizationX.instance.currentLanguage);
-			Assert.Equal("是", Text("LocalizedLabel(Clone)"));
+			Assert.Equal("en", LocalizationX.instance.currentLanguage);
+			Assert.Equal("Yes", Text("LocalizedLabel(Clone)"));
 		}
 
 		[Fact]

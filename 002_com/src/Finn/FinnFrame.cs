@@ -150,23 +150,26 @@ namespace Finn
 		
 		/// <summary>
 		/// Only German and Chinese are mapped; every other system language falls back to "en".
+		/// The frame's labels and the book button read NGUI's Localization, so LocalizationX
+		/// follows it, as LanguageButton does.
 		/// </summary>
 		void SetDefaultLanguage()
 		{
 			switch (Application.systemLanguage)
 			{
 				case SystemLanguage.German:
-					LocalizationX.instance.currentLanguage = "de";
+					Localization.language = "de";
 					break;
 				
 				case SystemLanguage.Chinese:
-					LocalizationX.instance.currentLanguage = "cn";
+					Localization.language = "cn";
 					break;
 				
 				default:
-					LocalizationX.instance.currentLanguage = "en";
+					Localization.language = "en";
 					break;
 			}
+			LocalizationX.instance.currentLanguage = Localization.language;
 		}
 
 		void ShowCloud()
