@@ -119,6 +119,25 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J21_J2_AfterHomeTheBookButtonBringsTheBookBackRunning()
+		{
+			Start();
+			Tap("Frame/BookButton");
+			Assert.True(RunUntil(() => Printed("RunSceneOnStartAnimations"), 20));
+			Tap("OpenControlPanel");
+			FrameLoop.Run(1f);
+			Tap("ReaderHome");
+			FrameLoop.Run(1f);
+			Output.GetStringBuilder().Clear();
+			Tap("Frame/BookButton");
+			Assert.True(RunUntil(() => Printed("RunSceneOnStartAnimations"), 20));
+			Transform sun = Find("sun").transform;
+			Quaternion before = sun.localRotation;
+			Tap("sun/_TouchArea");
+			Assert.True(RunUntil(() => sun.localRotation != before, 10));
+		}
+
+		[Fact]
 		public void J3_ALongPressOpensTheSettingsAShortOneOnlyTheHint()
 		{
 			Start();

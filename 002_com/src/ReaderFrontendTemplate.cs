@@ -299,7 +299,9 @@ public class ReaderFrontendTemplate : MonoBehaviour
 
     protected void ShowBookWithPreselectedLanguageIfReady()
     {
-        if (this.CurrentState != State.BookReady)
+        // After home (Restartable) the current page is shown again, which restarts the scene that
+        // home paused.
+        if (this.CurrentState != State.BookReady && this.CurrentState != State.Restartable)
         {
             TBLog.LogWarning("CurrentState: " + this.CurrentState + " !=  BookReady");
             return;
