@@ -107,6 +107,37 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J1_J2_WithNoChoiceMadeAnEnglishSystemGetsAnEnglishFrameAndBook()
+		{
+			// NGUI's language as a fresh start has it: the first column of Localization.txt
+			Localization.language = "de";
+			Start();
+			Assert.Equal("Hold the button for 3 seconds.", Text("Frame/Cloud/Text"));
+			Tap("Frame/BookButton");
+			Assert.True(RunUntil(() => Frontend.CurrentState == ReaderFrontendTemplate.State.BookDisplaying, 20));
+			Assert.Equal("EN", ReaderAPI.Instance.BookFeatures.CurrentlyActiveLanguage);
+		}
+
+		[Fact]
+		public void J21_J2_AfterHomeTheBookButtonBringsTheBookBackRunning()
+		{
+			Start();
+			Tap("Frame/BookButton");
+			Assert.True(RunUntil(() => Printed("RunSceneOnStartAnimations"), 20));
+			Tap("OpenControlPanel");
+			FrameLoop.Run(1f);
+			Tap("ReaderHome");
+			FrameLoop.Run(1f);
+			Output.GetStringBuilder().Clear();
+			Tap("Frame/BookButton");
+			Assert.True(RunUntil(() => Printed("RunSceneOnStartAnimations"), 20));
+			Transform sun = Find("sun").transform;
+			Quaternion before = sun.localRotation;
+			Tap("sun/_TouchArea");
+			Assert.True(RunUntil(() => sun.localRotation != before, 10));
+		}
+
+		[Fact]
 		public void J3_ALongPressOpensTheSettingsAShortOneOnlyTheHint()
 		{
 			Start();
@@ -147,22 +178,21 @@ namespace Tests
 		[Fact]
 		public void J29_LanguageSelectionSetsNGUIsLanguageAndUILocalizeXFollowsLocalizationX()
 		{
-			Localization.language = "de";
-			Start();
+			Start(SystemLanguage.German);
 			Player.Program.Execute("add LanguageSelection");
 			Player.Program.Execute("add UILocalizeX");
 			UIPopupList list = Find("LanguageSelection(Clone)").GetComponent<UIPopupList>();
 			Assert.Equal(new[] { "de", "en", "cn" }, list.items);
 			Assert.Equal("de", list.value);
-			Assert.Equal("Yes", Text("LocalizedLabel(Clone)"));
+			Assert.Equal("Ja", Text("LocalizedLabel(Clone)"));
 
 			Tap("LanguageSelection(Clone)");
 			Assert.Equal("en", Localization.language);
 			Assert.Equal("Hold the button for 3 seconds.", Text("Frame/Cloud/Text"));
 			OpenSettings();
 			Tap("Frame/Settings/SettingsPanel/LanguageButton");
-			Assert.Equal("cn", LocalizationX.instance.currentLanguage);
-			Assert.Equal("是", Text("LocalizedLabel(Clone)"));
+			Assert.Equal("en", LocalizationX.instance.currentLanguage);
+			Assert.Equal("Yes", Text("LocalizedLabel(Clone)"));
 			Assert.False(Printed("Exception"));
 		}
 
