@@ -275,8 +275,9 @@ namespace Player
 			CultureInfo culture = CultureInfo.InvariantCulture;
 			Vector3 at = t.localPosition, turned = t.localEulerAngles, scale = t.localScale;
 			string shows = string.Format(culture, at.z == 0 ? " at ({0:0},{1:0})" : " at ({0:0},{1:0},{2:0})", at.x, at.y, at.z);
-			if (t.localRotation != Quaternion.identity) {
-				shows += string.Format(culture, " rotated ({0:0},{1:0},{2:0})", turned.x, turned.y, turned.z);
+			string rotated = string.Format(culture, " rotated ({0:0},{1:0},{2:0})", turned.x, turned.y, turned.z);
+			if (rotated != " rotated (0,0,0)") {
+				shows += rotated;
 			}
 			if (scale != Vector3.one) {
 				shows += string.Format(culture, " scale ({0:G3},{1:G3},{2:G3})", scale.x, scale.y, scale.z);

@@ -174,7 +174,7 @@ namespace Tests
 			Player.Program.Execute("add ParseXMLWithTextReader");
 			Player.Program.Execute("gui start");
 			foreach (string parser in new[] { "XMLSerializer", "XMLTextReader" }) {
-				Assert.Contains("==== parseUsing" + parser + " ====\nNumber of animations found: 3\nNumber of objects found: 2\nNumber of frames found: ", Output.ToString());
+				Assert.Contains("==== parseUsing" + parser + " ====\nNumber of animations found: 3\nNumber of objects found: 2\nNumber of frames found: 8\n", Output.ToString());
 			}
 		}
 	}

@@ -82,7 +82,10 @@ namespace com.seldelix.reader.samples
 						{
 							foreach (steps stepOfAnimation in curObject.steps)
 							{
-								animationFramesCounter += stepOfAnimation.frames.Length;
+								foreach (frames framesOfStep in stepOfAnimation.frames)
+								{
+									animationFramesCounter += framesOfStep.frame.Length;
+								}
 							}
 						}
 					}
