@@ -274,8 +274,9 @@ namespace Player
 			}
 			CultureInfo culture = CultureInfo.InvariantCulture;
 			Vector3 at = t.localPosition, turned = t.localEulerAngles, scale = t.localScale;
-			string shows = string.Format(culture, at.z == 0 ? " at ({0:0},{1:0})" : " at ({0:0},{1:0},{2:0})", at.x, at.y, at.z);
-			string rotated = string.Format(culture, " rotated ({0:0},{1:0},{2:0})", turned.x, turned.y, turned.z);
+			// "0;-0;0": a value that rounds to zero prints as 0, not -0.
+			string shows = string.Format(culture, at.z == 0 ? " at ({0:0;-0;0},{1:0;-0;0})" : " at ({0:0;-0;0},{1:0;-0;0},{2:0;-0;0})", at.x, at.y, at.z);
+			string rotated = string.Format(culture, " rotated ({0:0;-0;0},{1:0;-0;0},{2:0;-0;0})", turned.x, turned.y, turned.z);
 			if (rotated != " rotated (0,0,0)") {
 				shows += rotated;
 			}
