@@ -145,9 +145,8 @@ namespace Player
 		/// </summary>
 		public static void Run(float seconds)
 		{
-			float end = Time.realtimeSinceStartup + seconds;
+			float start = Time.realtimeSinceStartup, end = start + seconds;
 			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-			float start = Time.realtimeSinceStartup;
 			while (!FrameLoop.QuitRequested && Time.realtimeSinceStartup < end) {
 				FrameLoop.Step();
 				int ahead = (int)((Time.realtimeSinceStartup - start) * 1000 - clock.ElapsedMilliseconds);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Matrix4x4: 4x4 float matrix (TRS, inverse, point transform).
+// Stand-in for Unity's UnityEngine.Matrix4x4: 4x4 float matrix (TRS, point transform).
 using System;
 using System.Globalization;
 using System.Runtime.CompilerServices;
@@ -37,35 +37,6 @@ namespace UnityEngine
 			m.m33 = 1f;
 			return m;
 		}
-
-		// Gauss-Jordan with partial pivoting in double; a singular matrix gives zero, as in Unity.
-		public Matrix4x4 inverse
-		{
-			get
-			{
-				double[,] a = new double[4, 8];
-				for (int r = 0; r < 4; r++) { for (int c = 0; c < 4; c++) a[r, c] = this[r, c]; a[r, r + 4] = 1.0; }
-				for (int c = 0; c < 4; c++)
-				{
-					int p = c;
-					for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
-					if (Math.Abs(a[p, c]) < 1e-30) return zero;
-					for (int k = 0; k < 8; k++) { double t = a[c, k]; a[c, k] = a[p, k]; a[p, k] = t; }
-					double d = a[c, c];
-					for (int k = 0; k < 8; k++) a[c, k] /= d;
-					for (int r = 0; r < 4; r++)
-					{
-						if (r == c || a[r, c] == 0.0) continue;
-						double f = a[r, c];
-						for (int k = 0; k < 8; k++) a[r, k] -= f * a[c, k];
-					}
-				}
-				Matrix4x4 m = new Matrix4x4();
-				for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) m[r, c] = (float)a[r, c + 4];
-				return m;
-			}
-		}
-		public static Matrix4x4 Inverse(Matrix4x4 m) { return m.inverse; }
 
 		public Vector3 MultiplyPoint3x4(Vector3 p)
 		{
