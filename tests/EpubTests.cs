@@ -18,8 +18,6 @@ namespace Tests
 	/// <summary>J9 (parse a book folder through TBEpubManager, errors on broken copies) and J10 (CheckEpubValidity).</summary>
 	public class EpubTests : Frames
 	{
-		static string Book { get { return Application.streamingAssetsPath + "/ePub"; } }
-
 		ExtendedBookDetails details;
 		NMError error;
 
@@ -37,18 +35,6 @@ namespace Tests
 				t => { details = ((TBBookDetailsParseTask)t).BookDetails; done = true; },
 				e => { error = e; done = true; }));
 			Assert.True(RunUntil(() => done, 10));
-		}
-
-		/// <summary>A copy of the sample book in the temp folder, to break.</summary>
-		string CopyBook()
-		{
-			string to = Path.Combine(Temp, "book");
-			foreach (string f in Directory.GetFiles(Book, "*", SearchOption.AllDirectories)) {
-				string dest = Path.Combine(to, Path.GetRelativePath(Book, f));
-				Directory.CreateDirectory(Path.GetDirectoryName(dest));
-				File.Copy(f, dest);
-			}
-			return to;
 		}
 
 		[Fact]
@@ -80,7 +66,7 @@ namespace Tests
 		[Fact]
 		public void ABookWithoutItsOpfFailsWithTheContentOpfStage()
 		{
-			string book = CopyBook();
+			string book = CopyOfBook("book");
 			File.Delete(Path.Combine(book, "OEBPS", "content.opf"));
 			Parse(book);
 			Assert.Null(details);
@@ -91,7 +77,7 @@ namespace Tests
 		[Fact]
 		public void APicturebookWithoutItsLogicFileFails()
 		{
-			string book = CopyBook();
+			string book = CopyOfBook("book");
 			File.Delete(Path.Combine(book, "OEBPS", "anim", "logic.lxml"));
 			Parse(book);
 			Assert.Null(details);
@@ -101,7 +87,7 @@ namespace Tests
 		[Fact]
 		public void ABadNcxFailsWithTheTocStage()
 		{
-			string book = CopyBook();
+			string book = CopyOfBook("book");
 			File.WriteAllText(Path.Combine(book, "OEBPS", "toc.ncx"), "<ncx xmlns=\"http://www.daisy.org/z3986/2005/ncx/\"><head><meta content=\"no name\"/></head></ncx>");
 			Parse(book);
 			Assert.Null(details);

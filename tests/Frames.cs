@@ -30,6 +30,21 @@ namespace Tests
 			Application.persistentDataPath = Temp;
 		}
 
+		/// <summary>The sample book the app bundles.</summary>
+		protected static string Book { get { return Application.streamingAssetsPath + "/ePub"; } }
+
+		/// <summary>A copy of the sample book in the test's folder (the persistent data folder), under that name.</summary>
+		protected string CopyOfBook(string name)
+		{
+			string copy = Path.Combine(Temp, name);
+			foreach (string file in Directory.GetFiles(Book, "*", SearchOption.AllDirectories)) {
+				string target = Path.Combine(copy, Path.GetRelativePath(Book, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(target));
+				File.Copy(file, target);
+			}
+			return copy;
+		}
+
 		/// <summary>Steps frames until the condition holds, for at most the given wall time.</summary>
 		protected static bool RunUntil(Func<bool> condition, double seconds = 5)
 		{

@@ -26,7 +26,7 @@ namespace Tests
 			// The memory record file's path is fixed at its first use, as persistentDataPath is on a device.
 			typeof(MemoryPlayerSaver).GetField("_prefsPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
 				.SetValue(null, Application.persistentDataPath + "/PlayerPrefs.pp");
-			reader = LoadBook(Application.streamingAssetsPath + "/ePub", "Imprint");
+			reader = LoadBook(Book, "Imprint");
 			bool page = false;
 			reader.PageLoaded += n => page = true;
 			reader.DisplayPage(0, true);

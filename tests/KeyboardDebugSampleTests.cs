@@ -145,7 +145,7 @@ namespace Tests
 		public void J33_ReaderAPISampleUnzipsAnEpubItFindsAndOpensIt()
 		{
 			string epub = Path.Combine(Temp, "sample.epub");
-			System.IO.Compression.ZipFile.CreateFromDirectory(Application.streamingAssetsPath + "/ePub", epub);
+			System.IO.Compression.ZipFile.CreateFromDirectory(Book, epub);
 			Player.ReaderScene.Build();
 			Player.Program.Execute("add ReaderAPISample");
 			Assert.True(RunUntil(() => !File.Exists(epub), 20), Output.ToString());
@@ -157,12 +157,7 @@ namespace Tests
 		[Fact]
 		public void J33_ParseXMLReadsTheUnzippedBooksDetailsInTheBackgroundAndParseXMLWithTextReaderAnAnimationFile()
 		{
-			string book = Application.streamingAssetsPath + "/ePub";
-			foreach (string file in Directory.GetFiles(book, "*", SearchOption.AllDirectories)) {
-				string copy = Application.persistentDataPath + "/unzippedTest" + file.Substring(book.Length);
-				Directory.CreateDirectory(Path.GetDirectoryName(copy));
-				File.Copy(file, copy);
-			}
+			CopyOfBook("unzippedTest");
 			new GameObject("FileStreamHelper").AddComponent<com.next.utils.FileStreamHelper>();
 			new GameObject("Sample").AddComponent<ParseXML>();
 			Assert.True(RunUntil(() => Output.ToString().Contains("BookTitle: "), 20));
@@ -170,7 +165,7 @@ namespace Tests
 			Assert.Contains("BookCreator: Sample Author", Output.ToString());
 
 			// ParseXMLWithTextReader's start, on the main thread: both parsers count the page's animation file.
-			File.Copy(book + "/OEBPS/anim/page1.xml", Application.persistentDataPath + "/anim_test.xml");
+			File.Copy(Book + "/OEBPS/anim/page1.xml", Application.persistentDataPath + "/anim_test.xml");
 			Player.Program.Execute("add ParseXMLWithTextReader");
 			Player.Program.Execute("gui start");
 			foreach (string parser in new[] { "XMLSerializer", "XMLTextReader" }) {

@@ -13,8 +13,6 @@ namespace Tests
 	/// <summary>J13 (the living page), J14 (read-aloud), J15 (hints) on the sample book, and the rules under them.</summary>
 	public class LivingPageTests : Frames
 	{
-		static string Book { get { return Application.streamingAssetsPath + "/ePub"; } }
-
 		Reader reader;
 		readonly List<string> loaded = new List<string>();
 
@@ -191,12 +189,7 @@ namespace Tests
 		/// <summary>A copy of the sample book in the test's folder; the edit changes its files.</summary>
 		string CopyOfBook(Action<string> edit)
 		{
-			string copy = System.IO.Path.Combine(Temp, "ePub");
-			foreach (string file in System.IO.Directory.GetFiles(Book, "*", System.IO.SearchOption.AllDirectories)) {
-				string target = copy + file.Substring(Book.Length);
-				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
-				System.IO.File.Copy(file, target);
-			}
+			string copy = CopyOfBook("ePub");
 			edit(copy + "/OEBPS/");
 			return copy;
 		}

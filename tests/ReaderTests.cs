@@ -16,8 +16,6 @@ namespace Tests
 	/// <summary>J9, J11, J16, J17, J19, J21, J22: the reader through ReaderAPI on the player's scene.</summary>
 	public class ReaderTests : Frames
 	{
-		static string Book { get { return Application.streamingAssetsPath + "/ePub"; } }
-
 		Reader reader;
 		TBControlPanel panel;
 		readonly List<string> events = new List<string>();

@@ -17,8 +17,6 @@ namespace Tests
 	/// <summary>J18 (audio recorder), J20 (imprint page), J12 (screenshot navigation) on the player's scene.</summary>
 	public class RecorderImprintTests : Frames
 	{
-		static string Book { get { return Application.streamingAssetsPath + "/ePub"; } }
-
 		Reader reader;
 		readonly List<string> loaded = new List<string>();
 
@@ -36,19 +34,13 @@ namespace Tests
 			Assert.True(RunUntil(() => loaded.Contains("page " + page), 20));
 		}
 
-		static GameObject Find(string name)
+		/// <summary>The first active object of that name, or the newest (a popup's button over the recorder window's).</summary>
+		static GameObject Find(string name, bool newest = false)
 		{
-			return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
-				.Select(t => t.gameObject).FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+			IEnumerable<GameObject> found = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
+				.Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy);
+			return newest ? found.LastOrDefault() : found.FirstOrDefault();
 		}
-
-		/// <summary>The newest object of that name (a popup's button over the recorder window's).</summary>
-		static GameObject FindNewest(string name)
-		{
-			return UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>()
-				.Select(t => t.gameObject).LastOrDefault(g => g.name == name && g.activeInHierarchy);
-		}
-
 
 		/// <summary>The HTML of the imprint's web view pages.</summary>
 		static string ImprintHtml()
@@ -118,7 +110,7 @@ namespace Tests
 			UICamera.Tap(Find("DeleteButton"));
 			FrameLoop.Step();
 			Assert.True(File.Exists(file));
-			UICamera.Tap(FindNewest("ConfirmContainer"));
+			UICamera.Tap(Find("ConfirmContainer", true));
 			FrameLoop.Step();
 			Assert.False(File.Exists(file));
 
@@ -155,7 +147,7 @@ namespace Tests
 			UICamera.Tap(Find("RecordStopButton"));
 			FrameLoop.Step();
 			Assert.False(TBAudioRecorder.Instance.IsAudioRecorderRecording());
-			UICamera.Tap(FindNewest("RejectContainer"));
+			UICamera.Tap(Find("RejectContainer", true));
 			FrameLoop.Run(0.5f);
 			Assert.False(TBAudioRecorder.Instance.IsAudioRecorderRecording());
 			Assert.Equal(first, File.GetLastWriteTimeUtc(file));
@@ -163,7 +155,7 @@ namespace Tests
 
 			UICamera.Tap(Find("RecordStopButton"));
 			FrameLoop.Step();
-			UICamera.Tap(FindNewest("ConfirmContainer"));
+			UICamera.Tap(Find("ConfirmContainer", true));
 			FrameLoop.Step();
 			Assert.True(TBAudioRecorder.Instance.IsAudioRecorderRecording());
 		}
