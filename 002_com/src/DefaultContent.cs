@@ -37,7 +37,8 @@ public class DefaultContent : UIContent
 
 	private bool shouldUseScrollView()
 	{
-		// Measures using NGUIText's current settings, not necessarily those of this label.
+		// Loads this label's settings into NGUIText before measuring.
+		Label.UpdateNGUIText();
 		Vector2 labelSize = NGUIText.CalculatePrintedSize(Label.processedText);
 		return (MaxHeightBeforeScrolling < labelSize.y);
 	}
