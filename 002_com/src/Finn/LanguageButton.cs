@@ -65,6 +65,7 @@ namespace Finn
 		public void SetSelectedLanguage(String key)
 		{
 			Localization.language = key;
+			LocalizationX.instance.currentLanguage = Localization.language;
 		}
 		
 		public String GetSelectedLanguageKey()
