@@ -41,6 +41,6 @@ public class OnGUILogger : MonoBehaviour
 
         // TextArea returns the possibly edited text, so edits in the view replace the stored log.
         myLog = GUILayout.TextArea(myLog, GUILayout.ExpandHeight(true));
-        GUI.EndScrollView();
+        GUILayout.EndScrollView();
     }
 }

@@ -108,8 +108,6 @@ namespace UnityEngine
 		public static string TextField(Rect position, string text) { Note("text", text); return text; }
 		public static string TextArea(Rect position, string text) { Note("text", text); return text; }
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
-		public static void EndScrollView() { }
 	}
 
 	public static class GUILayout
