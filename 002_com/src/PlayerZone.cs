@@ -127,7 +127,8 @@ public class PlayerZone : MonoBehaviour {
 		do
 		{
 			// After more than 10 failed placements, it shrinks one random existing piece and the
-			// new piece, but not below ScaleFactor/1.5, then tries again.
+			// new piece, but not below ScaleFactor/1.5, then tries again. Once the new piece is
+			// at that minimum, it keeps the last position.
 			if(numTries > 10)
 			{
 				if(allObjects.Count > 0)
@@ -139,6 +140,8 @@ public class PlayerZone : MonoBehaviour {
 				
 				if(obj.transform.localScale.x > ScaleFactor/1.5f)
 						obj.transform.localScale -= new Vector3(0.05f, 0.05f, 0.05f);
+				else
+						break;
 				
 				
 				numTries = 0;
