@@ -404,6 +404,7 @@ public class ReaderFrontendTemplate : MonoBehaviour
     private void onReaderErrorLoadingBook(NMError error)
     {
         TBLog.LogError("Reader: Error loading book: " + error.ToString());
+        this.CurrentState = State.None;
         this.OnReaderErrorLoadingBook(error);
     }
 
