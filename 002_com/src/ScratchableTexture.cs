@@ -107,6 +107,9 @@ public class ScratchableTexture : MonoBehaviour {
 	public void ResetScratchedPixels()
 	{
 		createAndFillMaskTextureWithColor(resetScratchColor);
+		if (scratchCollider != null) {
+			enableCollider();
+		}
 	}
 
 	private void createDrwaingCursor() {
