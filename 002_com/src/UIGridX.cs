@@ -191,7 +191,7 @@ public class UIGridX : UIWidgetContainer
         } 
         else if (verticalPivotPosition == VerticalPivotPosition.Bottom)
         {
-            centerOffset -= Vector3.up * totalHeight;
+            centerOffset += Vector3.up * (totalHeight - cellHeight);
         }
 
         for (int i = 0, imax = children.Count; i < imax; ++i)
