@@ -10,6 +10,16 @@ namespace com.next.nguiextensions
 
 		public bool EventSendingLocked{ get; private set;}
 
+		private void OnPress(bool isPressed)
+		{
+			// Each new press starts a gesture with the lock cleared, also when the last release
+			// never arrived.
+			if (isPressed)
+			{
+				EventSendingLocked = false;
+			}
+		}
+
 		private void OnDrag(Vector2 delta)
 		{
 			// Only mostly horizontal drags of at least 20 units in a single event count, so a slow
@@ -20,10 +30,8 @@ namespace com.next.nguiextensions
 				EventSendingLocked = true;
 				if (delta.x < 0f) {
 					MonoSingleton<NMEventListener>.Instance.OnSwipeRight (this.gameObject);
-					EventSendingLocked = false;
 				} else {
 					MonoSingleton<NMEventListener>.Instance.OnSwipeLeft (this.gameObject);
-					EventSendingLocked = false;
 				}
 			}
 			
