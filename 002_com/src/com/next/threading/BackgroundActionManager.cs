@@ -83,9 +83,13 @@ namespace com.next.threading
 								// The unlocked count check is only a fast path; the count is
 								// rechecked under the lock.
 								if (queue.Count > 0) {
+										IBackgroundAction action = null;
 										lock (this.queue) {
 												if (queue.Count > 0) {
-														IBackgroundAction action = queue.Dequeue ();
+														action = queue.Dequeue ();
+												}
+										}
+										if (action != null) {
 			                                            try{
 															// Exceptions are logged so that one failing action
 															// does not end the worker thread.
@@ -93,9 +97,7 @@ namespace com.next.threading
 			                                            } catch (Exception ex){
 			                                                UnityEngine.Debug.LogException(ex);
 			                                            }
-			
-												}
-										}	
+										}
 								}
 								Thread.Sleep (100);
 						}
