@@ -22,6 +22,9 @@ namespace com.next.utils
         /// </summary>
         void OnPostRender()
         {
+            RenderTexture rt = GetComponent<Camera>().targetTexture;
+            if (tex.width != rt.width || tex.height != rt.height)
+                tex = new Texture2D(rt.width, rt.height, TextureFormat.ARGB32, false, true);
             tex.ReadPixels(new Rect(0, 0, tex.width, tex.height), 0, 0);
             tex.Apply();
             CreateTexFinished(tex);
