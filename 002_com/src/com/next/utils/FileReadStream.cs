@@ -31,7 +31,7 @@ namespace com.next.utils
             FileStreamOperation operation = new FileStreamOperation {Url = url};
             FileStreamHelper.RawInstance.ReadFileAsync(operation);
             Thread.Sleep(200); // Give FileStreamHelper thread some time to start.
-            operation.Signal.WaitOne(5000);
+            bool signaled = operation.Signal.WaitOne(5000);
             if (operation.Bytes != null)
             {
                 Write(operation.Bytes, 0, operation.Bytes.Length);
@@ -50,7 +50,7 @@ namespace com.next.utils
                 TBLog.LogWarning("UnityFileReadStream Failed loading: " + url + "!");
             }
 
-            operation.Signal.Close();
+            if (signaled) operation.Signal.Close();
             operation = null;
         }
     }
