@@ -50,7 +50,7 @@ namespace com.next.utils
 			// time to cache them.
 			foreach(TimestampedTexture cachedTexture in cacheCache)
 			{
-				if(cachedTexture.id.Contains("file://"))// www loaded texture;
+				if(cachedTexture.id.Contains("://"))// www loaded texture;
 				    Destroy(cachedTexture.texture);						
 				else
 				    Resources.UnloadAsset(cachedTexture.texture); // Resources loaded texture;
