@@ -317,7 +317,7 @@ namespace com.norvibex.games.paint
 				TBPopupManager.Instance.QueuePopup(model, gameObject);
 			} else {
 				TBLog.LogWarning("Photo library permission denied.");
-				var viewModel = PopupViewModelFactory.CreatePopupViewModelOK(new LocaData(ReaderLoca.POPUP_PHOTO_LIBRARY_PERMISSION_DENIED_TITLE), new LocaData(ReaderLoca.POPUP_PHOTO_LIBRARY_PERMISSION_DENIED_TEXT));
+				var viewModel = PopupViewModelFactory.CreatePopupViewModelOK(new LocaData(ReaderLoca.POPUP_PHOTO_LIBRARY_PERMISSION_DENIED_TITLE), new LocaData(ReaderLoca.POPUP_PHOTO_LIBRARY_PERMISSION_DENIED_TEXT), SaveImage_Popup_OKClicked);
 				TBPopupManager.Instance.QueuePopup(viewModel, gameObject);
 			}
 		}
