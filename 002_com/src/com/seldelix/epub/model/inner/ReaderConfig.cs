@@ -12,6 +12,7 @@ using System.Text.RegularExpressions;
 using System.Linq;
 using com.next.utils;
 using System.IO;
+using System.Globalization;
 
 namespace com.seldelix.epub.model.inner
 {
@@ -116,9 +117,9 @@ namespace com.seldelix.epub.model.inner
 				modelObject.IsTextbladeBook = extractBoolContentFieldFromMeta ("oskar:textblade", headMetaDictionary, false);
 				
 				modelObject.PageCurl = extractStringContentFieldFromMeta ("oskar:page-curl", headMetaDictionary, "System");
-				// Reads the same key as PageCurl, so when the meta exists both hold its content;
+				// Same meta key as PageCurl, but this reads its option attribute, not its content;
 				// the empty default applies only when it is absent.
-				modelObject.PageCurlOption = extractStringContentFieldFromMeta ("oskar:page-curl", headMetaDictionary, string.Empty);				
+				modelObject.PageCurlOption = extractStringOptionFieldFromMeta ("oskar:page-curl", headMetaDictionary, string.Empty);				
 				modelObject.Orientation = getBookOriantationFromString (extractStringContentFieldFromMeta ("oskar:orientation", headMetaDictionary, "any"));
 				
 				modelObject.MaxFontSize = extractFloatContentFieldFromMeta ("oskar:max-font-size", headMetaDictionary, 5f);
@@ -186,6 +187,19 @@ namespace com.seldelix.epub.model.inner
 		}
 		
 		
+		private static string extractStringOptionFieldFromMeta (string metaName, Dictionary<string,ncxMeta> metasDictionary, string defaultValue)
+		{
+			string metaValue = defaultValue;
+			ncxMeta metaTag = getMetaFromDictionary (metaName, metasDictionary);
+			
+			if (metaTag != null && metaTag.option != null) {
+				metaValue = metaTag.option;
+			}
+			
+			return metaValue;	
+		}
+		
+		
 		private static BookOrientation
 				getBookOriantationFromString (string str)
 		{
@@ -242,9 +256,9 @@ namespace com.seldelix.epub.model.inner
 			
 			// An empty or missing content keeps the default, but non-empty text that is not a
 			// number makes float.Parse throw, which aborts the whole config build. Parsing follows
-			// the current culture's decimal separator.
+			// the invariant culture, so a dot is the decimal separator.
 			if (metaTag != null && metaTag.content != null && metaTag.content.Length != 0) {
-				metaValue = float.Parse (metaTag.content);
+				metaValue = float.Parse (metaTag.content, CultureInfo.InvariantCulture);
 			}
 			
 			return metaValue;	
