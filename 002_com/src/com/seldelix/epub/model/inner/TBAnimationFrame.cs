@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 using com.next.utils;
 using com.seldelix.epub.model.xml;
 
@@ -98,12 +99,12 @@ namespace com.seldelix.epub.model.inner
 		private static void setFramePosition(string xmlFramePosition, TBAnimationFrame curFrame, TBAnimationFrame lastFrame)
 		{
 			// The position is two numbers separated by one space, such as "10.5 -3". decimal.Parse
-			// uses the current culture's number format.
+			// uses the invariant culture's number format.
 			if (!string.IsNullOrEmpty (xmlFramePosition) && xmlFramePosition.Length > 0) {
 				string[] tokens = xmlFramePosition.Split (new char[]{' '});
 				if (tokens.Length == 2) {
-					curFrame.PositionX = decimal.Parse (tokens [0]);
-					curFrame.PositionY = decimal.Parse (tokens [1]);
+					curFrame.PositionX = decimal.Parse (tokens [0], CultureInfo.InvariantCulture);
+					curFrame.PositionY = decimal.Parse (tokens [1], CultureInfo.InvariantCulture);
 				}
 			} else {
 				// if lastFrame is not null then set position from last frame
@@ -117,7 +118,7 @@ namespace com.seldelix.epub.model.inner
 		private static void setFrameRotation(string xmlFrameRotation, TBAnimationFrame curFrame, TBAnimationFrame lastFrame)
 		{
 			if (!string.IsNullOrEmpty (xmlFrameRotation) && xmlFrameRotation.Length > 0) {
-				curFrame.Rotation = decimal.Parse (xmlFrameRotation);
+				curFrame.Rotation = decimal.Parse (xmlFrameRotation, CultureInfo.InvariantCulture);
 			} else {
 				if (lastFrame != null) {
 					curFrame.Rotation = lastFrame.Rotation;
@@ -133,8 +134,8 @@ namespace com.seldelix.epub.model.inner
 			if (!string.IsNullOrEmpty (xmlFrameScale) && xmlFrameScale.Length > 0) {
 				string[] tokens = xmlFrameScale.Split (new Char[]{' '});
 				if (tokens.Length == 2) {
-					curFrame.ScaleX = decimal.Parse (tokens [0]);
-					curFrame.ScaleY = decimal.Parse (tokens [1]);
+					curFrame.ScaleX = decimal.Parse (tokens [0], CultureInfo.InvariantCulture);
+					curFrame.ScaleY = decimal.Parse (tokens [1], CultureInfo.InvariantCulture);
 				}
 			} else {
 				if (lastFrame != null) {
@@ -147,7 +148,7 @@ namespace com.seldelix.epub.model.inner
 		private static void setFrameAlpha(string xmlFrameAlpha, TBAnimationFrame curFrame, TBAnimationFrame lastFrame)
 		{
 			if (!string.IsNullOrEmpty (xmlFrameAlpha) && xmlFrameAlpha.Length > 0) {
-				curFrame.Alpha = decimal.Parse (xmlFrameAlpha);
+				curFrame.Alpha = decimal.Parse (xmlFrameAlpha, CultureInfo.InvariantCulture);
 			} else {
 				if (lastFrame != null) {
 					curFrame.Alpha = lastFrame.Alpha;
