@@ -43,7 +43,7 @@ namespace com.seldelix.epub.model.inner
 			TBAnimationFrames resultModelObject = new TBAnimationFrames ();
 			while (reader.MoveToNextAttribute ()) {
 				if(reader.Name.Equals("rate")){
-					resultModelObject.Rate = float.Parse(reader.Value);
+					resultModelObject.Rate = float.Parse(reader.Value, System.Globalization.CultureInfo.InvariantCulture);
 				} else
 				if(reader.Name.Equals("relative")){
 					resultModelObject.Type = (TBAnimationType)int.Parse(reader.Value);
