@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using com.next.utils;
 using System.Xml;
+using System.Globalization;
 
 namespace com.seldelix.epub.model.inner
 {
@@ -79,10 +80,10 @@ namespace com.seldelix.epub.model.inner
 				if (reader.Name.Equals ("anchor_x")) {
 					// Anchors are parsed as float and then cast to decimal, so they carry only
 					// float precision.
-					animObject.AnchorX = (decimal)float.Parse (reader.Value);
+					animObject.AnchorX = (decimal)float.Parse (reader.Value, CultureInfo.InvariantCulture);
 				} else
 				if (reader.Name.Equals ("anchor_y")) {
-					animObject.AnchorY = (decimal)float.Parse (reader.Value);
+					animObject.AnchorY = (decimal)float.Parse (reader.Value, CultureInfo.InvariantCulture);
 				}
 			}
 		}
