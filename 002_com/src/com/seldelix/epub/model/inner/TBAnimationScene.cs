@@ -176,7 +176,7 @@ namespace com.seldelix.epub.model.inner
 					animationScene.SceneImagePath = reader.Value;
 				} else
 				if (reader.Name.Equals ("frameRate")) {
-					animationScene.FrameRate = float.Parse (reader.Value);
+					animationScene.FrameRate = float.Parse (reader.Value, System.Globalization.CultureInfo.InvariantCulture);
 				} else 
 				if (reader.Name.Equals ("width")) {
 					animationScene.Width = int.Parse (reader.Value);
