@@ -52,7 +52,7 @@ namespace com.seldelix.epub.model.inner {
 			
 			get {
 				
-				return this.Animation.Equals ("default");
+				return "default".Equals (this.Animation);
 			}
 		}
 		
