@@ -15,6 +15,8 @@ using com.next.utils;
 
 using System;
 
+using System.Globalization;
+
 using UnityEngine;
 
 
@@ -653,11 +655,17 @@ namespace com.seldelix.epub.model.inner
 
                             textEntry.TextColor = XMLUtils.getAttributeValue(overlayPstyle, FONT_COLOR_MATCH_PATTERN);
 
-                            // float.Parse and int.Parse throw when the style lacks line-height or
-                            // font-size, and this aborts parsing of the whole scene.
-                            textEntry.LineHeight = float.Parse(XMLUtils.getAttributeValue(overlayPstyle, LINE_HEIGHT_MATCH_PATTERN));
+                            // A style without line-height or font-size leaves that value of the
+                            // text entry as it was.
+                            float lineHeight;
+                            if (float.TryParse(XMLUtils.getAttributeValue(overlayPstyle, LINE_HEIGHT_MATCH_PATTERN), NumberStyles.Float, CultureInfo.InvariantCulture, out lineHeight)) {
+                                     textEntry.LineHeight = lineHeight;
+                            }
 
-                            textEntry.TextSize = int.Parse(XMLUtils.getAttributeValue(overlayPstyle, FONT_SIZE_MATCH_PATTERN));
+                            float textSize;
+                            if (float.TryParse(XMLUtils.getAttributeValue(overlayPstyle, FONT_SIZE_MATCH_PATTERN), NumberStyles.Float, CultureInfo.InvariantCulture, out textSize)) {
+                                     textEntry.TextSize = Mathf.RoundToInt(textSize);
+                            }
 
                             textEntry.WordHighlightColor = textOverlay.OverlayHighlightColor;
 
@@ -673,7 +681,7 @@ namespace com.seldelix.epub.model.inner
 
                                      // The cast runs before the 0.5 is added, so "3_7" gives 3 +
                                      // 0.5.
-                                     textEntry.VisibleScrollLines = (int)float.Parse(overlaydivscroll) + 0.5f;
+                                     textEntry.VisibleScrollLines = (int)float.Parse(overlaydivscroll, CultureInfo.InvariantCulture) + 0.5f;
 
                             }
 
@@ -804,9 +812,9 @@ namespace com.seldelix.epub.model.inner
 
 				// TryParse leaves 0 for a part it cannot read, so a bad part silently becomes 0
 				// and the default is not used.
-				float.TryParse(regionSizes [0], out x);
+				float.TryParse(regionSizes [0], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
 
-				float.TryParse(regionSizes [1], out z);
+				float.TryParse(regionSizes [1], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
 
 
 
@@ -816,9 +824,9 @@ namespace com.seldelix.epub.model.inner
 
 
 
-				float.TryParse(regionSizes [2], out width);
+				float.TryParse(regionSizes [2], NumberStyles.Float, CultureInfo.InvariantCulture, out width);
 
-				float.TryParse(regionSizes [3], out height);
+				float.TryParse(regionSizes [3], NumberStyles.Float, CultureInfo.InvariantCulture, out height);
 
 
 
