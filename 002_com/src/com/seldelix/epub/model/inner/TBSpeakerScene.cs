@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 using com.seldelix.epub.model.xml;
@@ -118,9 +119,8 @@ namespace com.seldelix.epub.model.inner {
 
 			Dictionary<string, List<TBSpeakerOskarClip>> oskarClips = new Dictionary<string, List<TBSpeakerOskarClip>>();
 
-			// A null supportedLanguages falls through to the else branch, where the foreach over
-			// it throws if any clips exist.
-			if (supportedLanguages != null && supportedLanguages.Length == 1) {
+			// A null supportedLanguages also files every clip under "XX", as sound items do.
+			if (supportedLanguages == null || supportedLanguages.Length == 1) {
 				if (smilXML.oskar_clips != null && smilXML.oskar_clips.Length > 0) {
 					List < TBSpeakerOskarClip > oskarClipsTmp = new List<TBSpeakerOskarClip>();
 						foreach (smilOskar_clip item in smilXML.oskar_clips) {
@@ -173,33 +173,30 @@ namespace com.seldelix.epub.model.inner {
 
 			if (smilXML.body.seq != null && smilXML.body.seq.Length > 0) {
 				foreach (smilBodySeq item in smilXML.body.seq) {
-					// Items is an array, so GetType compares the array type, for example
-					// smilBodySeqPar[]. It is not compared against an element type, and this holds
-					// for every branch below.
-					if(item.Items.GetType() == typeof(smilBodySeqPar) && item.Items.Length > 0) {
-						foreach (smilBodySeqPar boyParSeqItem in (smilBodySeqPar[]) item.Items) {
+					// Items is an object array holding both par and seq children, so each loop picks
+					// the children of its own element type.
+					if(item.Items != null && item.Items.Length > 0) {
+						foreach (smilBodySeqPar boyParSeqItem in item.Items.OfType<smilBodySeqPar>()) {
 							TBSpeakerSoundItem tmpBodySeqParSoundItem = TBSpeakerSoundItem.GetModelObjectFromSeqParXMLObject(fullBookPath, boyParSeqItem);
 							addSoundItemsToDict(localizedSoundItemsDict, supportedLanguages, tmpBodySeqParSoundItem);
 						}
-					} else if(item.Items.GetType() == typeof(smilBodySeqSeq) && item.Items.Length > 0) {
-						foreach (smilBodySeqSeq bodySeqSeqItem in (smilBodySeqSeq[]) item.Items) {
-							if(bodySeqSeqItem.Items.GetType() == typeof(smilBodySeqSeqPar) && item.Items.Length > 0) {
-								foreach (smilBodySeqSeqPar bodySeqSeqParItem in (smilBodySeqSeqPar[]) item.Items) {
+						foreach (smilBodySeqSeq bodySeqSeqItem in item.Items.OfType<smilBodySeqSeq>()) {
+							if(bodySeqSeqItem.Items != null && bodySeqSeqItem.Items.Length > 0) {
+								foreach (smilBodySeqSeqPar bodySeqSeqParItem in bodySeqSeqItem.Items.OfType<smilBodySeqSeqPar>()) {
 									TBSpeakerSoundItem tmpBodySeqSeqParSoundItem = TBSpeakerSoundItem.GetModelObjectFromSeqSeqParXMLObject(fullBookPath, bodySeqSeqParItem);
 									addSoundItemsToDict(localizedSoundItemsDict, supportedLanguages, tmpBodySeqSeqParSoundItem);
 								}
-							} else if(bodySeqSeqItem.Items.GetType() == typeof(smilBodySeqSeqSeq) && item.Items.Length > 0) {
-								foreach (smilBodySeqSeqSeq bodySeqSeqSeqParItem in (smilBodySeqSeqSeq[]) bodySeqSeqItem.Items) {
+								foreach (smilBodySeqSeqSeq bodySeqSeqSeqParItem in bodySeqSeqItem.Items.OfType<smilBodySeqSeqSeq>()) {
 									foreach(smilBodySeqSeqSeqPar seqSeqSeqPar in bodySeqSeqSeqParItem.par) {
 										TBSpeakerSoundItem tmpBodySeqSeqSeqParSoundItem = TBSpeakerSoundItem.GetModelObjectFromSeqSeqSeqParXMLObject(fullBookPath, seqSeqSeqPar);
 										addSoundItemsToDict(localizedSoundItemsDict, supportedLanguages, tmpBodySeqSeqSeqParSoundItem);
 									}
 								}
 
-								// This second loop casts the same Items array to a different
-								// element type than the loop above. Only one of the two casts can
-								// match the runtime array type.
-								foreach (smilBodySeqSeqSeqPar bodySeqSeqSeqParItem in (smilBodySeqSeqSeqPar[]) bodySeqSeqItem.Items) {
+								// This second loop reads the same Items array as a different
+								// element type than the loop above, so it only visits the children
+								// of that type.
+								foreach (smilBodySeqSeqSeqPar bodySeqSeqSeqParItem in bodySeqSeqItem.Items.OfType<smilBodySeqSeqSeqPar>()) {
 									TBSpeakerSoundItem tmpBodySeqSeqSeqParSoundItem = TBSpeakerSoundItem.GetModelObjectFromSeqSeqSeqParXMLObject(fullBookPath, bodySeqSeqSeqParItem);
 									addSoundItemsToDict(localizedSoundItemsDict, supportedLanguages, tmpBodySeqSeqSeqParSoundItem);
 								}
@@ -218,9 +215,13 @@ namespace com.seldelix.epub.model.inner {
 				List<TBSpeakerSoundItem> newSoundItems   = new List<TBSpeakerSoundItem>();
 
 				// A language that has no overlays of its own borrows the first overlay language.
-				// If two languages both fall back to the same code, the Add below throws for a
-				// duplicate key.
+				// The rebuilt list stays under the language's own code. With no overlays at all,
+				// the items keep their source order.
 				string langCode = getLangCodeForTextOverlays(textOverlays, kvp.Key);
+				if (langCode == null) {
+					reorganizedLocalizedSoundItemsDict.Add (kvp.Key, soundItems);
+					continue;
+				}
 				Dictionary<string, TBPicturebookTextOverlay> overlaysForLangCode = textOverlays[langCode];
 
 				List<TBTextEntry>        allTextEntriesSortedByIndex = new List<TBTextEntry>();
@@ -249,7 +250,7 @@ namespace com.seldelix.epub.model.inner {
 					}
 				}
 
-				reorganizedLocalizedSoundItemsDict.Add (langCode, newSoundItems);
+				reorganizedLocalizedSoundItemsDict.Add (kvp.Key, newSoundItems);
 			}
 
 			#endregion
