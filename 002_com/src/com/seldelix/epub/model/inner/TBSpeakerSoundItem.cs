@@ -141,6 +141,11 @@ namespace com.seldelix.epub.model.inner {
 			
 			if (time.Split (new char[] { ':' }).Length > 1) {
 
+				// A partial clock value holds minutes and seconds only, so give it a zero hour.
+				if (time.Split (new char[] { ':' }).Length == 2) {
+					time = "0:" + time;
+				}
+
 				if (TimeSpan.TryParse (time, out timeSpan)) {
 					// ToString uses the current culture. In a locale with a decimal comma, "12,5"
 					// then reaches the float conversion.
