@@ -47,11 +47,12 @@ namespace com.seldelix.epub.model.inner {
                 Flags			= xmlEvent.flags
             };
                         
-            // A null action array throws here. An event with no action elements needs an empty
-            // array.
-            foreach (logicPredefinedObjEventAction action in xmlEvent.action) {
-                TBAction tmpAction = TBUserDefinedAction.GetModelObjectFromXMLObject(action);
-                modelEvent.Actions.Add (tmpAction);
+            // An event with no action elements has a null action array and gets no actions.
+            if (xmlEvent.action != null) {
+                foreach (logicPredefinedObjEventAction action in xmlEvent.action) {
+                    TBAction tmpAction = TBUserDefinedAction.GetModelObjectFromXMLObject(action);
+                    modelEvent.Actions.Add (tmpAction);
+                }
             }
             return modelEvent;
         }
