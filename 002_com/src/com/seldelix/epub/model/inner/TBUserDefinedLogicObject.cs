@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -99,13 +100,13 @@ namespace com.seldelix.epub.model.inner {
             };
 
             // hint_position must hold exactly two space-separated numbers, for example "0.5 0.25".
-            // Any other count leaves both values at 0. decimal.Parse uses the current culture and
+            // Any other count leaves both values at 0. decimal.Parse uses the invariant culture and
             // throws on bad numbers.
             if (xmlAction.hint_position != null && xmlAction.hint_position.Length > 0) {
                 string[] hintPos = xmlAction.hint_position.Split(' ');
                 if (hintPos.Length == 2) {
-                    modelObj.HintPositionX = decimal.Parse(hintPos[0]);
-                    modelObj.HintPositionY = decimal.Parse(hintPos[1]);
+                    modelObj.HintPositionX = decimal.Parse(hintPos[0], CultureInfo.InvariantCulture);
+                    modelObj.HintPositionY = decimal.Parse(hintPos[1], CultureInfo.InvariantCulture);
                 }
             }
 
