@@ -156,7 +156,7 @@ namespace com.seldelix.epub.model.xml
             if (filePath != null) {
                 using(FileReadStream fileReadStream = new FileReadStream(filePath))
                 {
-                    XmlReaderSettings xmlReaderSettings = new XmlReaderSettings () { ProhibitDtd = false, 
+                    XmlReaderSettings xmlReaderSettings = new XmlReaderSettings () { DtdProcessing = DtdProcessing.Ignore, 
                                                                                      XmlResolver = null };
                     using (XmlReader reader = XmlReader.Create(fileReadStream, xmlReaderSettings))
                     {
