@@ -104,8 +104,8 @@ public class MatchBoard : MonoBehaviour
 			StartGame(4);
 		};
 		
-		// The pool fills asynchronously, so a player button tapped before loading ends would start
-		// a round with an empty pool.
+		// The pool fills asynchronously, so a player button tapped before loading ends is
+		// ignored.
 		StartCoroutine (LoadTextures ());
 	}
 	
@@ -114,6 +114,8 @@ public class MatchBoard : MonoBehaviour
 	
 	void StartGame(int numPlayers)
 	{
+		if(objectPool.Count == 0)
+			return;
 		currentNumPlayers = numPlayers;
 		currentLevel = 1;
 		
@@ -168,7 +170,7 @@ public class MatchBoard : MonoBehaviour
 		
 		TweenPosition tween = TweenPosition.Begin(Board, MenuTransitionTime, new Vector3(transform.localPosition.x - Config.GameViewPort.width, transform.localPosition.y,transform.localPosition.z));
  		// The first round starts only once the board has finished sliding in.
- 		EventDelegate.Add(tween.onFinished,StartRound);
+ 		EventDelegate.Set(tween.onFinished,StartRound);
 	}
 	
 	void ScaleToViewPort()
@@ -208,7 +210,7 @@ public class MatchBoard : MonoBehaviour
 			PracticeZone.collider.enabled = true;
 			PracticeZone.gameObject.SetActive(true);
 			// PracticeZone is also in activeZones, so the loop below places this correct picture
-			// in it a second time.
+			// in it a second time: alone on the board, the correct picture is the one shown twice.
 			PracticeZone.PlaceObject(correctObject,true);
 		}
 		
@@ -467,7 +469,7 @@ public class MatchBoard : MonoBehaviour
 			
 			// Scales the larger side down to MaxPieceSize and keeps the aspect ratio. Example: a
 			// 400x200 texture with a max of 200 becomes 200x100.
-			if(texture.width > MaxPieceSize)
+			if(texture.width > MaxPieceSize && texture.width >= texture.height)
 			{
 				TBLog.LogInfo("Texture width to big scaling down");
 				float ratio = (float)texture.width / (float) texture.height;
@@ -557,7 +559,7 @@ public class MatchBoard : MonoBehaviour
 		Time.timeScale = 1f;
 		
 		TweenPosition tween = TweenPosition.Begin(Board, MenuTransitionTime, new Vector3(transform.localPosition.x , transform.localPosition.y,transform.localPosition.z));
-		EventDelegate.Add(tween.onFinished,HideGameTweenFinished);
+		EventDelegate.Set(tween.onFinished,HideGameTweenFinished);
 		
 		
 	}
