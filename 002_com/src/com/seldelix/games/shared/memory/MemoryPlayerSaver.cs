@@ -34,7 +34,7 @@ namespace com.seldelix.games.shared.memory
 			string[] split = parseString.Split (',');
 			float time1 = float.Parse (split [1], CultureInfo.InvariantCulture);
 			float time2 = float.Parse (split [3], CultureInfo.InvariantCulture);
-			int score = 0;
+			int score = int.Parse (split [5], CultureInfo.InvariantCulture);
 			player.GameTime16 = time1;
 			player.GameTime30 = time2;
 			player.GameScore = score;
