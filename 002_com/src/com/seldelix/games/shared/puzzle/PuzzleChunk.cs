@@ -83,7 +83,7 @@ namespace com.seldelix.games.shared.puzzle
                 Reset_Z_Order(0);
                 foreach (var pc in list)
                 {
-                    pc.updatePuzzlePieceDepth(Increase_Z_Order());
+                    pc.updatePuzzlePieceDepth(pc.Increase_Z_Order());
                 }
             }
         }
