@@ -79,6 +79,7 @@ namespace com.seldelix.reader.picturebook
 
 		private string currentLanguage;
 		private bool animationParsingFailed;
+		private int animationParseTasksRunning;
 		private bool isReaderSceneRunning = false;
 		private bool isTextHighlightingActive = false;
 		private bool areBackgroundSoundsActive = true;
@@ -573,7 +574,7 @@ namespace com.seldelix.reader.picturebook
         }
 
         private void startMatchGame() {
-            TBMatchGameMetaData gameMetaData = new TBMatchGameMetaData();
+            TBMatchGameMetaData gameMetaData = bookDetails.BookReaderConfig.getGameConfig<TBMatchGameMetaData>() ?? new TBMatchGameMetaData();
             if (gameMetaData != null)
             {
                 MatchConfig config = GameConfigRepacker.getMatchConfigFromGameMetaData(gameMetaData,  readerPanel.gameObject,this.convertGameViewPortToLandscapeIfNeeded(this.ReaderViewPort), this.gameScaleFactor, currentGameListener, this.reader.GamesHaveScoreboard);
@@ -835,6 +836,7 @@ namespace com.seldelix.reader.picturebook
 
 				TBAnimationSceneParseTask task = new TBAnimationSceneParseTask (bookDetails, this.currentScene,
 					parsingSceneAnimationsFinished, parsingSceneAnimationsFailed);
+				animationParseTasksRunning++;
 				TBEpubManager.Instance.ParseAnimationForSceneInBackground (task);
 			}
 		}
@@ -845,6 +847,7 @@ namespace com.seldelix.reader.picturebook
 		/// </summary>
 		private void parsingSceneAnimationsFinished (com.next.threading.NMTask parseTask)
 		{
+			animationParseTasksRunning--;
 			if (parseTask is TBAnimationSceneParseTask) {
 				TBLog.LogInfo (">>>>> Finished parsing scene animations");
 				animationParsingFailed = false;
@@ -857,14 +860,15 @@ namespace com.seldelix.reader.picturebook
 
 		private void parsingSceneAnimationsFailed (com.next.errors.NMError error)
 		{
+			animationParseTasksRunning--;
 			animationParsingFailed = true;
 			TBLog.LogWarning ("Parsing animations for Scene failed: " + error.ErrMessage);
 		}
 		
 		private IEnumerator Co_CheckIfReadyToStartScene(){
-			// The event fires once animations can start or parsing has failed. It also fires at
-			// once whenever no animation metadata exists yet.
-			while(!canStartAnimations && !animationParsingFailed && animationMetaAvailable){
+			// The event fires once animations can start or no parse task is running any more (a
+			// page without animation data). It also fires at once on the imprint page.
+			while(!canStartAnimations && animationParseTasksRunning > 0 && !IsImprintPage){
 				yield return null;
 			}
 			IsReadyToStartScene();
@@ -983,6 +987,7 @@ namespace com.seldelix.reader.picturebook
 		private void createTextbladeForPageFlip ()
 		{
 			previousTextblade = currentTextblade;
+			currentTextblade = null;
 
 			if (bookDetails.BookReaderConfig.IsTextbladeBook
 				&& currentScene.SceneFrame.TextbladeIsVisible
