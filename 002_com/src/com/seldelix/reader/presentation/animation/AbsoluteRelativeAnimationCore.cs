@@ -63,6 +63,7 @@ namespace com.seldelix.reader.presentation.animation
 			// Coroutines from an earlier scene would otherwise keep applying frames or loading
 			// sounds into the new setup.
 			StopAllCoroutines();
+			preload.Clear();
 			
 			NMError error = null;
 			
