@@ -27,6 +27,8 @@ namespace com.seldelix.reader.presentation.animation{
 		private List<TBHint> allHints = new List<TBHint>();
 
 		private int currentHintIndex = INVALID_INDEX;
+
+		private TBHint currentAnimatedHint;
 		
 		private List<TBSprite> touchableSprites = new List<TBSprite>();
 
@@ -128,6 +130,7 @@ namespace com.seldelix.reader.presentation.animation{
 				StopAllCoroutines();
 				// Resetting the index to -1 makes the next getNextHint return the hint at index 0.
 				currentHintIndex = INVALID_INDEX;
+				currentAnimatedHint = null;
                 hintsAnimationRunning = false;
 				hintsStopped = true;
 				
@@ -184,6 +187,12 @@ namespace com.seldelix.reader.presentation.animation{
 		/// </summary>
 		private void onTextureLoaded(string imageID)
 		{
+			foreach (TBSprite oldHint in allHints)
+			{
+				oldHint.Destroy();
+			}
+			allHints.Clear();
+			
 			foreach (TBSprite sprite in touchableSprites)
 			{
 				AddHintForSprite(sprite);
@@ -247,6 +256,7 @@ namespace com.seldelix.reader.presentation.animation{
 		{
 			// If neither Scale nor Fade is set, no animation starts, so animationFinished never
 			// fires and the cycle ends.
+			currentAnimatedHint = hint;
 			if (HintConfig.Scale && HintConfig.Fade)
 			{
 				scaleAndFadeHint(hint);
@@ -297,7 +307,7 @@ namespace com.seldelix.reader.presentation.animation{
 		private void animationFinished(TBHint hint)
 		{
 			// Once stopped, a late finish callback does not restart the chain.
-			if (!hintsStopped)
+			if (!hintsStopped && hint == currentAnimatedHint)
 			{
 				StartCoroutine(AnimateNextHint());
 			}
