@@ -134,8 +134,8 @@ namespace com.seldelix.reader.presentation.controlpanel
 			var forward = true;
 			tweenPosition.Play(forward);
 			showButtonsAnimated(forward);
-			// The handler is added again on each call and is never removed. A later close appends
-			// closed after opened, so both run when that tween finishes.
+			// The handler is added on each call and is removed again by CloseAnimated before closed
+			// is appended, so only closed runs when the close tween finishes.
 			EventDelegate.Add(tweenPosition.onFinished, opened);
 		}
 		
@@ -154,6 +154,7 @@ namespace com.seldelix.reader.presentation.controlpanel
 			showButtonsAnimated(backward);
 			// closed destroys this object, so no method may be called on the panel after the close
 			// callback has run.
+			EventDelegate.Remove(tweenPosition.onFinished, opened);
 			EventDelegate.Add(tweenPosition.onFinished, closed);
 		}
 
