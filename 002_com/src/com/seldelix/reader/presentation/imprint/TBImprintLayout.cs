@@ -107,9 +107,11 @@ namespace com.seldelix.reader.presentation.imprint
 
         public override void Destroy()
         {
-            // Assumes Load has run; without a controller this call fails before the layout is
-            // destroyed.
-            imprintViewController.ShowImprint(false);
+            // The controller exists only after Load has run; without one there is nothing to hide.
+            if (imprintViewController != null)
+            {
+                imprintViewController.ShowImprint(false);
+            }
             base.Destroy();
         }
     }
