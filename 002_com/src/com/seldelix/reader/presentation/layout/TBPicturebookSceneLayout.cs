@@ -691,7 +691,7 @@ namespace com.seldelix.reader.presentation.layout
 
         private bool screenIsHigherThanScene()
         {
-            return this.scene.width > gn.width;
+            return this.scene.height < gn.height;
         }
 
         private void optimizedHorizontalPosition()
