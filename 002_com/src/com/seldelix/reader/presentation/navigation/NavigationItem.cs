@@ -57,10 +57,9 @@ namespace com.seldelix.reader.presentation.navigation{
 		}
 
 		public void UpdatePositionAndSize() {
-			// Screenshot is used before its null check, so after SetLabelText this throws.
-			Screenshot.gameObject.transform.localPosition = calculateNewPositionForPosition(Screenshot.gameObject.transform.localPosition);
-
+			// Screenshot is gone after SetLabelText, so it is only laid out when present.
 			if(Screenshot != null) {
+				Screenshot.gameObject.transform.localPosition = calculateNewPositionForPosition(Screenshot.gameObject.transform.localPosition);
 				updateWidgetSize(Screenshot, 0);
 			}
 
@@ -80,7 +79,9 @@ namespace com.seldelix.reader.presentation.navigation{
 			bc.center = calculateNewPositionForPosition(bc.center);
 			bc.size = calculateNewScaleForScale(bc.size, 7);
 
-			ActivityIndicator.transform.localPosition = calculateNewPositionForPosition(ActivityIndicator.transform.localPosition);
+			if(ActivityIndicator != null) {
+				ActivityIndicator.transform.localPosition = calculateNewPositionForPosition(ActivityIndicator.transform.localPosition);
+			}
 		}
 
 		private Vector3 calculateNewPositionForPosition(Vector3 oldPosition) {
