@@ -107,8 +107,8 @@ namespace com.seldelix.reader.presentation.pageflip
 			
 			if(delayFlipTime > 0)
 			{
-				// speedUpMultiplier is never reset in the code shown, so each later flip starts
-				// faster than the one before.
+				// speedUpMultiplier grows while a flip runs and is reset to 0 when the flip stops,
+				// so each flip starts from the same speed.
 				speedUpMultiplier += Time.deltaTime * acceleration;
 				animationPosition = Mathf.Lerp(animationPosition, mousePosition, Time.deltaTime * speedUpMultiplier * turnPageSpeed);
 				setObjectsToFadeAlpha(animationPosition);
@@ -141,6 +141,7 @@ namespace com.seldelix.reader.presentation.pageflip
 				{
 					isAnimating = false;
 					delayFlipTime = 0;
+					speedUpMultiplier = 0;
 					if(DidFinishAnimation != null) { DidFinishAnimation(); }
 				}
 				// Snaps to the exact target so that Lerp's leftover remainder never leaves the
