@@ -151,7 +151,7 @@ namespace com.seldelix.reader.presentation.speaker {
 			}
 
 			if (selectedSoundItems != null) {
-				TBLog.LogInfo ("getSoundItemsByLanguageCode: " + languageCode + " : " + selectedSoundItems.Count + " HasSoundItemsForLangCode: " + scene.HasSoundItemsForLangCode(languageCode));
+				TBLog.LogInfo ("getSoundItemsByLanguageCode: " + languageCode + " : " + selectedSoundItems.Count + " HasSoundItemsForLangCode: " + (scene != null && scene.HasSoundItemsForLangCode(languageCode)));
 
 			} else {
 				TBLog.LogError ("getSoundItemsByLanguageCode: selectedSoundItems is null: " + languageCode + " : selectedSoundItems = null!  HasSoundItemsForLangCode: " + scene.HasSoundItemsForLangCode(languageCode));
