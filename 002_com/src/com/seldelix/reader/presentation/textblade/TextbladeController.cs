@@ -333,10 +333,13 @@ namespace com.seldelix.reader.presentation.textblade
 
       private void updateAnimationPositions()
       {
-         closeTextbladeScenePosition = new Vector3(config.Layout.LayoutParent.transform.localPosition.x,
-            textbladeSceneOriginalYPosition, config.Layout.LayoutParent.transform.localPosition.z);
-         openTextbladeScenePosition = new Vector3(config.Layout.LayoutParent.transform.localPosition.x,
-            getScenePositionIfTextbladeIsOpen(), config.Layout.LayoutParent.transform.localPosition.z);
+         if (config.Layout != null)
+         {
+            closeTextbladeScenePosition = new Vector3(config.Layout.LayoutParent.transform.localPosition.x,
+               textbladeSceneOriginalYPosition, config.Layout.LayoutParent.transform.localPosition.z);
+            openTextbladeScenePosition = new Vector3(config.Layout.LayoutParent.transform.localPosition.x,
+               getScenePositionIfTextbladeIsOpen(), config.Layout.LayoutParent.transform.localPosition.z);
+         }
 
          // Closed, the blade's top edge sits at the viewport bottom; open, it is raised by its own
          // height.
