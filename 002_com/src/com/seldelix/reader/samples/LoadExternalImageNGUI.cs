@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 namespace com.seldelix.reader.samples
@@ -16,20 +17,25 @@ namespace com.seldelix.reader.samples
 			
 			uiTexture = NGUITools.AddWidget<UITexture>(BackgroundScreen);
 			
-			// The request starts without waiting for completion, so the texture may be read before
-			// any data has arrived.
+			// The request is awaited in a coroutine before the texture and its size are read.
 			WWW www = new WWW("file:///Users/sampleuser/Desktop/screenshot.png");
 			
-			uiTexture.mainTexture = www.textureNonReadable;
+			StartCoroutine(ApplyTexture(www));
 			
 			uiTexture.name = "UITexture from code";
 			uiTexture.shader = Shader.Find("Unlit/Transparent Colored");
 			uiTexture.alpha = 0.5f;
-			uiTexture.transform.localScale = new Vector3(www.textureNonReadable.width, www.textureNonReadable.height, 0);
 			
 			uiTexture.transform.Translate(new Vector3(0, 0, 0));
 		}
 	
+		private IEnumerator ApplyTexture(WWW www)
+		{
+			yield return www;
+			uiTexture.mainTexture = www.textureNonReadable;
+			uiTexture.transform.localScale = new Vector3(www.textureNonReadable.width, www.textureNonReadable.height, 0);
+		}
+
 		// Update is called once per frame
 		void Update ()
 		{
