@@ -77,11 +77,12 @@ namespace com.seldelix.reader.samples
 			}
 			
 
-			// Only logs the null case and does not return, so the reads below still dereference
-			// BookReaderConfig.
+			// Logs the null case and returns, so the reads below only run when BookReaderConfig
+			// is set.
 			if(bookDetails.BookReaderConfig == null)
 			{
 				TBLog.LogInfo("Book reader config returned null!");
+				return;
 			}
 
 
