@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Xml;
 using System.Diagnostics;
+using System.Globalization;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using com.next.utils;
@@ -217,9 +218,9 @@ namespace com.seldelix.reader.samples
 				}
 				else if (reader.Name.Equals ("frameRate"))
 				{
-					// float.Parse uses the current culture, so a decimal point can misparse where
-					// the separator is a comma.
-					animationScene.FrameRate = float.Parse (reader.Value);
+					// float.Parse uses the invariant culture, so a decimal point parses the same
+					// in every locale.
+					animationScene.FrameRate = float.Parse (reader.Value, CultureInfo.InvariantCulture);
 				}
 				else if (reader.Name.Equals ("width"))
 				{
@@ -286,11 +287,11 @@ namespace com.seldelix.reader.samples
 				{
 					// Parsed as float and then widened to decimal, so the value carries float
 					// precision, for example 0.1 becomes about 0.100000001.
-					animObject.AnchorX = ((decimal)(float.Parse (reader.Value)));
+					animObject.AnchorX = ((decimal)(float.Parse (reader.Value, CultureInfo.InvariantCulture)));
 				}
 				else if (reader.Name.Equals ("anchor_y"))
 				{
-					animObject.AnchorY = ((decimal)(float.Parse (reader.Value)));
+					animObject.AnchorY = ((decimal)(float.Parse (reader.Value, CultureInfo.InvariantCulture)));
 				}
 			}
 		}
@@ -355,8 +356,8 @@ namespace com.seldelix.reader.samples
 				string[] splitted = xmlFramePosition.Split (' ');
 				if (splitted.Length == 2)
 				{
-					curFrame.PositionX = decimal.Parse (splitted[0]);
-					curFrame.PositionY = decimal.Parse (splitted[1]);
+					curFrame.PositionX = decimal.Parse (splitted[0], CultureInfo.InvariantCulture);
+					curFrame.PositionY = decimal.Parse (splitted[1], CultureInfo.InvariantCulture);
 				}
 			}
 			else
@@ -373,7 +374,7 @@ namespace com.seldelix.reader.samples
 		{
 			if (xmlFrameRotation != null && xmlFrameRotation.Length > 0)
 			{
-				curFrame.Rotation = decimal.Parse (xmlFrameRotation);
+				curFrame.Rotation = decimal.Parse (xmlFrameRotation, CultureInfo.InvariantCulture);
 			}
 			else
 			{
@@ -394,8 +395,8 @@ namespace com.seldelix.reader.samples
 				string[] splitted = xmlFrameScale.Split (' ');
 				if (splitted.Length == 2)
 				{
-					curFrame.ScaleX = decimal.Parse (splitted[0]);
-					curFrame.ScaleY = decimal.Parse (splitted[1]);
+					curFrame.ScaleX = decimal.Parse (splitted[0], CultureInfo.InvariantCulture);
+					curFrame.ScaleY = decimal.Parse (splitted[1], CultureInfo.InvariantCulture);
 				}
 			}
 			else
@@ -412,7 +413,7 @@ namespace com.seldelix.reader.samples
 		{
 			if (xmlFrameAlpha != null && xmlFrameAlpha.Length > 0)
 			{
-				curFrame.Alpha = decimal.Parse (xmlFrameAlpha);
+				curFrame.Alpha = decimal.Parse (xmlFrameAlpha, CultureInfo.InvariantCulture);
 			}
 			else
 			{
