@@ -99,6 +99,11 @@ namespace com.seldelix.reader.samples
 		{
 			ReaderAPI.Instance.Bookloading.ErrorLoadingBook -= onLoadEbookError;
 			TBLog.LogError(error.ToString());
+			if(openEpubName != null && ebookList.ContainsKey(openEpubName))
+			{
+				ebookList[openEpubName] = TBEpubStatus.ReadyToOpen;
+			}
+			openEpubName = null;
 		}
 
 		void ReaderWillClose()
