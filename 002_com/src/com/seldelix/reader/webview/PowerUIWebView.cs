@@ -47,6 +47,12 @@ namespace com.seldelix.reader.webview
 			ResolutionFactor = resolutionFactor;
 			NativePixelsPerNGUIPixel = nativePixelsPerNGUIPixel;
 			
+			foreach(PowerUI.WorldUI oldWebView in nativeWebViews){
+				Destroy(oldWebView.gameObject);
+				oldWebView.gameObject = null;
+			}
+			nativeWebViews.Clear();
+			
 			float currentPos = 0;
 			float fullHeight = 0;
 			try
