@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -31,11 +32,11 @@ namespace com.next.utils {
 			if(containingString != null && regExToMatch != null) {
 				MatchCollection matches = Regex.Matches(containingString,regExToMatch);
 				// Exactly one match is required, and the whole match is parsed; zero or several
-				// matches keep defaultValue. float.Parse follows the current culture's decimal
-				// separator.
+				// matches keep defaultValue. float.Parse uses the invariant culture, so a dot is the
+				// decimal separator.
 				if(matches!=null&&matches.Count==1) {
 					try {
-						ret = float.Parse(matches[0].Groups[0].Value.ToString());
+						ret = float.Parse(matches[0].Groups[0].Value.ToString(), CultureInfo.InvariantCulture);
 					} catch(Exception e) {
 						UnityEngine.Debug.LogException(e);
 					}
@@ -51,8 +52,8 @@ namespace com.next.utils {
 				// parse, x keeps its parsed value and y stays invalid.
 				if(matches!=null&&matches.Count==2) {
 					try {
-						ret.x = float.Parse(matches[0].Groups[0].Value.ToString());
-						ret.y = Convert.ToSingle(matches[1].Groups[0].Value.ToString());
+						ret.x = float.Parse(matches[0].Groups[0].Value.ToString(), CultureInfo.InvariantCulture);
+						ret.y = Convert.ToSingle(matches[1].Groups[0].Value.ToString(), CultureInfo.InvariantCulture);
 					} catch(Exception e) {
 						UnityEngine.Debug.LogException(e);
 					}
@@ -91,7 +92,7 @@ namespace com.next.utils {
 			float ret = defaultValue;		
 			try {
 				if(str!=null&&str.Length>0) {
-					ret = float.Parse(str);
+					ret = float.Parse(str, CultureInfo.InvariantCulture);
 				}
 			} catch(Exception e) {
 				TBLog.LogWarning("Couldn't parse float value from String: " + str + ":" + e.Message);

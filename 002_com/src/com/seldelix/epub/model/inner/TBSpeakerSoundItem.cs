@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -147,9 +148,8 @@ namespace com.seldelix.epub.model.inner {
 				}
 
 				if (TimeSpan.TryParse (time, out timeSpan)) {
-					// ToString uses the current culture. In a locale with a decimal comma, "12,5"
-					// then reaches the float conversion.
-					time = timeSpan.TotalSeconds.ToString ();
+					// ToString uses the invariant culture, as the float conversion below does.
+					time = timeSpan.TotalSeconds.ToString (CultureInfo.InvariantCulture);
 				}
 
 			}
