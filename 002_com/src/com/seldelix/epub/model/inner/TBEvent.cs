@@ -32,7 +32,8 @@ namespace com.seldelix.epub.model.inner
 			TBEvent resultModelObject 	  = new TBEvent ();
 			resultModelObject.OnObjectID  = xmlEvent.onObject?.Trim();
 			resultModelObject.Type        = eventTypeFromString(xmlEvent.type);
-			foreach(xml.logicObjEventAction xmlAction in xmlEvent.action)
+			// An event with no action elements has a null action array and gets no actions.
+			foreach(xml.logicObjEventAction xmlAction in xmlEvent.action ?? new xml.logicObjEventAction[0])
 			{
 				TBAction action = TBAction.GetModelObjectFromXmlObject(xmlAction);
 				resultModelObject.Actions.Add(action);
