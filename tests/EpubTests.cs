@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -114,6 +115,29 @@ namespace Tests
 			Assert.Equal(2m, frames[2].ScaleX);
 			Assert.Equal(360m, frames[3].Rotation);
 			Assert.Equal(1m, frames[3].ScaleY);
+		}
+
+		[Fact]
+		public void TheSampleBookReadsItsDottedNumbersAlikeUnderACommaDecimalCulture()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture, threadsCulture = CultureInfo.DefaultThreadCurrentCulture;
+			CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+			try {
+				Parse(Book);
+				Assert.Equal(new Vector2(10, 75), details.BookScenes[0].SceneFrame.getAllTextOverlays()["EN"].Values.Single().OverlayPosition);
+				Assert.Equal(4.5f, details.SpeakerScenes[0].GetAllSpeakerSoundItems()[0].ClipEnd);
+				bool done = false;
+				TBAnimationScene scene = null;
+				TBEpubManager.Instance.ParseAnimationForSceneInBackground(new TBAnimationSceneParseTask(details, details.BookScenes[0],
+					t => { scene = ((TBAnimationSceneParseTask)t).ParsedAnimationScene; done = true; }, e => done = true));
+				Assert.True(RunUntil(() => done, 10));
+				Assert.Equal(0.05f, scene.FrameRate, 3);
+				Assert.Equal(0.1f, scene.Animations["sun_spin"].TimePerFrame, 3);
+				Assert.Equal(0.5m, scene.Animations["sun_spin"].AnimationObjects["sun"].AnchorX);
+			} finally {
+				CultureInfo.CurrentCulture = culture;
+				CultureInfo.DefaultThreadCurrentCulture = threadsCulture;
+			}
 		}
 
 		string Zip(string name, bool mimetypeFirst, string mimetype = "application/epub+zip")
