@@ -140,6 +140,21 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void NarrationInNestedSeqElementsWithPartialClockTimesIsRead()
+		{
+			string book = CopyOfBook("book");
+			string smil = Path.Combine(book, "OEBPS", "page1.smil");
+			// body > seq > (the English pars, seq > (the other pars)); the first word starts at "00:01.200"
+			File.WriteAllText(smil, File.ReadAllText(smil).Replace("<body>", "<body><seq>").Replace("</body>", "</seq></seq></body>")
+				.Replace("<par><text src=\"page1.xhtml#p1_DE\"", "<seq><par><text src=\"page1.xhtml#p1_DE\"")
+				.Replace("clipBegin=\"0:00:01.200\"", "clipBegin=\"00:01.200\""));
+			Parse(book);
+			var narration = details.SpeakerScenes[0].GetAllSpeakerSoundItems();
+			Assert.Equal(9, narration.Count);
+			Assert.Equal(1.2f, narration[1].ClipBegin, 3);
+		}
+
 		string Zip(string name, bool mimetypeFirst, string mimetype = "application/epub+zip")
 		{
 			string path = Path.Combine(Temp, name);
