@@ -155,6 +155,25 @@ namespace Tests
 			Assert.Equal(1.2f, narration[1].ClipBegin, 3);
 		}
 
+		[Fact]
+		public void ABookLeavingOutHintAnimationActionsAndTextMetricsParses()
+		{
+			string book = CopyOfBook("book");
+			string logic = Path.Combine(book, "OEBPS", "anim", "logic.lxml");
+			File.WriteAllText(logic, File.ReadAllText(logic).Replace("hint_animation=\"default\" ", "")
+				.Replace("<action sound=\"snd_ball\" become_free=\"true\" elasticity=\"1\" friction=\"1\" gravity=\"10\"/>", "")
+				.Replace("<action animation=\"moon_glow\"/>", ""));
+			string page = Path.Combine(book, "OEBPS", "page1.xhtml");
+			File.WriteAllText(page, File.ReadAllText(page).Replace("font-size: 24px; line-height: 30px; ", ""));
+			Parse(book);
+			Assert.Null(error);
+			Assert.False(details.hintConfig.HintsEnabled);
+			Assert.Empty(details.userDefinedActionObjects["ball"].Events[0].Actions);
+			TBTextEntry entry = details.BookScenes[0].SceneFrame.getAllTextOverlays()["EN"].Values.Single().TextEntries[0];
+			Assert.Equal(20, entry.TextSize);
+			Assert.Equal(33.7f, entry.LineHeight);
+		}
+
 		string Zip(string name, bool mimetypeFirst, string mimetype = "application/epub+zip")
 		{
 			string path = Path.Combine(Temp, name);
