@@ -66,6 +66,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void J13_StartAnimationsRunWhenTheSceneIsPausedAndResumedBeforeTheyLoaded()
+		{
+			reader = LoadBook(Book, "Imprint");
+			reader.DisplayPage(0, false, false);
+			// home and back while the page's animations still load: both starts set the scene up
+			reader.StartScene();
+			reader.PauseScene();
+			reader.ResumeScene();
+			Assert.True(RunUntil(() => Find("cloud") != null, 20));
+			Transform cloud = Find("cloud").transform;
+			Vector3 start = cloud.localPosition;
+			Assert.True(RunUntil(() => cloud.localPosition != start, 10));
+		}
+
+		[Fact]
 		public void J13_AnAttachedObjectFollowsTheFingerAlongItsPathAFreedObjectFallsAndBouncesToRestAndAScratchClearsTheMask()
 		{
 			Open(1);
@@ -177,6 +192,8 @@ namespace Tests
 			Assert.True(RunUntil(hintShows, 15));
 			// logic.lxml: hint_initial_wait="5"
 			Assert.True(Time.time - shown >= 5f, (Time.time - shown).ToString());
+			Func<int> hintCount = () => UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Count(t => t.name == "HintImage");
+			int hints = hintCount();
 			ReaderAPI.Instance.BookFeatures.DisableHints();
 			FrameLoop.Step();
 			Assert.False(TBHintManager.Instance.HintsAreEnabledAndRunning);
@@ -184,6 +201,8 @@ namespace Tests
 			Assert.False(hintShows());
 			ReaderAPI.Instance.BookFeatures.EnableHints();
 			Assert.True(RunUntil(hintShows, 15));
+			// enabled again, the sprites get their hints anew, one each
+			Assert.Equal(hints, hintCount());
 		}
 
 		/// <summary>A copy of the sample book in the test's folder; the edit changes its files.</summary>
