@@ -263,5 +263,20 @@ namespace Tests
 			UICamera.Tap(GameObject.FindGameObjectsWithTag("MatchPiece").First(p => !PlayerZone.CORRECTOBJECTS.Contains(p)));
 			Assert.Equal(0, zone.Score);
 		}
+
+		[Fact]
+		public void J26_ANewGameFromThePauseMenuShowsItsPieces()
+		{
+			Open();
+			StartMatch();
+			FrameLoop.Run(3.2f);
+			UICamera.Tap(GameObject.Find("Button_Pause"));
+			FrameLoop.Step();
+			UICamera.Tap(GameObject.Find("Button_NewGame"));
+			Assert.True(RunUntil(() => GameObject.Find("CountDown") == null && GameObject.FindGameObjectsWithTag("MatchPiece").Length == 0));
+			UICamera.Tap(GameObject.Find("Button_1"));
+			FrameLoop.Run(4f);
+			Assert.Equal(4, GameObject.FindGameObjectsWithTag("MatchPiece").Length);
+		}
 	}
 }
