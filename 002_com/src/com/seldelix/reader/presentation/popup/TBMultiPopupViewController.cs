@@ -267,7 +267,10 @@ namespace com.seldelix.reader.presentation.popup
 		{
 			if (Subtitle1Container.gameObject.activeSelf && Subtitle2Container.gameObject.activeSelf)
 			{
+				// Each subtitle loads its own label settings into NGUIText before it is measured.
+				Subtitle1.GetComponent<UILabel>().UpdateNGUIText();
 				float sub1Width = NGUIText.CalculatePrintedSize(Subtitle1.GetComponent<UILabel>().processedText).x + 20;
+				Subtitle2.GetComponent<UILabel>().UpdateNGUIText();
 				float sub2Width = NGUIText.CalculatePrintedSize(Subtitle2.GetComponent<UILabel>().processedText).x + 20;
 
 				// Places the two subtitles side by side around the centre; for widths of 100 and
