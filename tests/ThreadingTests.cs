@@ -55,6 +55,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void EnqueueingWhileALongActionRunsDoesNotWaitForIt()
+		{
+			ManualResetEventSlim started = new ManualResetEventSlim(), enqueued = new ManualResetEventSlim();
+			bool waitedOut = false, nextDone = false;
+			BackgroundActionManager.Instance.EnqueueAction(new BackgroundAction(() => { started.Set(); waitedOut = !enqueued.Wait(2000); }, null));
+			Assert.True(started.Wait(2000));
+			BackgroundActionManager.Instance.EnqueueAction(new BackgroundAction(() => { }, () => nextDone = true));
+			enqueued.Set();
+			Assert.True(RunUntil(() => nextDone));
+			Assert.False(waitedOut);
+		}
+
+		[Fact]
 		public void TimerFiresAfterItsIntervalAndNotWhenStopped()
 		{
 			UnityTimer timer = new UnityEngine.GameObject("timer").AddComponent<UnityTimer>();
