@@ -217,5 +217,16 @@ namespace Tests
 			File.WriteAllText(notZip, new string('x', 100));
 			Assert.Equal(ERR_TYPE.EPUB_CHECK_FAILED_CORRUPTED_ZIP_HEADER, Check(notZip).ErrorType);
 		}
+
+		[Fact]
+		public void AReadThatOutlastsItsWaitLeavesLaterReadsWorking()
+		{
+			string good = Zip("good.epub", true);
+			System.Threading.Thread first = new System.Threading.Thread(() => TBEpubManager.Instance.CheckEpubValidity(good));
+			first.Start();
+			// No frame runs meanwhile, so the first read gives up waiting before it is served.
+			Assert.True(first.Join(10000));
+			Assert.Null(Check(good));
+		}
 	}
 }
