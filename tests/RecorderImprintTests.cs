@@ -83,12 +83,17 @@ namespace Tests
 		/// <summary>The recorder window over the first page; answers where that page's recording goes.</summary>
 		string OpenRecorderOnFirstPage()
 		{
+			string file = Path.Combine(TBConst.RECORDED_AUDIO_PATH, "ePub", "0.m4a");
+			// The recordings' folder is fixed at its first use in the process, so an earlier test's recording may be there.
+			if (File.Exists(file)) {
+				File.Delete(file);
+			}
 			Open();
 			Show(0);
 			reader.OpenAudioRecorder();
 			Assert.True(RunUntil(() => Find("RecordStopButton") != null));
 			FrameLoop.Step();
-			return Path.Combine(TBConst.RECORDED_AUDIO_PATH, "ePub", "0.m4a");
+			return file;
 		}
 
 		[Fact]
