@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J1-J8, J29: the app on the player's scene, driven by taps, holds and keys as a person would.</summary>
+	/// <summary>The app on the player's scene, driven by taps, holds and keys as a person would.</summary>
 	public class AppTests : Frames, IDisposable
 	{
 		void IDisposable.Dispose()
@@ -68,7 +68,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J1_TheBookLoadsBehindTheLoadingScreenThenTheFrameShows()
+		public void TheBookLoadsBehindTheLoadingScreenThenTheFrameShows()
 		{
 			Player.Scene.Build();
 			FrameLoop.Run(0.2f);
@@ -84,7 +84,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J2_TheBookButtonOpensTheBookInTheChosenLanguageWithTheChoicesApplied()
+		public void TheBookButtonOpensTheBookInTheChosenLanguageWithTheChoicesApplied()
 		{
 			Start(SystemLanguage.German);
 			OpenSettings();
@@ -107,7 +107,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J1_J2_WithNoChoiceMadeAnEnglishSystemGetsAnEnglishFrameAndBook()
+		public void WithNoChoiceMadeAnEnglishSystemGetsAnEnglishFrameAndBook()
 		{
 			// NGUI's language as a fresh start has it: the first column of Localization.txt
 			Localization.language = "de";
@@ -119,7 +119,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_J2_AfterHomeTheBookButtonBringsTheBookBackRunning()
+		public void AfterHomeTheBookButtonBringsTheBookBackRunning()
 		{
 			Start();
 			Tap("Frame/BookButton");
@@ -138,7 +138,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J3_ALongPressOpensTheSettingsAShortOneOnlyTheHint()
+		public void ALongPressOpensTheSettingsAShortOneOnlyTheHint()
 		{
 			Start();
 			FinnFrame frame = ((ReaderFrontend)Frontend).Frame;
@@ -160,7 +160,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J3_TheLanguageButtonCyclesTheKnownLanguagesAndKeepsLocalizationXInStep()
+		public void TheLanguageButtonCyclesTheKnownLanguagesAndKeepsLocalizationXInStep()
 		{
 			Start(SystemLanguage.Chinese);
 			OpenSettings();
@@ -176,7 +176,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J29_LanguageSelectionSetsNGUIsLanguageAndUILocalizeXFollowsLocalizationX()
+		public void LanguageSelectionSetsNGUIsLanguageAndUILocalizeXFollowsLocalizationX()
 		{
 			Start(SystemLanguage.German);
 			Player.Program.Execute("add LanguageSelection");
@@ -197,7 +197,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J4_TheImprintTabsShowTheBooksTextsAndResetTheScroll()
+		public void TheImprintTabsShowTheBooksTextsAndResetTheScroll()
 		{
 			Start();
 			OpenSettings();
@@ -218,7 +218,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J5_TheShopButtonOpensTheStoreInTheWebView()
+		public void TheShopButtonOpensTheStoreInTheWebView()
 		{
 			Start(SystemLanguage.Chinese);
 			OpenSettings();
@@ -228,7 +228,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J6_SharingGoesOutOnlyWhenOnline()
+		public void SharingGoesOutOnlyWhenOnline()
 		{
 			Start();
 			OpenSettings();
@@ -253,7 +253,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J6_ChineseSharingOnlyLogs()
+		public void ChineseSharingOnlyLogs()
 		{
 			Start(SystemLanguage.Chinese);
 			OpenSettings();
@@ -264,7 +264,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J7_MailLinksAndTheVersionLabel()
+		public void MailLinksAndTheVersionLabel()
 		{
 			Start();
 			OpenSettings();
@@ -281,7 +281,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J8_TheBackKeyTwiceWithinTheTimeQuitsApartItOnlyVibrates()
+		public void TheBackKeyTwiceWithinTheTimeQuitsApartItOnlyVibrates()
 		{
 			Start();
 			Input.PressKey(KeyCode.Escape);
@@ -295,7 +295,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J8_TheMenuKeyTogglesTheControlPanelWhileTheBookShows()
+		public void TheMenuKeyTogglesTheControlPanelWhileTheBookShows()
 		{
 			Start();
 			Tap("Frame/BookButton");

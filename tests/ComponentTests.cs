@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J28 layout and scrolling components, J31 textures and screenshots, J34 JSON and the Wrench sets.</summary>
+	/// <summary>Layout and scrolling components, textures and screenshots, JSON and the Wrench sets.</summary>
 	public class ComponentTests : Frames
 	{
 		static T Add<T>(GameObject parent, string name) where T : Component
@@ -65,7 +65,7 @@ namespace Tests
 			return "file://" + file;
 		}
 
-		// J28
+		// Layout and scrolling components
 
 		[Fact]
 		public void GridCentresItsActiveChildrenInLinesAndLaysThemOutAgainWhenAsked()
@@ -216,7 +216,7 @@ namespace Tests
 			Assert.Equal(728f, screen.baseClipRegion.w);
 		}
 
-		// J31
+		// Textures and screenshots
 
 		[Fact]
 		public void TextureCacheLoadsAUriOnceAndAnswersLaterRequestsAtOnce()
@@ -372,7 +372,7 @@ namespace Tests
 			Assert.Null(icons.replacement);
 		}
 
-		// J34
+		// JSON and the Wrench sets
 
 		[Fact]
 		public void JsonExtensionsRoundTripDictionariesAndListsAndRejectOtherShapes()

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J9 (parse a book folder through TBEpubManager, errors on broken copies) and J10 (CheckEpubValidity).</summary>
+	/// <summary>Parsing a book folder through TBEpubManager (errors on broken copies) and CheckEpubValidity.</summary>
 	public class EpubTests : Frames
 	{
 		ExtendedBookDetails details;

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J23-J26: the games started through GameAPI on the player's reader scene with the sample book,
+	/// <summary>The games started through GameAPI on the player's reader scene with the sample book,
 	/// played by taps, drags and the mouse, closed back to the reader.</summary>
 	public class GamesTests : Frames
 	{
@@ -79,7 +79,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J23_MemoryIsPlayedToTheEndByTappingPairs()
+		public void MemoryIsPlayedToTheEndByTappingPairs()
 		{
 			Open();
 			StartMemory();
@@ -98,7 +98,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J23_AWrongPairTurnsBack()
+		public void AWrongPairTurnsBack()
 		{
 			Open();
 			StartMemory();
@@ -132,7 +132,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J24_PuzzleIsPlayedToTheEndByDraggingPieces()
+		public void PuzzleIsPlayedToTheEndByDraggingPieces()
 		{
 			Open();
 			PuzzleBoard board = StartPuzzle();
@@ -150,7 +150,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J24_APieceDroppedOffItsPlaceStaysLoose()
+		public void APieceDroppedOffItsPlaceStaysLoose()
 		{
 			Open();
 			PuzzleBoard board = StartPuzzle();
@@ -162,7 +162,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J24_ASavedPuzzleComesBackOnTheNextStart()
+		public void ASavedPuzzleComesBackOnTheNextStart()
 		{
 			Open();
 			PuzzleBoard board = StartPuzzle();
@@ -182,7 +182,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J25_PaintIsPaintedAndSavedToTheGallery()
+		public void PaintIsPaintedAndSavedToTheGallery()
 		{
 			// ScreenshotManager saves to persistentDataPath/../../../../DCIM, as on a device.
 			Application.persistentDataPath = Temp + "/a/b/c/d";
@@ -199,7 +199,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J25_AFillStopsAtTheOutline()
+		public void AFillStopsAtTheOutline()
 		{
 			Open();
 			PaintDrawer drawer = StartPaint();
@@ -224,7 +224,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J26_MatchIsPlayedThroughItsFifteenLevels()
+		public void MatchIsPlayedThroughItsFifteenLevels()
 		{
 			Open();
 			StartMatch();
@@ -242,7 +242,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J26_TheCountdownEndsOnTimeAndAWrongPieceCosts()
+		public void TheCountdownEndsOnTimeAndAWrongPieceCosts()
 		{
 			Open();
 			StartMatch();
@@ -265,7 +265,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J26_ANewGameFromThePauseMenuShowsItsPieces()
+		public void ANewGameFromThePauseMenuShowsItsPieces()
 		{
 			Open();
 			StartMatch();

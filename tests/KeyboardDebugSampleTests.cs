@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J27 the on-screen keyboard and its text field, J32 the debug toggle and the exception handler, J33 the samples.</summary>
+	/// <summary>The on-screen keyboard and its text field, the debug toggle and the exception handler, the samples.</summary>
 	public class KeyboardDebugSampleTests : Frames, IDisposable
 	{
 		void IDisposable.Dispose()
@@ -36,7 +36,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J27_KeysTypedOnTheKeyboardReachTheFieldAndReturnSubmits()
+		public void KeysTypedOnTheKeyboardReachTheFieldAndReturnSubmits()
 		{
 			GameObject ui = TextInput();
 			SimpleUIInput field = ui.GetComponentInChildren<SimpleUIInput>();
@@ -66,7 +66,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J27_TappingTheGivenObjectHidesTheKeyboardAndAnEmptyFieldShowsItsPlaceholder()
+		public void TappingTheGivenObjectHidesTheKeyboardAndAnEmptyFieldShowsItsPlaceholder()
 		{
 			GameObject ui = TextInput();
 			KeyboardController keyboard = ui.GetComponentInChildren<KeyboardController>();
@@ -79,7 +79,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J27_AnNGUIInputOpensTheKeyboardAndLiftsItsPanelUntilDeselected()
+		public void AnNGUIInputOpensTheKeyboardAndLiftsItsPanelUntilDeselected()
 		{
 			GameObject ui = TextInput("TBUIInput");
 			KeyboardController keyboard = ui.GetComponentInChildren<KeyboardController>();
@@ -101,7 +101,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J32_FourFingersHeldFiveSecondsToggleDebugModeAndNotBefore()
+		public void FourFingersHeldFiveSecondsToggleDebugModeAndNotBefore()
 		{
 			GameObject target = new GameObject("DebugTarget");
 			GameObject activatorObject = new GameObject("DebugActivator");
@@ -127,7 +127,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J32_AnExceptionOnTheMainThreadIsLoggedOneInTheBackgroundReachesTheAppsHandlerAndTheLoopGoesOn()
+		public void AnExceptionOnTheMainThreadIsLoggedOneInTheBackgroundReachesTheAppsHandlerAndTheLoopGoesOn()
 		{
 			Player.Scene.Build();
 			Player.Program.Execute("add NMExceptionHandlerSample");
@@ -142,7 +142,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J33_ReaderAPISampleUnzipsAnEpubItFindsAndOpensIt()
+		public void ReaderAPISampleUnzipsAnEpubItFindsAndOpensIt()
 		{
 			string epub = Path.Combine(Temp, "sample.epub");
 			System.IO.Compression.ZipFile.CreateFromDirectory(Book, epub);
@@ -155,7 +155,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J33_ParseXMLReadsTheUnzippedBooksDetailsInTheBackgroundAndParseXMLWithTextReaderAnAnimationFile()
+		public void ParseXMLReadsTheUnzippedBooksDetailsInTheBackgroundAndParseXMLWithTextReaderAnAnimationFile()
 		{
 			CopyOfBook("unzippedTest");
 			new GameObject("FileStreamHelper").AddComponent<com.next.utils.FileStreamHelper>();

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J13 (the living page), J14 (read-aloud), J15 (hints) on the sample book, and the rules under them.</summary>
+	/// <summary>The living page, read-aloud and hints on the sample book, and the rules under them.</summary>
 	public class LivingPageTests : Frames
 	{
 		Reader reader;
@@ -36,7 +36,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J13_StartAnimationRunsATapStartsTheTouchAnimationAndBackgroundSoundToggles()
+		public void StartAnimationRunsATapStartsTheTouchAnimationAndBackgroundSoundToggles()
 		{
 			Open(0);
 			Transform cloud = Find("cloud").transform;
@@ -66,7 +66,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J13_StartAnimationsRunWhenTheSceneIsPausedAndResumedBeforeTheyLoaded()
+		public void StartAnimationsRunWhenTheSceneIsPausedAndResumedBeforeTheyLoaded()
 		{
 			reader = LoadBook(Book, "Imprint");
 			reader.DisplayPage(0, false, false);
@@ -81,7 +81,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J13_AnAttachedObjectFollowsTheFingerAlongItsPathAFreedObjectFallsAndBouncesToRestAndAScratchClearsTheMask()
+		public void AnAttachedObjectFollowsTheFingerAlongItsPathAFreedObjectFallsAndBouncesToRestAndAScratchClearsTheMask()
 		{
 			Open(1);
 			// page2.xml: apple_attach's second frame lies 144 px right and 20 px down the page from its first; a finger
@@ -145,7 +145,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J14_TheSpeakerReadsHighlightingWordByWordPausesAndTurnsThePageAtTheEnd()
+		public void TheSpeakerReadsHighlightingWordByWordPausesAndTurnsThePageAtTheEnd()
 		{
 			// page 1: "time" 1.2-1.8 s, "sun" 3.6-4.2 s of audio/page1.mp3; a word is highlighted from the start of its
 			// window in the clip until the next word or the clip's end
@@ -182,7 +182,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J15_HintsAppearAfterTheWaitAndStopWhileDisabled()
+		public void HintsAppearAfterTheWaitAndStopWhileDisabled()
 		{
 			Open(1);
 			float shown = Time.time;

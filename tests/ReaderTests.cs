@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J9, J11, J16, J17, J19, J21, J22: the reader through ReaderAPI on the player's scene.</summary>
+	/// <summary>The reader through ReaderAPI on the player's scene.</summary>
 	public class ReaderTests : Frames
 	{
 		Reader reader;
@@ -43,7 +43,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J9_LoadBookFinishesOnTheSampleBookAndFailsOnABadFolder()
+		public void LoadBookFinishesOnTheSampleBookAndFailsOnABadFolder()
 		{
 			Open();
 			Assert.Equal(3, ReaderAPI.Instance.Navigation.NumberOfPages);
@@ -54,7 +54,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J11_PagesFlipForwardBackAndToTheImprint()
+		public void PagesFlipForwardBackAndToTheImprint()
 		{
 			Open();
 			Show(0);
@@ -76,7 +76,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J11_TextbladePageShowsItsTextInTheBlade()
+		public void TextbladePageShowsItsTextInTheBlade()
 		{
 			Open();
 			Show(2);
@@ -92,7 +92,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J11_BadPageNumberShowsTheFirstPageAndPagesAreIgnoredDuringAFlip()
+		public void BadPageNumberShowsTheFirstPageAndPagesAreIgnoredDuringAFlip()
 		{
 			Open();
 			Show(0);
@@ -113,7 +113,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J16_LanguageButtonsAndTheAPIChangeThePageText()
+		public void LanguageButtonsAndTheAPIChangeThePageText()
 		{
 			Open();
 			Show(0);
@@ -148,7 +148,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J16_LanguageTheBookLacksIsRefused()
+		public void LanguageTheBookLacksIsRefused()
 		{
 			Open();
 			Show(0);
@@ -161,7 +161,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J17_ControlPanelButtonsAndConfigurationSwitchesReachTheReader()
+		public void ControlPanelButtonsAndConfigurationSwitchesReachTheReader()
 		{
 			Open();
 			Show(0);
@@ -201,7 +201,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J19_PopupsQueueAndReportConfirmAndReject()
+		public void PopupsQueueAndReportConfirmAndReject()
 		{
 			Open();
 			List<string> said = new List<string>();
@@ -221,7 +221,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J21_J22_TurnsRelayThePageAndHomeTurnsBackToTheAppOrientation()
+		public void TurnsRelayThePageAndHomeTurnsBackToTheAppOrientation()
 		{
 			// The app starts held upright; each turn of the device lays the page out again for the screen.
 			Screen.Turn(ScreenOrientation.Portrait);

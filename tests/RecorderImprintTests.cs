@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J18 (audio recorder), J20 (imprint page), J12 (screenshot navigation) on the player's scene.</summary>
+	/// <summary>The audio recorder, the imprint page and the screenshot navigation on the player's scene.</summary>
 	public class RecorderImprintTests : Frames
 	{
 		Reader reader;
@@ -51,7 +51,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J20_ImprintPageShowsTheTextAndItsButtonsOpenTheirPages()
+		public void ImprintPageShowsTheTextAndItsButtonsOpenTheirPages()
 		{
 			Open();
 			ReaderAPI.Instance.Configuration.ImprintSharingOptionsEnabled = true;
@@ -97,7 +97,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J18_RecorderWindowRecordsPlaysDeletesAndClosesThroughItsButtons()
+		public void RecorderWindowRecordsPlaysDeletesAndClosesThroughItsButtons()
 		{
 			string file = OpenRecorderOnFirstPage();
 
@@ -124,7 +124,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J18_AfterARestartTheFirstPageOffersItsKeptRecording()
+		public void AfterARestartTheFirstPageOffersItsKeptRecording()
 		{
 			string dir = Path.Combine(TBConst.RECORDED_AUDIO_PATH, "ePub");
 			Directory.CreateDirectory(dir);
@@ -199,7 +199,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J12_NavigationPanelListsThePagesAndOpensTheOneTapped()
+		public void NavigationPanelListsThePagesAndOpensTheOneTapped()
 		{
 			Open();
 			Show(0);

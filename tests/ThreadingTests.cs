@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J30: dispatcher, background actions, timer.</summary>
+	/// <summary>Dispatcher, background actions, timer.</summary>
 	public class ThreadingTests : Frames
 	{
 		[Fact]

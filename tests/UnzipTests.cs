@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>J10, the unzip half: NMUnzipManager unpacks .epub files on its worker thread.</summary>
+	/// <summary>NMUnzipManager unpacks .epub files on its worker thread.</summary>
 	public class UnzipTests : Frames
 	{
 		string MakeEpub(string name, params string[] entries)
