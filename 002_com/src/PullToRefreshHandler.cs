@@ -46,8 +46,8 @@ public class PullToRefreshHandler : MonoBehaviour
 		uIWidget.width=Screen.width;
 		spinnerGO=NGUITools.AddChild(pullToRefreshIndicatorContainer,SpinnerPrefab);
 		arrowGO=NGUITools.AddChild(pullToRefreshIndicatorContainer,ArrowPrefab);
-		spinnerGO.transform.localPosition=new Vector3(0f,(float)((double)spinnerGO.transform.localPosition.y+(double)this.IndicatorOffset),0f);
-		arrowGO.transform.localPosition=new Vector3(0f,(float)((double)arrowGO.transform.localPosition.x+(double)this.IndicatorOffset),0f);
+		spinnerGO.transform.localPosition=new Vector3(0f,spinnerGO.transform.localPosition.y+this.IndicatorOffset,0f);
+		arrowGO.transform.localPosition=new Vector3(0f,arrowGO.transform.localPosition.x+this.IndicatorOffset,0f);
 		SetIndicatorDisplayState(PullToRefreshHandler.indicatorDisplayState.Nothing);
 		springComponent=NGUITools.AddMissingComponent<SpringPanel>(base.gameObject);
 		springComponent.enabled=false;
@@ -100,7 +100,7 @@ public class PullToRefreshHandler : MonoBehaviour
 		pullToRefreshIndicatorContainer.transform.localPosition=new Vector3(0f,scrollView.panel.baseClipRegion.w/2f+MaxPullOffset/2,0f);
 		if(isUserInteracting)
 		{
-			if(lastScrollOffset!=y && (double)y>=0.0)
+			if(lastScrollOffset!=y && y>=0f)
 			{
 				lastScrollOffset=y;
 				// Drops the spring while pulling past the top so the list can go beyond its
@@ -108,7 +108,7 @@ public class PullToRefreshHandler : MonoBehaviour
 				setScrollDragEffect(UIScrollView.DragEffect.Momentum);
 				checkRanges(y);
 			}
-			else if((double)y<0.0)
+			else if(y<0f)
 			{
 				setScrollDragEffect(UIScrollView.DragEffect.MomentumAndSpring);
 			}
@@ -122,7 +122,7 @@ public class PullToRefreshHandler : MonoBehaviour
 				springComponent.enabled=false;
 			}
 		}
-		else if((double)y>=0.0 && !isRefreshing)
+		else if(y>=0f && !isRefreshing)
 		{
 			scrollToTop();
 		}
@@ -262,10 +262,10 @@ public class PullToRefreshHandler : MonoBehaviour
 	}
 	private void blockScrollViewOnMaxOffset(float scrollOffset)
 	{
-		if((double)scrollOffset>(double)this.MaxPullOffset)
+		if(scrollOffset>this.MaxPullOffset)
 		{
 			// With the default 150, any offset past 150 pins the list at a local y of -150.
-			base.gameObject.transform.localPosition=new Vector3(base.gameObject.transform.localPosition.x,(float)(-(float)this.MaxPullOffset),base.gameObject.transform.localPosition.z);
+			base.gameObject.transform.localPosition=new Vector3(base.gameObject.transform.localPosition.x,-this.MaxPullOffset,base.gameObject.transform.localPosition.z);
 		}
 	}
 }
