@@ -19,7 +19,7 @@ public class PhysicsDragObject : IgnoreTimeScale {
     public void Start()
     {
 		// The UIDragObject is added at runtime and removed again in OnDestroy.
-		uiDragObject = gameObject.AddComponent<UIDragObject>() as UIDragObject;
+		uiDragObject = gameObject.AddComponent<UIDragObject>();
 		uiDragObject.target = gameObject.transform;
     }
 
@@ -80,7 +80,7 @@ public class PhysicsDragObject : IgnoreTimeScale {
 
 	private void setDeviceControllerActive(bool active)
 	{
-		XTiltController xTiltController = gameObject.GetComponent<XTiltController>() as XTiltController;
+		XTiltController xTiltController = gameObject.GetComponent<XTiltController>();
         if(xTiltController!=null) {
 			xTiltController.enabled = active;
         }

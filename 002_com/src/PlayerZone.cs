@@ -173,7 +173,7 @@ public class PlayerZone : MonoBehaviour {
 		}
 		
 		// Checks against colliders in all sibling zones, not only this one.
-		Collider[] objecsInZone = transform.parent.gameObject.GetComponentsInChildren<Collider>() as Collider[];
+		Collider[] objecsInZone = transform.parent.gameObject.GetComponentsInChildren<Collider>();
 		
 		foreach(Collider tmp in objecsInZone)
 		{

@@ -40,7 +40,7 @@ public class ProfileHelperDebug : DebugBehaviour
         }
         if (GUI.Button(new Rect(500, 40, 200, 60), "Take Sample"))
         {
-            Object[] textures = (Object[])Resources.FindObjectsOfTypeAll(typeof(Texture));
+            Object[] textures = Resources.FindObjectsOfTypeAll(typeof(Texture));
 
             Info.Clear();
 

@@ -127,10 +127,10 @@ namespace com.next.utils {
 			Vector2 pageSizeInPixels = new Vector2();
 			if(aspectratioOfBook > aspectratioOfScreen) {
 				pageSizeInPixels.x = Screen.width;
-				pageSizeInPixels.y = (float)((float)pageSizeInPixels.x / aspectratioOfBook);
+				pageSizeInPixels.y = pageSizeInPixels.x / aspectratioOfBook;
 			} else {
 				pageSizeInPixels.y =  Screen.height;
-				pageSizeInPixels.x = (float)(((float)pageSizeInPixels.y) * aspectratioOfBook);
+				pageSizeInPixels.x = pageSizeInPixels.y * aspectratioOfBook;
 			}
 			return pageSizeInPixels ;
 		}

@@ -283,7 +283,7 @@ namespace com.seldelix.reader.core
 		{
 			// The screen is kept awake for the whole time the reader exists, since narration and
 			// scenes run without touches.
-			Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			addObservers ();
 			
 			this.loadCustomFontsFromStreamingAssets ();

@@ -60,7 +60,7 @@ namespace com.seldelix.reader.webview
 				for(int i = 0; i < HtmlContent.Length; i++){
 					PowerUI.WorldUI nativeWebView = CreateNewNativeWebView();
 					nativeWebViews.Add(nativeWebView);
-					TransferDataToWebViews(nativeWebView, (string)HtmlContent[i], i);
+					TransferDataToWebViews(nativeWebView, HtmlContent[i], i);
 					
 					// Page height in this object's local units: native pixel height times the
 					// scale applied in TransferDataToWebViews.

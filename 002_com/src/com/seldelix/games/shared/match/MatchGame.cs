@@ -49,9 +49,9 @@ namespace com.seldelix.games.shared.match
         public override void LoadUI(Action onFinishedLoading)
         {
 		
-			GameObject go = (GameObject)Resources.Load("Prefabs/Games/MatchBoard") as GameObject;
+			GameObject go = (GameObject)Resources.Load("Prefabs/Games/MatchBoard");
 			
-			GameObject tmpGo = (GameObject)NGUITools.AddChild(Config.GamePanel.gameObject,go);
+			GameObject tmpGo = NGUITools.AddChild(Config.GamePanel.gameObject,go);
 			match = tmpGo.GetComponent<MatchBoard>();
 			
 			// Set right after AddChild, before MatchBoard.Start runs, so the board's default

@@ -38,7 +38,7 @@ namespace com.seldelix.games.shared.match
 					return;
 			}
 			
-			RotateObject tmp = (RotateObject)(other as RotateObject);
+			RotateObject tmp = other as RotateObject;
 			MinRotationSpeed=tmp.MinRotationSpeed;
 			MaxRotationSpeed = tmp.MaxRotationSpeed;
 			Direction=tmp.Direction;

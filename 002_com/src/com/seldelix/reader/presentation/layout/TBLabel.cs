@@ -201,13 +201,13 @@ namespace com.seldelix.reader.presentation.layout
 			
 			if (!this.isScrollable)
 			{	
-				anchor.transform.localPosition = new Vector3((int)Mathf.RoundToInt(this.position.x), adjustedLabelPosY, 0);
+				anchor.transform.localPosition = new Vector3(Mathf.RoundToInt(this.position.x), adjustedLabelPosY, 0);
 				this.uiLabel.transform.localPosition = new Vector3(-this.anchorPoint.x * this.size.x - offSetForWidthIncrease, -this.anchorPoint.y * this.size.y, 0f);
 			} else
 			{
 				// Scrollable labels are raised again by one line gap, which cancels the gap shift
 				// made above.
-				anchor.transform.localPosition = new Vector3((int)Mathf.RoundToInt(this.position.x), (int)Mathf.RoundToInt(adjustedLabelPosY + (textEntry.LineHeight-textEntry.TextSize)), 0);
+				anchor.transform.localPosition = new Vector3(Mathf.RoundToInt(this.position.x), Mathf.RoundToInt(adjustedLabelPosY + (textEntry.LineHeight-textEntry.TextSize)), 0);
 				this.uiLabel.transform.localPosition = Vector3.zero;
 			}
 			

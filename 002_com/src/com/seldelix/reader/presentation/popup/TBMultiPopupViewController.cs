@@ -301,7 +301,7 @@ namespace com.seldelix.reader.presentation.popup
 
 		private void addTitleToLayout()
 		{
-			UIWidget TitleWidget = Title.Container as UIWidget;
+			UIWidget TitleWidget = Title.Container;
 			TitleWidget.pivot = UIWidget.Pivot.Bottom;
 
 			// position content above content container
@@ -332,7 +332,7 @@ namespace com.seldelix.reader.presentation.popup
 
 		private void addContentToLayout()
 		{
-			var ContentWidget = Content.Container as UIWidget;
+			var ContentWidget = Content.Container;
 			ContentWidget.pivot = UIWidget.Pivot.Bottom;
 
 			ContentWidget.leftAnchor.target = DragObject.gameObject.transform;
