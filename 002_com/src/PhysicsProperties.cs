@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using com.seldelix.reader.utils;
 
 [System.Serializable]
 public class PhysicsProperties
@@ -14,10 +15,10 @@ public class PhysicsProperties
 	{
 		SpriteReferenceId = spriteReferenceId;
 		// Defaults: free, 9.8 gravity, 0.1 elasticity and friction 1.
-		BecomeFree = true;
-		Gravity = 9.8f;
-		Elasticity = 0.1f;
-		Friction = 1f;
+		BecomeFree = TBConst.DEFAULT_BECOME_FREE;
+		Gravity = TBConst.DEFAULT_GRAVITY;
+		Elasticity = TBConst.DEFAULT_ELASTICITY;
+		Friction = TBConst.DEFAULT_FRICTION;
 	}
 	
 }

@@ -98,7 +98,7 @@ public class ReaderOrientationHandler : MonoBehaviour
       }
       else
       {
-         ReaderRoot.manualHeight = 768;
+         ReaderRoot.manualHeight = TBConst.NGUI_MANUAL_HEIGHT_LANDSCAPE;
          FixedWidth.TargetWidth = 1024;
       }
    }

@@ -102,7 +102,7 @@ namespace com.seldelix.games.shared
             config.GameListener = gameListener;
 			config.GamePanel=createUIPanelWithParent(parent,gameMeta.GameInfo.GameName,scaleFactor);
             // Sets the same depth again that createUIPanelWithParent has already set.
-            config.GamePanel.depth = 600;
+            config.GamePanel.depth = TBConst.GAMES_DEPTH;
             // Any scale below 1, for example 0.75, marks the game UI as rescaled; 1 or more does
             // not.
             config.RescaledGameUI = scaleFactor < 1;
@@ -139,7 +139,7 @@ namespace com.seldelix.games.shared
             var panel = NGUITools.AddChild<UIPanel>(parent);
             panel.name = panelName;
             panel.cachedTransform.localPosition = new Vector3(0,0,0);
-            panel.depth = 600;
+            panel.depth = TBConst.GAMES_DEPTH;
             // Scales only x and y; z stays 1, so depth ordering is unaffected.
             panel.cachedTransform.localScale=new Vector3(scaleFactor,scaleFactor,1);
             return panel;

@@ -967,21 +967,21 @@ namespace com.seldelix.reader.picturebook
             currentLayout = new TBImprintLayout(BookImprint, this.reader.ImprintSharingOptionsEnabled, this.reader.HideImprintTitle, readerPanel.gameObject);
 			// New layouts are created 3000 units along x, away from the visible page. The window
 			// box and the textblade get the same offset.
-			currentLayout.LayoutParent.transform.localPosition = new Vector3 (currentLayout.LayoutParent.transform.localPosition.x + 3000f, 0, 0);
+			currentLayout.LayoutParent.transform.localPosition = new Vector3 (currentLayout.LayoutParent.transform.localPosition.x + TBConst.LOAD_NEXT_LAYOUT_X_POSITION, 0, 0);
 		}
 
 		private void createLayoutForPageFlip ()
 		{
 			previousLayout = currentLayout;
 			currentLayout = new TBPicturebookSceneLayout (currentScene, readerPanel.gameObject, currentLanguage, bookDetails);
-			currentLayout.LayoutParent.transform.localPosition = new Vector3 (currentLayout.LayoutParent.transform.localPosition.x + 3000f,  currentLayout.LayoutParent.transform.localPosition.y,  currentLayout.LayoutParent.transform.localPosition.z);
+			currentLayout.LayoutParent.transform.localPosition = new Vector3 (currentLayout.LayoutParent.transform.localPosition.x + TBConst.LOAD_NEXT_LAYOUT_X_POSITION,  currentLayout.LayoutParent.transform.localPosition.y,  currentLayout.LayoutParent.transform.localPosition.z);
 		}
 
 		private void createWindowBoxForPageFlip ()
 		{
 			previousWindowBox = currentWindowBox;
 			currentWindowBox = new TBWindowBoxLayout (ReaderScreen, ReaderViewPort, readerPanel.gameObject);
-            currentWindowBox.LayoutParent.transform.localPosition = new Vector3(currentWindowBox.LayoutParent.transform.localPosition.x + 3000f, currentWindowBox.LayoutParent.transform.localPosition.y, currentWindowBox.LayoutParent.transform.localPosition.z);
+            currentWindowBox.LayoutParent.transform.localPosition = new Vector3(currentWindowBox.LayoutParent.transform.localPosition.x + TBConst.LOAD_NEXT_LAYOUT_X_POSITION, currentWindowBox.LayoutParent.transform.localPosition.y, currentWindowBox.LayoutParent.transform.localPosition.z);
 		}
 
 		private void createTextbladeForPageFlip ()
@@ -1239,7 +1239,7 @@ namespace com.seldelix.reader.picturebook
 			if (this.IsImprintPage == false && bookDetails.BookReaderConfig.IsTextbladeBook && currentScene.SceneFrame.TextbladeIsVisible) {
 				// The textblade is created during the flip but configured only after the layout
 				// has loaded.
-				currentTextblade.gameObject.transform.localPosition = new Vector3 (currentTextblade.gameObject.transform.localPosition.x + 3000f,  currentTextblade.gameObject.transform.localPosition.y,  currentTextblade.gameObject.transform.localPosition.z);
+				currentTextblade.gameObject.transform.localPosition = new Vector3 (currentTextblade.gameObject.transform.localPosition.x + TBConst.LOAD_NEXT_LAYOUT_X_POSITION,  currentTextblade.gameObject.transform.localPosition.y,  currentTextblade.gameObject.transform.localPosition.z);
 				currentTextblade.ConfigureTextblade (createTextbladeConfigForScene (currentLayout as TBPicturebookSceneLayout, currentScene));
 			}
 		}

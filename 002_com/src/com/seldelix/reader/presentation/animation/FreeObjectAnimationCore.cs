@@ -105,7 +105,7 @@ namespace com.seldelix.reader.presentation.animation
 
 			// Depths start at 450 and rise by one per free object in setup order, so later objects
 			// draw above earlier ones; the debug overlay sits one above its sprite.
-			sprite.depth = 450 + freeObjectCount;
+			sprite.depth = TBConst.FREE_OBJECTS_DEPTH + freeObjectCount;
 			freeObject.DragHelperDepth = sprite.depth;
 
 			// After reparenting, the local transform is reset because the wrapper now carries the

@@ -3,6 +3,7 @@ using UnityEngine;
 using com.seldelix.reader.core;
 using com.seldelix.reader.presentation.layout;
 using com.seldelix.reader.presentation.popup;
+using com.seldelix.reader.utils;
 using com.next.audio;
 using com.next.notifications;
 using com.next.utils;
@@ -205,7 +206,7 @@ namespace com.seldelix.reader.presentation.audiorecorder
 			// 658,472 / 65847.336 is about 10 s.
 			long sizeInBits = sizeInBytes * 8;
 			
-			float timeInSeconds = sizeInBits / 65847.336f;
+			float timeInSeconds = sizeInBits / TBConst.RECORDED_AUDIO_BITRATE;
 			
 			return timeInSeconds;
 		}

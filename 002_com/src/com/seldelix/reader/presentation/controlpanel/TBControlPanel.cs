@@ -95,7 +95,7 @@ namespace com.seldelix.reader.presentation.controlpanel {
 
 			// This fixed depth keeps the bar drawn relative to other NGUI panels. Sub-panels are
 			// added as children of this object.
-			MainPanel.depth = 520;
+			MainPanel.depth = TBConst.CONTROL_PANEL_DEPTH;
 			updateButtonsNotEnabledOrNotSupportedByBook();
 			setupControlPanel();
 			setupButtonsOutsideControlPanel();
