@@ -657,15 +657,9 @@ namespace com.seldelix.epub.model.inner
 
                             // A style without line-height or font-size leaves that value of the
                             // text entry as it was.
-                            float lineHeight;
-                            if (float.TryParse(XMLUtils.getAttributeValue(overlayPstyle, LINE_HEIGHT_MATCH_PATTERN), NumberStyles.Float, CultureInfo.InvariantCulture, out lineHeight)) {
-                                     textEntry.LineHeight = lineHeight;
-                            }
+                            textEntry.LineHeight = XMLUtils.ConvertStrToFloat(XMLUtils.getAttributeValue(overlayPstyle, LINE_HEIGHT_MATCH_PATTERN), textEntry.LineHeight);
 
-                            float textSize;
-                            if (float.TryParse(XMLUtils.getAttributeValue(overlayPstyle, FONT_SIZE_MATCH_PATTERN), NumberStyles.Float, CultureInfo.InvariantCulture, out textSize)) {
-                                     textEntry.TextSize = Mathf.RoundToInt(textSize);
-                            }
+                            textEntry.TextSize = Mathf.RoundToInt(XMLUtils.ConvertStrToFloat(XMLUtils.getAttributeValue(overlayPstyle, FONT_SIZE_MATCH_PATTERN), textEntry.TextSize));
 
                             textEntry.WordHighlightColor = textOverlay.OverlayHighlightColor;
 
