@@ -4,6 +4,7 @@ using com.seldelix.epub.model.inner;
 using com.seldelix.epub.model.wrapper;
 using com.seldelix.epub.model.xml;
 using com.next.utils;
+using com.seldelix.reader.utils;
 
 namespace com.seldelix.epub.model.inner {
     /// <summary>
@@ -82,10 +83,10 @@ namespace com.seldelix.epub.model.inner {
                     ToAnchor            = xmlAction.to_anchor,
                     ToChapter      		= XMLUtils.ConvertStrToInt(xmlAction.to_chapter, -1),
                     Animation           = xmlAction.animation,
-                    BecomeFree          = XMLUtils.ConvertStrToBool(xmlAction.become_free, true),
-                    Elasticity          = XMLUtils.ConvertStrToFloat(xmlAction.elasticity, 0.1F),
-                    Friction            = XMLUtils.ConvertStrToFloat(xmlAction.friction, 1.0F),
-                    Gravity             = XMLUtils.ConvertStrToFloat(xmlAction.gravity, 9.8F),
+                    BecomeFree          = XMLUtils.ConvertStrToBool(xmlAction.become_free, TBConst.DEFAULT_BECOME_FREE),
+                    Elasticity          = XMLUtils.ConvertStrToFloat(xmlAction.elasticity, TBConst.DEFAULT_ELASTICITY),
+                    Friction            = XMLUtils.ConvertStrToFloat(xmlAction.friction, TBConst.DEFAULT_FRICTION),
+                    Gravity             = XMLUtils.ConvertStrToFloat(xmlAction.gravity, TBConst.DEFAULT_GRAVITY),
                     LoopSound           = XMLUtils.ConvertStrToBool(xmlAction.loop_sound, false),
                     Parent              = xmlAction.parent,
                     StopAnimation       = xmlAction.stop_animation,
