@@ -38,6 +38,17 @@ namespace Tests
 			Assert.True(RunUntil(() => done, 10));
 		}
 
+		/// <summary>The parsed book's first page's animation file, as the reader has it parsed.</summary>
+		TBAnimationScene ParseFirstPagesAnimation()
+		{
+			bool done = false;
+			TBAnimationScene scene = null;
+			TBEpubManager.Instance.ParseAnimationForSceneInBackground(new TBAnimationSceneParseTask(details, details.BookScenes[0],
+				t => { scene = ((TBAnimationSceneParseTask)t).ParsedAnimationScene; done = true; }, e => done = true));
+			Assert.True(RunUntil(() => done, 10));
+			return scene;
+		}
+
 		[Fact]
 		public void TheSampleBookParsesIntoPagesTextsNarrationHintsLogicAndGames()
 		{
@@ -99,11 +110,7 @@ namespace Tests
 		public void APagesAnimationParsesWithFrameValuesCarriedOver()
 		{
 			Parse(Book);
-			bool done = false;
-			TBAnimationScene scene = null;
-			TBEpubManager.Instance.ParseAnimationForSceneInBackground(new TBAnimationSceneParseTask(details, details.BookScenes[0],
-				t => { scene = ((TBAnimationSceneParseTask)t).ParsedAnimationScene; done = true; }, e => done = true));
-			Assert.True(RunUntil(() => done, 10));
+			TBAnimationScene scene = ParseFirstPagesAnimation();
 			TBAnimation spin = scene.Animations["sun_spin"];
 			Assert.Equal(TBEventType.TOUCH, spin.EventType);
 			Assert.Equal("sun", spin.OnObjectID);
@@ -126,11 +133,7 @@ namespace Tests
 				Parse(Book);
 				Assert.Equal(new Vector2(10, 75), details.BookScenes[0].SceneFrame.getAllTextOverlays()["EN"].Values.Single().OverlayPosition);
 				Assert.Equal(4.5f, details.SpeakerScenes[0].GetAllSpeakerSoundItems()[0].ClipEnd);
-				bool done = false;
-				TBAnimationScene scene = null;
-				TBEpubManager.Instance.ParseAnimationForSceneInBackground(new TBAnimationSceneParseTask(details, details.BookScenes[0],
-					t => { scene = ((TBAnimationSceneParseTask)t).ParsedAnimationScene; done = true; }, e => done = true));
-				Assert.True(RunUntil(() => done, 10));
+				TBAnimationScene scene = ParseFirstPagesAnimation();
 				Assert.Equal(0.05f, scene.FrameRate, 3);
 				Assert.Equal(0.1f, scene.Animations["sun_spin"].TimePerFrame, 3);
 				Assert.Equal(0.5m, scene.Animations["sun_spin"].AnimationObjects["sun"].AnchorX);

@@ -80,20 +80,22 @@ namespace Tests
 			return recorder;
 		}
 
+		/// <summary>Where the recorder keeps the sample book's first page's recording.</summary>
+		static string FirstPagesRecording { get { return Path.Combine(TBConst.RECORDED_AUDIO_PATH, "ePub", "0.m4a"); } }
+
 		/// <summary>The recorder window over the first page; answers where that page's recording goes.</summary>
 		string OpenRecorderOnFirstPage()
 		{
-			string file = Path.Combine(TBConst.RECORDED_AUDIO_PATH, "ePub", "0.m4a");
 			// The recordings' folder is fixed at its first use in the process, so an earlier test's recording may be there.
-			if (File.Exists(file)) {
-				File.Delete(file);
+			if (File.Exists(FirstPagesRecording)) {
+				File.Delete(FirstPagesRecording);
 			}
 			Open();
 			Show(0);
 			reader.OpenAudioRecorder();
 			Assert.True(RunUntil(() => Find("RecordStopButton") != null));
 			FrameLoop.Step();
-			return file;
+			return FirstPagesRecording;
 		}
 
 		[Fact]
@@ -126,9 +128,8 @@ namespace Tests
 		[Fact]
 		public void AfterARestartTheFirstPageOffersItsKeptRecording()
 		{
-			string dir = Path.Combine(TBConst.RECORDED_AUDIO_PATH, "ePub");
-			Directory.CreateDirectory(dir);
-			File.Copy(Path.Combine(Book, "OEBPS", "audio", "sun.mp3"), Path.Combine(dir, "0.m4a"), true);
+			Directory.CreateDirectory(Path.GetDirectoryName(FirstPagesRecording));
+			File.Copy(Path.Combine(Book, "OEBPS", "audio", "sun.mp3"), FirstPagesRecording, true);
 			Player.Scene.Build();
 			Assert.True(RunUntil(() => ReaderFrontendTemplate.Instance.CurrentState == ReaderFrontendTemplate.State.BookReady, 30));
 			UICamera.Tap(Player.Program.Find("Frame/BookButton"));
@@ -136,7 +137,7 @@ namespace Tests
 			FrameLoop.Run(0.5f);
 			UICamera.Tap(Find("AudioRecorderPlay"));
 			Assert.True(TBAudioRecorder.Instance.IsAudioRecorderPlaying());
-			File.Delete(Path.Combine(dir, "0.m4a"));
+			File.Delete(FirstPagesRecording);
 		}
 
 		[Fact]
