@@ -132,7 +132,7 @@ public class UITableX : UIWidgetContainer
 				float pox = (b.max.y - b.min.y - bc.max.y + bc.min.y) * 0.5f - padding.y;
 				if (direction == Direction.LeftDown)
 				{
-					pos.y -= pox;
+					pos.y += pox;
 					// The Left directions mirror x to the negative side. RightDown and RightUp lay
 					// out the same as Down and Up.
 					pos.x = (-x - b.extents.x - b.center.x);
@@ -157,7 +157,7 @@ public class UITableX : UIWidgetContainer
 				}
 				else
 				{
-					pos.y += pox;
+					pos.y -= pox;
 					pos.x += b.min.x - br.min.x + padding.x;
 				}
 			}

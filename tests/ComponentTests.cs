@@ -103,6 +103,20 @@ namespace Tests
 			Assert.Equal(new Vector3(-30f, -105f, 0f), c.transform.localPosition);
 		}
 
+		[Theory]
+		[InlineData(UITableX.Direction.Up)]
+		[InlineData(UITableX.Direction.LeftDown)]
+		[InlineData(UITableX.Direction.LeftUp)]
+		public void TableRowsCentreShorterItemsInEveryDirection(UITableX.Direction direction)
+		{
+			UITableX table = new GameObject("Table").AddComponent<UITableX>();
+			table.columns = 2;
+			table.direction = direction;
+			GameObject a = Widget(table.gameObject, "a", 100, 40), b = Widget(table.gameObject, "b", 60, 80);
+			FrameLoop.Step();
+			Assert.Equal(b.transform.localPosition.y, a.transform.localPosition.y);
+		}
+
 		[Fact]
 		public void SizeTweenGrowsTheWidgetOnTheClockAndRepositionsItsTable()
 		{
