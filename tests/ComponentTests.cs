@@ -362,6 +362,13 @@ namespace Tests
 			Assert.Equal(5, second.width);
 		}
 
+		[Fact]
+		public void TheDebugGuisScaleFollowsTheScreensDiagonal()
+		{
+			// 1024x768 has a diagonal of 1280 pixels: 128 per tenth, against a reference of 132.
+			Assert.Equal(128f / 132f, TBUtils.GetOnGUIScale().x, 4);
+		}
+
 		[Theory]
 		[InlineData(1024, 768, "Buttons SD")]
 		[InlineData(1920, 1080, "Buttons HD")]

@@ -241,10 +241,10 @@ namespace com.next.utils {
 			float referenceLineWidth = 10f;
 			float referenceFontSize = 132f;
 			
-			float diagonalResolutionWith = (float)Math.Sqrt(Math.Pow(Screen.width, 2) + Math.Pow(Screen.width, 2));
+			float diagonalResolutionWith = (float)Math.Sqrt(Math.Pow(Screen.width, 2) + Math.Pow(Screen.height, 2));
 			float pixelPerReferenceLineWidth = diagonalResolutionWith / referenceLineWidth;
-			// A zero screen width falls back to referenceFontSize, giving scale 1. A width of 1000
-			// gives about 1414.2 / 10 / 132 ≈ 1.071.
+			// A zero screen size falls back to referenceFontSize, giving scale 1. A 1024x768 screen
+			// gives 1280 / 10 / 132 ≈ 0.970.
 			float referenceDotPerInchPixelToResolutionRelation = pixelPerReferenceLineWidth>0f?pixelPerReferenceLineWidth:referenceFontSize;
 			
 			return Vector3.one * (referenceDotPerInchPixelToResolutionRelation / referenceFontSize);
