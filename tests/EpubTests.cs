@@ -144,6 +144,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AFramesFlagsShowTheNavigationControlsTheyNameAndNoFlagsShowsBoth()
+		{
+			string book = CopyOfBook("book");
+			foreach (var page in new[] { ("page1", "3"), ("page2", "1") }) {
+				string xhtml = Path.Combine(book, "OEBPS", page.Item1 + ".xhtml");
+				File.WriteAllText(xhtml, File.ReadAllText(xhtml).Replace("<div id=\"" + page.Item1 + "\" ", "<div id=\"" + page.Item1 + "\" flags=\"" + page.Item2 + "\" "));
+			}
+			Parse(book);
+			var frames = details.BookScenes.Select(s => s.SceneFrame).ToList();
+			Assert.True(frames[0].IsLeftNavigationControlVisible && frames[0].IsRightNavigationControlVisible);
+			Assert.True(!frames[1].IsLeftNavigationControlVisible && frames[1].IsRightNavigationControlVisible);
+			Assert.True(frames[2].IsLeftNavigationControlVisible && frames[2].IsRightNavigationControlVisible);
+		}
+
+		[Fact]
 		public void NarrationInNestedSeqElementsWithPartialClockTimesIsRead()
 		{
 			string book = CopyOfBook("book");

@@ -291,8 +291,8 @@ namespace com.seldelix.epub.model.inner
 
 
 
-				// A missing or unparsable flags value gives 0.
-				frame.NavigationControlsVisibility = XMLUtils.ConvertStrToInt(frameDiv.flags, 0);
+				// A missing or unparsable flags value keeps the frame's default, both controls visible.
+				frame.NavigationControlsVisibility = XMLUtils.ConvertStrToInt(frameDiv.flags, frame.NavigationControlsVisibility);
 
 
 

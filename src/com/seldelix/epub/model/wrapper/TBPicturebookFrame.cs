@@ -31,21 +31,15 @@ namespace com.seldelix.epub.model.wrapper
         public bool TextbladeIsVisible { get; set; }
 
         public int NavigationControlsVisibility { get; set; }
-        /// <summary>
-        /// Static fields initialise in textual order, so both flags are still 0 here and this value
-        /// is 0, not 3.
-        /// </summary>
         private static int BOTH_NAVIGATION_CONTROLS_VISIBLE = LEFT_NAVIGATION_CONTROL_VISIBLE | RIGHT_NAVIGATION_CONTROL_VISIBLE;
-        private static int RIGHT_NAVIGATION_CONTROL_VISIBLE = 0x1;
-        private static int LEFT_NAVIGATION_CONTROL_VISIBLE = 0x2;
+        private const int RIGHT_NAVIGATION_CONTROL_VISIBLE = 0x1;
+        private const int LEFT_NAVIGATION_CONTROL_VISIBLE = 0x2;
         
         public TBPicturebookFrame ()
         {
             frameOverlays = new Dictionary<string, Dictionary<string, TBPicturebookOverlay>>();
             FrameMask = false;
             TextbladeIsVisible = true;
-            // The value is 0 at this point, so neither IsLeft nor IsRightNavigationControlVisible
-            // is true until it is set again.
             NavigationControlsVisibility = BOTH_NAVIGATION_CONTROLS_VISIBLE;
         }
         
