@@ -384,9 +384,8 @@ namespace com.seldelix.games.shared.memory
 			
 			for (int i = 0; i < _gameCards.Count; i++) {
 				float x = (i % this.MemoryConfig.BoardSize.x) * (size + padding);
-				// Row index comes from integer division by the board height, while the column uses
-				// the width.
-				float y = Mathf.RoundToInt (i / this.MemoryConfig.BoardSize.y) * (size + padding);
+				// Row index comes from integer division by the board width, as the column does.
+				float y = Mathf.RoundToInt (i / this.MemoryConfig.BoardSize.x) * (size + padding);
 				result.Add (new Vector3 (boardVector.x - x, boardVector.y - y, 0));
 			}
 			return result;
