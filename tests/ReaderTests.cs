@@ -229,6 +229,11 @@ namespace Tests
 				Open();
 				Show(0);
 				Assert.Equal(0.5625f, reader.PicturebookReader.currentLayoutParent.transform.localScale.x, 3);
+				// Black bars fill the screen above and below the page, also on the page that a page turn brings in.
+				bool bars = false;
+				reader.PageTransitionWillStart += () => bars = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == "WindowBox").All(t => t.Find("Top").gameObject.activeSelf);
+				Show(1);
+				Assert.True(bars);
 				Screen.Turn(ScreenOrientation.LandscapeLeft);
 				Show(0);
 				Assert.Equal(1f, reader.PicturebookReader.currentLayoutParent.transform.localScale.x, 3);

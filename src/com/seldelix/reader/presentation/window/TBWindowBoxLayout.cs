@@ -25,8 +25,8 @@ namespace com.seldelix.reader.presentation.window
       applyZPosition();
       createSprites();
       addSpritesToLayout();
-      ViewPort = viewPort;
       this.screen = screen;
+      ViewPort = viewPort;
     }
 
     /// <summary>
