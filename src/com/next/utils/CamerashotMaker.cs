@@ -47,6 +47,9 @@ namespace com.next.utils
             camCamerashot.CreateTexFinished = OnTextureCreated;
 
             camerashotCamera.Render();
+            // The texture holds the copy now, so the render texture is released.
+            camerashotCamera.targetTexture = null;
+            Object.Destroy(renderTexture);
         }
 
         /// <summary>
