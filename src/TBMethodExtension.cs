@@ -57,6 +57,11 @@ public static class TBMethodExtension
                 currentWord += c;
             }
         }
+        if (currentString.Length > 0 && currentString.Length + currentWord.Length > segmentLength)
+        {
+            yield return currentString;
+            currentString = "";
+        }
         yield return currentString + currentWord;
     }
 }

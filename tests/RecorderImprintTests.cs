@@ -20,9 +20,9 @@ namespace Tests
 		Reader reader;
 		readonly List<string> loaded = new List<string>();
 
-		Reader Open()
+		Reader Open(string imprint = "<p>Printed by Sample &amp; Sons</p>")
 		{
-			reader = LoadBook(Book, "<p>Printed by Sample &amp; Sons</p>");
+			reader = LoadBook(Book, imprint);
 			reader.PageLoaded += n => loaded.Add("page " + n);
 			return reader;
 		}
@@ -42,12 +42,12 @@ namespace Tests
 			return newest ? found.LastOrDefault() : found.FirstOrDefault();
 		}
 
-		/// <summary>The HTML of the imprint's web view pages.</summary>
-		static string ImprintHtml()
+		/// <summary>The HTML of each of the imprint's web view pages.</summary>
+		static List<string> ImprintPages()
 		{
 			var webView = (PowerUIWebView)UnityEngine.Object.FindObjectOfType(typeof(PowerUIWebView));
 			var pages = (List<PowerUI.WorldUI>)typeof(PowerUIWebView).GetField("nativeWebViews", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(webView);
-			return string.Concat(pages.Select(p => p.document.body.innerHTML));
+			return pages.Select(p => p.document.body.innerHTML).ToList();
 		}
 
 		[Fact]
@@ -59,13 +59,26 @@ namespace Tests
 			Assert.True(reader.IsImprintPage);
 			var controller = (TBImprintViewControllerPowerUI)UnityEngine.Object.FindObjectOfType(typeof(TBImprintViewControllerPowerUI));
 			Assert.True(RunUntil(() => controller.IsControllerReady));
-			Assert.Contains("Printed by Sample &amp; Sons", ImprintHtml());
+			Assert.Contains("Printed by Sample &amp; Sons", string.Concat(ImprintPages()));
 
 			UICamera.Tap(Find("StoreButton"));
 			UICamera.Tap(Find("FacebookButton"));
 			FrameLoop.Step();
 			Assert.Contains("OpenURL: http://www.bookstore.example/", Output.ToString());
 			Assert.Contains("OpenURL: http://www.facebook.com/", Output.ToString());
+		}
+
+		[Fact]
+		public void AnImprintOverAWebPagesLengthIsSplitBeforeItsLastWord()
+		{
+			Open(new string('a', 49990) + " " + new string('b', 20));
+			Show(reader.NumberOfPages);
+			var controller = (TBImprintViewControllerPowerUI)UnityEngine.Object.FindObjectOfType(typeof(TBImprintViewControllerPowerUI));
+			Assert.True(RunUntil(() => controller.IsControllerReady));
+			List<string> pages = ImprintPages();
+			Assert.Equal(2, pages.Count);
+			Assert.DoesNotContain("aaaa", pages[1]);
+			Assert.Contains(new string('b', 20), pages[1]);
 		}
 
 		/// <summary>A recorder on its own, recording into a folder of the test.</summary>
