@@ -265,6 +265,26 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AMissingMatchPictureIsReportedAsALoadingError()
+		{
+			Open();
+			string assets = Directory.CreateDirectory(Path.Combine(Temp, "StreamingAssets")).FullName, streamingAssets = Application.streamingAssetsPath;
+			for (int i = 1; i < 14; i++) {
+				File.Copy(Path.Combine(streamingAssets, "paar_" + i + ".png"), Path.Combine(assets, "paar_" + i + ".png"));
+			}
+			string error = null;
+			ReaderAPI.Instance.Games.GameErrorLoading += (g, e) => error = e;
+			Application.streamingAssetsPath = assets;
+			try {
+				Start(GAME_TYPE.MATCH);
+			} finally {
+				Application.streamingAssetsPath = streamingAssets;
+			}
+			Assert.True(RunUntil(() => error != null));
+			Assert.EndsWith("paar_14.png", error);
+		}
+
+		[Fact]
 		public void ANewGameFromThePauseMenuShowsItsPieces()
 		{
 			Open();

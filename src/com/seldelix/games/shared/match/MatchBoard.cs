@@ -507,7 +507,7 @@ public class MatchBoard : MonoBehaviour
 		WWW www = new WWW (TBUtils.prepareFilePath (url));
         yield return www;
         
-        if(www.textureNonReadable == null)
+        if(!string.IsNullOrEmpty(www.error))
         {
             Config.GameListener.OnGameLoadingError(Config.GameInfo,"FileLoadError:" + url);
         }
