@@ -21,12 +21,12 @@ namespace Tests
 		GameScoreInfo score;
 		Reader reader;
 
-		void Open()
+		void Open(string book = null)
 		{
 			// The memory record file's path is fixed at its first use, as persistentDataPath is on a device.
 			typeof(MemoryPlayerSaver).GetField("_prefsPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
 				.SetValue(null, Application.persistentDataPath + "/PlayerPrefs.pp");
-			reader = LoadBook(Book, "Imprint");
+			reader = LoadBook(book ?? Book, "Imprint");
 			bool page = false;
 			reader.PageLoaded += n => page = true;
 			reader.DisplayPage(0, true);
@@ -262,6 +262,21 @@ namespace Tests
 			Assert.True(RunUntil(() => right == null));
 			UICamera.Tap(GameObject.FindGameObjectsWithTag("MatchPiece").First(p => !PlayerZone.CORRECTOBJECTS.Contains(p)));
 			Assert.Equal(0, zone.Score);
+		}
+
+		[Theory]
+		[InlineData(GAME_TYPE.MEMORY, "memory/card_4_4_05.png")]
+		[InlineData(GAME_TYPE.PUZZLE, "puzzle/Puzzle12_05.png")]
+		public void AMissingPictureOfTheBooksGameIsReportedAsALoadingError(GAME_TYPE type, string picture)
+		{
+			string book = CopyOfBook("book");
+			File.Delete(Path.Combine(book, "OEBPS", picture));
+			Open(book);
+			string error = null;
+			ReaderAPI.Instance.Games.GameErrorLoading += (g, e) => error = e;
+			Start(type);
+			Assert.True(RunUntil(() => error != null));
+			Assert.EndsWith(picture, error);
 		}
 
 		[Fact]

@@ -313,7 +313,7 @@ namespace com.seldelix.games.shared.memory
 			yield return www;
 			// A missing texture reports a loading error and the game still continues with the
 			// cards that did load.
-			if (www.textureNonReadable == null) {
+			if (!string.IsNullOrEmpty(www.error)) {
 				this.MemoryConfig.GameListener.OnGameLoadingError (this.MemoryConfig.GameInfo, "FileLoadError:" + url);
 			} else {					
 				_gameCards.Add (addGameCard (_gameCards.Count, www.textureNonReadable, this.MemoryConfig.CardBack));	

@@ -198,7 +198,7 @@ namespace com.seldelix.games.shared.puzzle
             yield return www;
 
             // On a failed load the error is reported and no texture is added for this path.
-            if (www.textureNonReadable  == null)
+            if (!string.IsNullOrEmpty(www.error))
             {
                 Config.GameListener.OnGameLoadingError(Config.GameInfo ,"FileLoadError:"+url);
             }
