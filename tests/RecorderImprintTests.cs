@@ -42,9 +42,13 @@ namespace Tests
 			return newest ? found.LastOrDefault() : found.FirstOrDefault();
 		}
 
-		/// <summary>The HTML of each of the imprint's web view pages.</summary>
-		static List<string> ImprintPages()
+		/// <summary>Turns to the imprint page and, once its controller is ready, answers the HTML of each of its web view pages.</summary>
+		List<string> ShowImprintPages()
 		{
+			Show(reader.NumberOfPages);
+			Assert.True(reader.IsImprintPage);
+			var controller = (TBImprintViewControllerPowerUI)UnityEngine.Object.FindObjectOfType(typeof(TBImprintViewControllerPowerUI));
+			Assert.True(RunUntil(() => controller.IsControllerReady));
 			var webView = (PowerUIWebView)UnityEngine.Object.FindObjectOfType(typeof(PowerUIWebView));
 			var pages = (List<PowerUI.WorldUI>)typeof(PowerUIWebView).GetField("nativeWebViews", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(webView);
 			return pages.Select(p => p.document.body.innerHTML).ToList();
@@ -55,11 +59,7 @@ namespace Tests
 		{
 			Open();
 			ReaderAPI.Instance.Configuration.ImprintSharingOptionsEnabled = true;
-			Show(reader.NumberOfPages);
-			Assert.True(reader.IsImprintPage);
-			var controller = (TBImprintViewControllerPowerUI)UnityEngine.Object.FindObjectOfType(typeof(TBImprintViewControllerPowerUI));
-			Assert.True(RunUntil(() => controller.IsControllerReady));
-			Assert.Contains("Printed by Sample &amp; Sons", string.Concat(ImprintPages()));
+			Assert.Contains("Printed by Sample &amp; Sons", string.Concat(ShowImprintPages()));
 
 			UICamera.Tap(Find("StoreButton"));
 			UICamera.Tap(Find("FacebookButton"));
@@ -72,10 +72,7 @@ namespace Tests
 		public void AnImprintOverAWebPagesLengthIsSplitBeforeItsLastWord()
 		{
 			Open(new string('a', 49990) + " " + new string('b', 20));
-			Show(reader.NumberOfPages);
-			var controller = (TBImprintViewControllerPowerUI)UnityEngine.Object.FindObjectOfType(typeof(TBImprintViewControllerPowerUI));
-			Assert.True(RunUntil(() => controller.IsControllerReady));
-			List<string> pages = ImprintPages();
+			List<string> pages = ShowImprintPages();
 			Assert.Equal(2, pages.Count);
 			Assert.DoesNotContain("aaaa", pages[1]);
 			Assert.Contains(new string('b', 20), pages[1]);
